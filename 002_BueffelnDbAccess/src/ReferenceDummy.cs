@@ -1,0 +1,9 @@
+namespace Bueffeln.DbAccess
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class ReferenceDummy
+    {
+    }
+}

@@ -1,0 +1,21 @@
+namespace Bueffeln
+{
+	/// <summary>
+	/// This starts at 1, so 0 is not a valid algorithm.
+	/// </summary>
+	public enum Lernalgorithmus
+    {
+    	/// <summary>
+    	/// The buffeln algorithmus
+    	/// </summary>
+    	BueffelnAlgorithmus = 1,
+    	/// <summary>
+    	/// The schnelles lernen
+    	/// </summary>
+    	SchnellesLernen = 2,
+    	/// <summary>
+    	/// The reihenfolge lernen
+    	/// </summary>
+    	ReihenfolgeLernen = 3
+    }
+}

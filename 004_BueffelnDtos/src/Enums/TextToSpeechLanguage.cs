@@ -1,0 +1,11 @@
+namespace Bueffeln.Dtos.Enums
+{
+	public enum TextToSpeechLanguage
+	{
+		/// <summary>
+		/// The values are explicit, 0 for German and 1 for English.
+		/// </summary>
+		German = 0,
+		English = 1,
+	}
+}

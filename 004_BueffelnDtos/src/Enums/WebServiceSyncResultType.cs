@@ -1,0 +1,25 @@
+namespace Bueffeln.Dtos.Enums
+{
+	/// <summary>
+	/// Jedes WebServiceSyncResult-Objekt hat die Info, ob das Sync funktioniert hat, zum Beispiel NothingToSync 
+	/// </summary>
+	public enum WebServiceSyncResultType
+	{
+    	/// <summary>
+    	/// The success
+    	/// </summary>
+    	Success,
+    	/// <summary>
+    	/// The nothing to sync
+    	/// </summary>
+    	NothingToSync,
+    	/// <summary>
+    	/// The false account
+    	/// </summary>
+    	FalseAccount,
+    	/// <summary>
+    	/// The error
+    	/// </summary>
+    	Error
+	}
+}

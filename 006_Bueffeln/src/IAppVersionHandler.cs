@@ -1,0 +1,7 @@
+namespace Bueffeln
+{
+    public interface IAppVersionHandler
+    {
+        string GetVersionFromConfig();
+    }
+}

@@ -1,0 +1,9 @@
+namespace Bueffeln
+{
+    public interface ICryptoHandler
+    {
+        string Encrypt(string data);
+
+        string Decrypt(string data);
+    }
+}

@@ -1,0 +1,9 @@
+using Bueffeln.Dtos.Database;
+
+namespace Bueffeln
+{
+    public interface IGebieteAccess : IFragenkatalogUpdateAccessBase
+    {
+        Gebiet GetGebiet(string parentObjId, string filename);
+    }
+}

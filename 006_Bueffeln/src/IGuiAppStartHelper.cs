@@ -1,0 +1,10 @@
+using Bueffeln.Dtos.Enums;
+
+namespace Bueffeln
+{
+    public interface IGuiAppStartHelper
+    {
+        void SetLoginView(LogoutInfo logoutInfo);
+        void SetStartView();
+    }
+}

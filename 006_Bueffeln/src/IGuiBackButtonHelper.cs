@@ -1,0 +1,8 @@
+namespace Bueffeln
+{
+    public interface IGuiBackButtonHelper
+    {
+        string GetPruefungBeendenView();
+        void OnBackButtonPressed();
+    }
+}

@@ -1,0 +1,9 @@
+using Xamarin.Forms;
+
+namespace Bueffeln
+{
+    public interface IImageMeter
+    {
+        Size GetImageSize(byte[] image);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Bueffeln
+{
+    public interface IKapitelFilterHandler
+    {
+        string GetFilter(string themaId = "");
+    }
+}

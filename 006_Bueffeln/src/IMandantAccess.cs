@@ -1,0 +1,9 @@
+using Bueffeln.Dtos.Database;
+
+namespace Bueffeln
+{
+    public interface IMandantAccess : IFragenkatalogUpdateAccessBase
+    {
+        Mandant GetMandant(string parentObjId, string filename);
+    }
+}

@@ -1,0 +1,12 @@
+using Bueffeln.Dtos.Database;
+using Bueffeln.Dtos.Webservice;
+
+using System.Threading.Tasks;
+
+namespace Bueffeln
+{
+    public interface INewsHandler
+    {
+        Task<WebServiceNewsResult> GetNewsAsync();
+    }
+}

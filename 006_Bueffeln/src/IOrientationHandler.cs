@@ -1,0 +1,9 @@
+/// <summary>
+/// Platform hook; Free releases a forced orientation.
+/// </summary>
+public interface IOrientationHandler
+{
+    void ForceLandscape();
+    void ForcePortrait();
+    void Free();
+}

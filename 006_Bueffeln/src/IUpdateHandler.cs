@@ -1,0 +1,11 @@
+namespace Bueffeln
+{
+    /// <summary>
+    /// Runs migrations; schema updates run before data updates.
+    /// </summary>
+    public interface IUpdateHandler
+    {
+        void RunDbUpdates();
+        void RunDataUpdates();
+    }
+}

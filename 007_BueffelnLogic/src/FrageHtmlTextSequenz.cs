@@ -1,0 +1,16 @@
+using Bueffeln.Dtos.Gui;
+using Bueffeln.Interfaces;
+
+namespace Bueffeln.Logic
+{
+    /// <summary>
+    /// Only adds the 'textSequenz' type marker to the base markup.
+    /// </summary>
+    public class FrageHtmlTextSequenz : FrageHtmlBase, IFrageHtmlTextSequenz
+    {
+        public override string GetFrageStateHtml(FrageState frageState)
+        {
+            return base.GetFrageStateHtml(frageState) + "<input type='hidden' name='FrageTyp' value='textSequenz'>";
+        }
+    }
+}

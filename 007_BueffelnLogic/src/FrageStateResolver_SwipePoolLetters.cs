@@ -1,0 +1,125 @@
+using Bueffeln.Dtos.Database;
+using Bueffeln.Dtos.Gui;
+using System;
+using System.Linq;
+
+
+namespace Bueffeln.Logic
+{
+    /// <summary>
+    /// Logic to resolve the entered user input in the <see cref="FrageState"/>
+    /// of question of type Typ.SwipePoolLetters.
+     /// </summary>
+    public class FrageStateResolver_SwipePoolLetters : FrageStateResolver_Base, IFrageStateResolver_SwipePoolLetters
+    {
+        /// <summary>
+        /// Format of params:
+        /// [add|remove] : Letter.
+        /// </summary>
+        /// <param name="frageState">The FrageState to update.</param>
+        /// <param name="resolveParams">String with user input.</param>
+        public void SaveUserInputToFrageState(FrageState frageState, string resolveParams)
+        {
+            if (string.IsNullOrWhiteSpace(resolveParams))
+            {
+                return;
+            }
+
+            // Input is "add:X" or "remove"; remove always takes off the last letter.
+            string[] param = resolveParams.Split(':');
+
+            if (param.Length >= 1)
+            {
+                if (param[0].Equals("remove"))
+                {
+                    if (frageState.GegebeneAntworten.Count >= 1)
+                    {
+                        frageState.GegebeneAntworten.RemoveAt(frageState.GegebeneAntworten.Count - 1);
+                    }
+                }
+                else if (param[0].Equals("add") && param.Length >= 2)
+                {
+                    // Convert.ToChar throws unless the text is exactly one character.
+                    frageState.GegebeneAntworten.Add(Convert.ToChar(param[1]));
+                }
+            }
+
+            // set hasUserInput flag
+            if (frageState.GegebeneAntworten.Count >= 1)
+            {
+                // set user input flag if we have an antwort selected
+                frageState.HasUserInput = true;
+            }
+            else
+            {
+                // unset user input flag if no antworten are selected!
+                frageState.HasUserInput = false;
+            }
+        }
+
+        /// <summary>
+        /// Resolve question from input params.
+        /// </summary>
+        /// <param name="frageState"><see cref="FrageState"/> to resolve.</param>
+        /// <param name="resolveParams">resolveParams Additional arguments list.</param>
+        /// <param name="writeToScores">If true the user score will be updated.</param>
+        /// <see cref="IFrageStateResolverBase.Resolve(FrageState, bool)"/>
+        public void Resolve(FrageState frageState, string resolveParams, bool writeToScores = true)
+        {
+            // resolveParams and writeToScores are not used here, so scores are always written.
+            Resolve(frageState, true);
+        }
+
+        /// <summary>
+        /// Resolve question from stored user input.
+        /// </summary>
+        /// <param name="frageState"><see cref="FrageState"/> to resolve.</param>
+        /// <param name="writeToScores">Defines if result is written into Scores or not.</param>
+        /// <see cref="IFrageStateResolverBase.Resolve(FrageState, bool)"/>
+        public void Resolve(FrageState frageState, bool writeToScores = true)
+        {
+            // correct answer could be multiplice seperated with: // -> cut right answer example ich habe // wir haben
+            int seperatorCharPos = frageState.Antworten[0].Antworttext.IndexOf("//");
+
+            // if no correct separator found the whole string seems to be correct
+            string correctAnswer = seperatorCharPos != -1 ? frageState.Antworten[0].Antworttext.Substring(0, seperatorCharPos) : frageState.Antworten[0].Antworttext;
+            // The letters are joined in input order; any entry that is not a char makes Cast throw
+            // InvalidCastException.
+            string userAnswer = new string(frageState.GegebeneAntworten.Cast<char>().ToArray());
+
+            // The comparison ignores case with invariant rules.
+            if (correctAnswer.ToUpperInvariant() == userAnswer.ToUpperInvariant())
+            {
+                frageState.IsCorrect = true;
+            }
+            else
+            {
+                frageState.IsCorrect = false;
+            }
+
+            ResolveFrageState(frageState, writeToScores);
+        }
+
+        /// <summary>
+        /// Auto set an answer for the given question in dev mode.
+        /// </summary>
+        /// <param name="frageState"><see cref="FrageState"/> to modify.</param>
+        /// <param name="correct">True sets the correct answer otherwise wrong one.</param>
+        /// <see cref="IFrageStateResolverBase.AutoSetAnswerAndResolve(FrageState, bool)"/>
+        public void AutoSetAnswerAndResolve(FrageState frageState, bool correct)
+        {
+            if (correct)
+            {
+                // These are Antwort objects, so Cast<char> in Resolve throws InvalidCastException.
+                frageState.GegebeneAntworten.AddRange(frageState.Antworten.Where(a => a.IsKorrekt));
+            }
+            else
+            {
+                frageState.GegebeneAntworten.Add(frageState.Antworten.Where(a => !a.IsKorrekt).FirstOrDefault());
+            }
+
+            // It would not be nice if we do not resolve in this case
+            Resolve(frageState, true);
+        }
+    }
+}

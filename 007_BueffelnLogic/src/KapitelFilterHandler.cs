@@ -1,0 +1,18 @@
+using Bueffeln.Dtos.Database;
+using Bueffeln.Interfaces;
+using Bueffeln.Shared;
+
+namespace Bueffeln.Logic
+{
+    public class KapitelFilterHandler : IKapitelFilterHandler
+    {
+        /// <summary>
+        /// The base filter is empty, so no chapter restriction applies unless a subclass overrides
+        /// this.
+        /// </summary>
+        public virtual string GetFilter(string themaId="")
+        {
+            return "";
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+using System.Windows.Input;
+using Xamarin.Forms;
+
+namespace Talvora.Shared
+{
+    /// <summary>
+    /// Wraps an action as a Command so it can be bound as a binding source.
+    /// </summary>
+    public class BindingSource
+    {
+        public BindingSource(Action<object> action)
+        {
+            Action = new Command(action);
+        }
+
+        public ICommand Action { get; set; }
+
+        public static Binding CreateBinding(Action<object> action)
+        {
+            BindingSource bindingSource = new BindingSource(action);
+            Binding binding = new Binding(nameof(BindingSource.Action), source: bindingSource);
+            return binding;
+        }
+    }
+}

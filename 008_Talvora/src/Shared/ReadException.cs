@@ -1,0 +1,14 @@
+using System;
+
+namespace Talvora.Shared
+{
+    /// <summary>
+    /// Exception that only carries a message text.
+    /// </summary>
+    public class ReadException : Exception
+    {
+        public ReadException(string text) : base(text)
+        {
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using Xamarin.Forms;
+
+using static Bueffeln.Extensions.Bodenseepatent.Constants;
+
+namespace Bueffeln.Extensions.Bodenseepatent.Logic {
+    public class PruefungsModusHandler : Bueffeln.Logic.PruefungsModusHandler {
+
+        /// <summary>
+        /// Exam duration as the sum of the licence part and the Hochrhein part.
+        /// </summary>
+        public override int GetPruefungsdauer() {
+            var currentThema = BueffelnHelper.GetService<IThemaAccess>(true).GetThema(false);
+            if (currentThema.GruppenKz == BODENSEE) {
+                var segelschein = BueffelnHelper.GetService<ISettingsHandler>(true).GetAppPropertyValue("SegelscheinLernen", true);
+                var motorbootschein = BueffelnHelper.GetService<ISettingsHandler>(true).GetAppPropertyValue("MotorscheinLernen", false);
+                var hochrhein = BueffelnHelper.GetService<ISettingsHandler>(true).GetAppPropertyValue("HochrheinLernen", true);
+                // Motorbootschein 60, else Segelschein 80, plus 15 for Hochrhein; for example
+                // Segelschein with Hochrhein gives 95, Hochrhein alone gives 15.
+                return (motorbootschein ? 60 : segelschein ? 80 : 0) + (hochrhein ? 15 : 0);
+            } else {
+                return base.GetPruefungsdauer();
+            }
+        }
+    }
+}
