@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Bueffeln.Connectoren;
 using Bueffeln.Dtos.Enums;
 using Bueffeln.Dtos.Gui;
-using Bueffeln.Dtos.Web;
 using Bueffeln.Menu;
 using Bueffeln.Model;
 using Xamarin.Forms;

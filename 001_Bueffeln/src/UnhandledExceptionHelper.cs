@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Bueffeln.Dtos.Enums;
-using Bueffeln.Dtos.Web;
 using Bueffeln.Interfaces;
 using Bueffeln.Logic;
 using Xamarin.Forms;

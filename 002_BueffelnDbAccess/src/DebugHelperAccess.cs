@@ -10,7 +10,7 @@ namespace Bueffeln.DbAccess
         /// </summary>
         public void SetFrageAktualisiertAm(string frageId, DateTime date)
         {
-            DbExecute("UPDATE Frage SET FrageAktualisiertAm = ? WHERE obj_id = ?", Bueffeln.Dtos.DateTimeExtensions.ToUnixTimestamp(date), frageId);
+            DbExecute("UPDATE Frage SET FrageAktualisiertAm = ? WHERE obj_id = ?", Bueffeln.DateTimeExtensions.ToUnixTimestamp(date), frageId);
         }
 
         /// <summary>

@@ -17,6 +17,19 @@ namespace Bueffeln
            Dictionary<string, Func<Match, int, string>> CustomeBBCodes = null,
            bool toSingeLine = false);
 
+        /// <summary>
+        /// Question or answer text as HTML; objId names the text's own object.
+        /// </summary>
+        string ToHtml(string text, string parentObjId, string objId, bool gotoKarte = false, bool appendAudioSpeedCode = false);
+
+        /// <summary>
+        /// Like ToHtml, with each [inp] gap as an empty input field; Item2 holds one
+        /// { given, correct } pair per gap, the given part empty.
+        /// </summary>
+        Tuple<string, List<object>> ToHtmlWithEmptyAnswerSet(string text, string parentObjId, string objId);
+
+        string ToPlainText(string text, bool toSingleLine);
+
         bool ContainsBbCode(string text);
 
         string ToTextToSpeech(string textToSpeech);

@@ -30,6 +30,8 @@ namespace Bueffeln
 
         XDocument LoadLanguageFromConfig();
 
+        XDocument LoadBedienungshilfeFromConfig();
+
         Stream LoadFontFileFromConfig();
 
         Stream LoadFontBoldFileFromConfig();

@@ -29,5 +29,10 @@ namespace Bueffeln
         string LoadHtml(int webViewHeight, FrageState frageState, FrageState frageState_Next, FrageState frageState_Before);
 
         KarteHtml GetFrageKarte(FrageState frageState);
+
+        /// <summary>
+        /// The card of one state as page HTML; empty for a missing state.
+        /// </summary>
+        string LoadKarteHtmlForInit(FrageState frageState);
     }
 }

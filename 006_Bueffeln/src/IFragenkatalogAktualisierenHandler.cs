@@ -13,6 +13,10 @@ namespace Bueffeln
         Task UpdateAsync(Action<double, string> progressAction = null);
         Task<WebServiceChangeLogResult> GetChangeLogAsync();
         /// <summary>
+        /// Same as the overload below with doWebSync true.
+        /// </summary>
+        Task DownloadDatabaseAsync(string themaId, string url, long fileSize, DateTime creationFileDate, Action<double, string> progressAction = null);
+        /// <summary>
         /// fileSize and creationFileDate describe the download; doWebSync triggers syncing
         /// afterwards.
         /// </summary>
@@ -27,7 +31,7 @@ namespace Bueffeln
         /// </summary>
         Task<List<object>> DownloadDatabase_ImportDataAsync(string themaId, 
             string unzippedFile, 
-            bool addToDatabase, 
+            bool addToDatabase = false, 
             Action<double, string> progressAction = null);
     }
 }

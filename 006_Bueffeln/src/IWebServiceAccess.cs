@@ -68,7 +68,7 @@ namespace Bueffeln
         /// <summary>
         /// bFull requests information about the full database file rather than a partial one.
         /// </summary>
-        Task<WebServiceDbFileInfoResult> GetDbFileInfoAsync(string sThemaId, bool bFull);
+        Task<WebServiceDbFileInfoResult> GetDbFileInfoAsync(string sThemaId, bool bFull = true);
 
         Task<WebServiceGetLegalsResult> GetLegalsResult(string mandantID);
 

@@ -16,6 +16,11 @@ namespace Bueffeln
         Task<WebServiceResponse> SendRequest(string wsMethod, bool errorReport = true, params KeyValuePair<string, string>[] parameter);
 
         /// <summary>
+        /// Same with errorReport true.
+        /// </summary>
+        Task<WebServiceResponse> SendRequest(string wsMethod, params KeyValuePair<string, string>[] parameter);
+
+        /// <summary>
         /// Downloads a file; progressAction receives progress as a double plus a status text.
         /// </summary>
         Task<string> DownloadFileAsync(string url, long fileSize, DateTime creationfiledate, Action<double, string> progressAction = null, string fileName = "Fragenkatalog");

@@ -482,6 +482,31 @@ namespace Bueffeln.Logic
             return inputText;
         }
 
+        public string ToHtml(string text, string parentObjId, string objId, bool gotoKarte = false, bool appendAudioSpeedCode = false)
+        {
+            return ConvertBBCodeToHtml(text, parentObjId);
+        }
+
+        public Tuple<string, List<object>> ToHtmlWithEmptyAnswerSet(string text, string parentObjId, string objId)
+        {
+            var answerSet = new List<object>();
+            var html = ConvertBBCodeToHtml(text, parentObjId, new Dictionary<string, Func<Match, int, string>>
+            {
+                { "inp", (match, index) =>
+                    {
+                        answerSet.Add(new[] { string.Empty, match.Groups["value"].Value });
+                        return $"<input type='text' class='inp' id='inp_{objId}_{answerSet.Count - 1}' value='' />";
+                    }
+                }
+            });
+            return Tuple.Create(html, answerSet);
+        }
+
+        public string ToPlainText(string text, bool toSingleLine)
+        {
+            return ConvertBBCodeToText(text, null, toSingleLine);
+        }
+
         public bool ContainsBbCode(string text)
         {
             return BBCodeRegex.IsMatch(text) || text.Contains("#");

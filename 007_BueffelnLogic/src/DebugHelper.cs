@@ -13,7 +13,7 @@ using Xamarin.Forms;
 
 namespace Bueffeln.Logic
 {
-	public class DebugHelper : Bueffeln.Interfaces.IDebugHelper
+	public class DebugHelper : IDebugHelper
 	{
 		public virtual bool RunDevCommand(string command)
 		{

@@ -116,6 +116,11 @@ namespace Bueffeln.Logic
             return XDocument.Load(stream);
         }
 
+        public XDocument LoadBedienungshilfeFromConfig()
+        {
+            return XDocument.Load(LoadResourceStream(configAssembly, "Bueffeln.Config.Bedienungshilfe.xml"));
+        }
+
         public XDocument LoadBueffelnConfigFromConfig()
         {
             string resourceName = "Bueffeln.Config.BueffelnConfig.xml";

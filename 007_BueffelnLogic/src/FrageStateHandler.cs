@@ -337,6 +337,13 @@ namespace Bueffeln.Logic
             }
         }
 
+        public string LoadKarteHtmlForInit(FrageState frageState)
+        {
+            if (frageState == null)
+                return string.Empty;
+            return BueffelnHelper.GetService<IFrageToHtml_BaseLogic>().KarteHtmlToFullHtml(GetFrageKarte(frageState));
+        }
+
         /// <summary>
         /// A null state gives an empty card; a state with a null Frage is not checked here and
         /// would throw.

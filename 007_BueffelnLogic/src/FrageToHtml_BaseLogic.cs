@@ -2,7 +2,6 @@ using System;
 using Bueffeln.Dtos.Database;
 using Bueffeln.Dtos.Enums;
 using Bueffeln.Dtos.Gui;
-using Bueffeln.Dtos.Statistik;
 using Xamarin.Forms;
 
 namespace Bueffeln.Logic

@@ -6,7 +6,6 @@ using System.Xml.Linq;
 using Xamarin.Forms;
 
 using Bueffeln.Dtos.Database;
-using Bueffeln.Dtos.Global;
 using Bueffeln.Dtos.Gui;
 using Bueffeln.Interfaces;
 

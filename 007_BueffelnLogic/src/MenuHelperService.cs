@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 using Bueffeln.Dtos;
-using Bueffeln.Dtos.Config;
 using Bueffeln.Dtos.Database;
 using Bueffeln.Dtos.Enums;
 using Bueffeln.Dtos.Gui;

@@ -105,9 +105,9 @@ namespace Bueffeln.Logic
             var unzippedFile = BueffelnHelper.GetService<IGZipFileHandler>().Unzip(zipFile);
             // The zip is deleted as soon as it is unpacked, and the unpacked file after import, so
             // neither is left in the database folder.
-            BueffelnHelper.GetService<IFileHandler>().Delete(System.IO.Path.GetFileName(zipFile), Bueffeln.Dtos.Platform.DirectoryMode.Database);
+            BueffelnHelper.GetService<IFileHandler>().Delete(System.IO.Path.GetFileName(zipFile), DirectoryMode.Database);
             var dbData = await BueffelnHelper.GetService<IFragenkatalogAktualisierenHandler>().DownloadDatabase_ImportDataAsync(themaId, unzippedFile);
-            BueffelnHelper.GetService<IFileHandler>().Delete(System.IO.Path.GetFileName(unzippedFile), Bueffeln.Dtos.Platform.DirectoryMode.Database);
+            BueffelnHelper.GetService<IFileHandler>().Delete(System.IO.Path.GetFileName(unzippedFile), DirectoryMode.Database);
 
             // The import returns mixed records; only the first record whose exact type is Thema is
             // returned, or null if there is none.

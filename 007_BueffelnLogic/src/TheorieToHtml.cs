@@ -1,6 +1,5 @@
 using Bueffeln.Dtos.Database;
 using Bueffeln.Interfaces;
-using BueffelnXam;
 using System;
 using Xamarin.Forms;
 

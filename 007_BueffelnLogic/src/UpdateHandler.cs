@@ -1,6 +1,5 @@
 using Bueffeln.DbAccess;
 using Bueffeln.Interfaces;
-using BueffelnXam;
 using System;
 using System.Threading.Tasks;
 

@@ -27,6 +27,11 @@ namespace Bueffeln.Logic
 		}
 
 
+		public Task<WebServiceResponse> SendRequest(string wsMethod, params KeyValuePair<string, string>[] parameter)
+		{
+			return SendRequest(wsMethod, true, parameter);
+		}
+
 		/// <summary>
 		/// Makes up to three attempts. Argument and invalid-operation errors stop retrying at once,
 		/// and a connection precheck failure is rethrown unchanged. Only the first failure's

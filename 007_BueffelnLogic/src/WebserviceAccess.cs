@@ -12,7 +12,6 @@ using System.Text;
 using System.Threading.Tasks;
 using Bueffeln.Interfaces;
 using Bueffeln.Dtos.Logic;
-using Bueffeln.Interfaces.Helper;
 using System.Xml.Linq;
 
 namespace Bueffeln.Logic
@@ -364,7 +363,7 @@ namespace Bueffeln.Logic
             return result;
         }
 
-        public async Task<WebServiceDbFileInfoResult> GetDbFileInfoAsync(string sThemaId, bool bFull)
+        public async Task<WebServiceDbFileInfoResult> GetDbFileInfoAsync(string sThemaId, bool bFull = true)
         {
             WebServiceResponse response = await BueffelnHelper.GetService<IWebServiceConnector>().SendRequest("UT_GetDBPath",
                         new KeyValuePair<string, string>("sAT", GetAppToken()),

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Talvora.Dtos.Gui;
+using Bueffeln.Dtos.Gui;
 using Xamarin.Forms;
 
-namespace Talvora
+namespace Bueffeln
 {
     /// <summary>
     /// Holds the app state that error reports print; the static constructor creates both history
@@ -63,7 +63,7 @@ namespace Talvora
             CurrentState.LastServiceCall = service;
             try
             {
-                var anzeigen = new string[] { "Talvora.IEmbeddedResourceHandler", "Talvora.IConfigurationHandler", "Talvora.IStyleHandler", "Talvora.ILanguageHandler" };
+                var anzeigen = new string[] { "Bueffeln.IEmbeddedResourceHandler", "Bueffeln.IConfigurationHandler", "Bueffeln.IStyleHandler", "Bueffeln.ILanguageHandler" };
                 if (!anzeigen.Contains(service))
                 {
                     // Newest entry goes first; at 11 entries the oldest at index 10 is dropped, so
@@ -108,9 +108,9 @@ namespace Talvora
             CurrentState.ConnectionUsed = "Error";
             try
             {
-                CurrentState.WifiEnabled = Talvora.TalvoraHelper.GetService<INetworkHandler>().IsWiFiEnabled();
-                CurrentState.MobileDataEnabled = Talvora.TalvoraHelper.GetService<INetworkHandler>().IsMobileEnabled();
-                CurrentState.IsConnected = Talvora.TalvoraHelper.GetService<INetworkHandler>().IsInternetAvailable();
+                CurrentState.WifiEnabled = Bueffeln.BueffelnHelper.GetService<INetworkHandler>().IsWiFiEnabled();
+                CurrentState.MobileDataEnabled = Bueffeln.BueffelnHelper.GetService<INetworkHandler>().IsMobileEnabled();
+                CurrentState.IsConnected = Bueffeln.BueffelnHelper.GetService<INetworkHandler>().IsInternetAvailable();
 
                 string connectionUsed = "None";
                 if (CurrentState.IsConnected && CurrentState.MobileDataEnabled)
@@ -157,7 +157,7 @@ namespace Talvora
                 }
                 try
                 {
-                    result += "HasInitData: " + TalvoraHelper.GetService<IFrageReihenfolgeHandler>().HasInitData.ToString() + System.Environment.NewLine;
+                    result += "HasInitData: " + BueffelnHelper.GetService<IFrageReihenfolgeHandler>().HasInitData.ToString() + System.Environment.NewLine;
                 }
                 catch (Exception)
                 {
@@ -170,7 +170,7 @@ namespace Talvora
                 result += "AnzahlStarts: ";
                 try
                 {
-                    result += TalvoraHelper.GetService<ISettingsHandler>(false).GetSettings().AnzahlStarts.ToString();
+                    result += BueffelnHelper.GetService<ISettingsHandler>(false).GetSettings().AnzahlStarts.ToString();
                 }
                 catch { }
 
@@ -196,9 +196,9 @@ namespace Talvora
                 try
                 {
                     // A start time not after 2000-01-01 counts as unset and prints 0 minutes.
-                    if (TalvoraHelper.GetService<ISettingsHandler>(false).GetSettings().LastAppStart > new DateTime(2000, 1, 1))
+                    if (BueffelnHelper.GetService<ISettingsHandler>(false).GetSettings().LastAppStart > new DateTime(2000, 1, 1))
                     {
-                        result += (DateTime.Now - TalvoraHelper.GetService<ISettingsHandler>(false).GetSettings().LastAppStart).TotalMinutes.ToString();
+                        result += (DateTime.Now - BueffelnHelper.GetService<ISettingsHandler>(false).GetSettings().LastAppStart).TotalMinutes.ToString();
                     }
                     else
                     {

@@ -1,8 +1,8 @@
-using Talvora.Dtos.Gui;
+using Bueffeln.Dtos.Gui;
 using System;
 using System.Globalization;
 
-namespace Talvora
+namespace Bueffeln
 {
     /// <summary>
     /// DeviceInformation is set from outside; while it is null the string is empty.

@@ -1,9 +1,9 @@
-using Talvora.Dtos;
+using Bueffeln.Dtos;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
-namespace Talvora
+namespace Bueffeln
 {
     /// <summary>
     /// static Klasse, die Fehlermeldungen behandeln kann
@@ -41,19 +41,19 @@ namespace Talvora
             string version = "";
             try
             {
-                store = TalvoraHelper.GetService<IConfigurationHandler>(false).GetStoreName();
+                store = BueffelnHelper.GetService<IConfigurationHandler>(false).GetStoreName();
             }
             catch { }
             try
             {
-                version = TalvoraHelper.GetService<IAppVersionHandler>(false).GetVersionFromConfig();
+                version = BueffelnHelper.GetService<IAppVersionHandler>(false).GetVersionFromConfig();
             }
             catch { }
 
             var subjectText = "ObdaRex - XamApp - Fehlerbericht Absturz - V" + version + " - " + store.ToString();
             var messageText = "InfoMessage: " + infoMessage + System.Environment.NewLine + GetMessageText(ex, false);
 
-            var emailMessenger = TalvoraHelper.GetService<IMailHandler>(false);
+            var emailMessenger = BueffelnHelper.GetService<IMailHandler>(false);
             var recipient = new EmailMessage(null, null, null);
             recipient.Recipients = new List<string>() { "info@lernapp.example" };
             recipient.Subject = subjectText;
@@ -68,10 +68,10 @@ namespace Talvora
             }
             else
             {
-                if (TalvoraHelper.GetService<IWebServiceAccess>(false).ConnectionPossible())
+                if (BueffelnHelper.GetService<IWebServiceAccess>(false).ConnectionPossible())
                 {
                     // Not awaited; the call returns before the upload finishes.
-                    TalvoraHelper.GetService<IWebServiceAccess>(false).ProtokollEmailAsync(store, recipient.Subject, recipient.Message, false);
+                    BueffelnHelper.GetService<IWebServiceAccess>(false).ProtokollEmailAsync(store, recipient.Subject, recipient.Message, false);
                 }
             }
         }
@@ -92,7 +92,7 @@ namespace Talvora
             string version = "";
             try
             {
-                version = TalvoraHelper.GetService<IAppVersionHandler>(false).GetVersionFromConfig();
+                version = BueffelnHelper.GetService<IAppVersionHandler>(false).GetVersionFromConfig();
             }
             catch { }
 
@@ -105,7 +105,7 @@ namespace Talvora
             Store store = Store.Intern;
             try
             {
-                store = TalvoraHelper.GetService<IConfigurationHandler>(false).GetStoreName();
+                store = BueffelnHelper.GetService<IConfigurationHandler>(false).GetStoreName();
                 // The store is added to the subject only if it could be read.
                 subjectText = subjectText + " - " + store.ToString();
             }
@@ -113,19 +113,19 @@ namespace Talvora
 
             try
             {
-                if (TalvoraHelper.GetService<IWebServiceAccess>(false).ConnectionPossible())
+                if (BueffelnHelper.GetService<IWebServiceAccess>(false).ConnectionPossible())
                 {
                     // warten, falls isUnhandledException=true, da wir sonst abstürzen können
                     if (isUnhandledException)
                     {
                         // Blocks until the upload finishes, as the process may end right after an
                         // unhandled exception.
-                        Task.Run(async () => await TalvoraHelper.GetService<IWebServiceAccess>(false).ProtokollEmailAsync(store, subjectText, messageText, false)).Wait();
+                        Task.Run(async () => await BueffelnHelper.GetService<IWebServiceAccess>(false).ProtokollEmailAsync(store, subjectText, messageText, false)).Wait();
                     }
                     else
                     {
                         // auf einem anderen Thread ohne Warten senden
-                        Task.Run(() => TalvoraHelper.GetService<IWebServiceAccess>(false).ProtokollEmailAsync(store, subjectText, messageText, false));
+                        Task.Run(() => BueffelnHelper.GetService<IWebServiceAccess>(false).ProtokollEmailAsync(store, subjectText, messageText, false));
                     }
                 }
             }
@@ -167,7 +167,7 @@ namespace Talvora
             {
                 // Service calls here pass false so that building the report does not overwrite the
                 // last recorded service call.
-                result += "Thema: " + TalvoraHelper.GetService<IThemaAccess>(false).GetThema(false).Bezeichnung + System.Environment.NewLine;
+                result += "Thema: " + BueffelnHelper.GetService<IThemaAccess>(false).GetThema(false).Bezeichnung + System.Environment.NewLine;
             }
             catch { }
             try
@@ -182,22 +182,22 @@ namespace Talvora
             catch { }
             try
             {
-                result += "App Version: " + TalvoraHelper.GetService<IAppVersionHandler>(false).GetVersionFromConfig() + System.Environment.NewLine;
+                result += "App Version: " + BueffelnHelper.GetService<IAppVersionHandler>(false).GetVersionFromConfig() + System.Environment.NewLine;
             }
             catch { }
             try
             {
-                result += "DbName: " + TalvoraHelper.GetService<IConfigurationHandler>(false).GetDbName() + System.Environment.NewLine;
+                result += "DbName: " + BueffelnHelper.GetService<IConfigurationHandler>(false).GetDbName() + System.Environment.NewLine;
             }
             catch { }
             try
             {
-                result += "Store: " + TalvoraHelper.GetService<IConfigurationHandler>(false).GetStoreName().ToString() + System.Environment.NewLine;
+                result += "Store: " + BueffelnHelper.GetService<IConfigurationHandler>(false).GetStoreName().ToString() + System.Environment.NewLine;
             }
             catch { }
             try
             {
-                result += "Prefix: " + TalvoraHelper.GetService<IConfigurationHandler>(false).GetInAppPrefix(null) + System.Environment.NewLine;
+                result += "Prefix: " + BueffelnHelper.GetService<IConfigurationHandler>(false).GetInAppPrefix(null) + System.Environment.NewLine;
             }
             catch { }
             try

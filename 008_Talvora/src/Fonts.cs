@@ -1,7 +1,7 @@
-using Talvora;
+using Bueffeln;
 using Xamarin.Forms;
 
-namespace Talvora
+namespace Bueffeln
 {
     /// <summary>
     /// Font sizes are read from the current style on every access and are not cached.
@@ -12,7 +12,7 @@ namespace Talvora
         {
             get
             {
-                return TalvoraHelper.GetStyle().TinyFontSize;
+                return BueffelnHelper.GetStyle().TinyFontSize;
             }
         }
 
@@ -20,7 +20,7 @@ namespace Talvora
         {
             get
             {
-                return TalvoraHelper.GetStyle().SmallFontSize;
+                return BueffelnHelper.GetStyle().SmallFontSize;
             }
         }
 
@@ -28,7 +28,7 @@ namespace Talvora
         {
             get
             {
-                return TalvoraHelper.GetStyle().DefaultFontSize;
+                return BueffelnHelper.GetStyle().DefaultFontSize;
             }
         }
 
@@ -36,7 +36,7 @@ namespace Talvora
         {
             get
             {
-                return TalvoraHelper.GetStyle().ButtonFontSize;
+                return BueffelnHelper.GetStyle().ButtonFontSize;
             }
         }
 
@@ -44,7 +44,7 @@ namespace Talvora
         {
             get
             {
-                return TalvoraHelper.GetStyle().TitleFontSize;
+                return BueffelnHelper.GetStyle().TitleFontSize;
             }
         }
 
@@ -52,7 +52,7 @@ namespace Talvora
         {
             get
             {
-                return TalvoraHelper.GetStyle().HeaderFontSize;
+                return BueffelnHelper.GetStyle().HeaderFontSize;
             }
         }
     }

@@ -1,6 +1,6 @@
 using System.Text.RegularExpressions;
 
-namespace Talvora
+namespace Bueffeln
 {
     public static class RegexHelper
     {

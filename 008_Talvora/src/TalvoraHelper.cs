@@ -1,17 +1,17 @@
 using System;
-using Talvora.Dtos.Database;
-using Talvora.Shared;
+using Bueffeln.Dtos.Database;
+using Bueffeln.Shared;
 using Xamarin.Forms;
-using Talvora.Dtos.Gui;
-using Talvora.Dtos.Logic;
+using Bueffeln.Dtos.Gui;
+using Bueffeln.Dtos.Logic;
 
-namespace Talvora
+namespace Bueffeln
 {
     /// <summary>
     /// Static entry point for service lookup, settings, style, translation and platform-specific
     /// text spans.
     /// </summary>
-    public static class TalvoraHelper
+    public static class BueffelnHelper
     {
         /// <summary>
         /// Resolves T for the current topic group; when setLastServiceCall is true the full type
@@ -23,7 +23,7 @@ namespace Talvora
             {
                 CurrentStateHandler.SetLastServiceCall(typeof(T).FullName);
             }
-            return TalvoraDependencyService.Get<T>();
+            return BueffelnDependencyService.Get<T>();
         }
 
         /// <summary>
@@ -36,7 +36,7 @@ namespace Talvora
             {
                 CurrentStateHandler.SetLastServiceCall(typeof(T).FullName);
             }
-            return TalvoraDependencyService.Get<T>(thema);
+            return BueffelnDependencyService.Get<T>(thema);
         }
 
         public static Settings GetSettings()
@@ -49,7 +49,7 @@ namespace Talvora
             return GetService<IDbSettingsHandler>().GetSettings();
         }
 
-        public static Talvora.Dtos.Logic.Style GetStyle()
+        public static Bueffeln.Dtos.Logic.Style GetStyle()
         {
             return GetService<IStyleHandler>().Style;
         }
@@ -68,6 +68,15 @@ namespace Talvora
             {
                 return "fehler";
             }
+        }
+
+        /// <summary>
+        /// The colour of the Style property with that name; Color.Default when the style has none.
+        /// </summary>
+        public static Color LoadColorFromStyle(string name)
+        {
+            var property = typeof(Bueffeln.Dtos.Logic.Style).GetProperty(name);
+            return property == null ? Color.Default : (Color)property.GetValue(GetStyle());
         }
 
         public static IConfigurationHandler Config()
@@ -94,7 +103,7 @@ namespace Talvora
             {
                 // On UWP and WPF the font has to be given as asset path plus "#" plus the font
                 // name from configuration.
-                span.FontFamily = "/Assets/Fonts/TalvoraFont.ttf#" + GetService<IConfigurationHandler>().GetFontName();
+                span.FontFamily = "/Assets/Fonts/BueffelnFont.ttf#" + GetService<IConfigurationHandler>().GetFontName();
             }
 
             if (isBold)
@@ -121,7 +130,7 @@ namespace Talvora
             }
             if (Device.RuntimePlatform == "UWP" || Device.RuntimePlatform == "WPF")
             {
-                span.FontFamily = "/Assets/Fonts/TalvoraFont.ttf#" + GetService<IConfigurationHandler>().GetFontName();
+                span.FontFamily = "/Assets/Fonts/BueffelnFont.ttf#" + GetService<IConfigurationHandler>().GetFontName();
             }
 
             if (isBold)

@@ -8,8 +8,6 @@ using Bueffeln.Dtos.Database;
 using Bueffeln.Extensions.Landeshundegesetz.Logic;
 using Bueffeln.Extensions.Landeshundegesetz.UI;
 using Bueffeln.Logic;
-using Bueffeln.Logic.DbAccess;
-using Bueffeln.Logic.Helper;
 using Xamarin.Forms;
 
 namespace Bueffeln.Extensions.Landeshundegesetz

@@ -1,5 +1,4 @@
 using Bueffeln.Connectoren;
-using Bueffeln.Controls.Themen;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,4 +1,3 @@
-using Bueffeln.Controls.Themen;
 using Xamarin.Forms;
 
 namespace Bueffeln.Controls

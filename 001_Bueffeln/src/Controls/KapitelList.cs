@@ -5,7 +5,6 @@ using Bueffeln.Connectoren;
 using Bueffeln.Converter;
 using Bueffeln.Interfaces;
 using Bueffeln.Menu;
-using Bueffeln.Shared.Dtos;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 

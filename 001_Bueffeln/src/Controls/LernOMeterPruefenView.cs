@@ -2,7 +2,6 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Shapes;
 using Bueffeln.Connectoren;
-using Bueffeln.Connectoren.Events;
 
 namespace Bueffeln.Controls
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Bueffeln.Connectoren;
-using Bueffeln.Connectoren.Events;
 using Xamarin.Forms;
 using Xamarin.Forms.Shapes;
 

@@ -8,7 +8,6 @@ using Xamarin.Forms;
 
 using Bueffeln.Dtos.Database;
 using Bueffeln.Interfaces;
-using static Bueffeln.Debugger;
 
 namespace Bueffeln.Controls
 {

@@ -1,5 +1,4 @@
 using System.Linq;
-using Bueffeln.Dtos.Models;
 using Bueffeln.Logic;
 using Xamarin.Forms;
 using Xamarin.Forms.Shapes;

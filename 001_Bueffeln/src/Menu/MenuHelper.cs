@@ -3,8 +3,6 @@ using Bueffeln.Dtos.Gui;
 using Bueffeln.Logic;
 using Bueffeln.Views;
 using System;
-using static Bueffeln.BueffelnHelper.Configuration;
-using static Bueffeln.BueffelnHelper.ReadonlyFiles;
 
 namespace Bueffeln.Menu
 {

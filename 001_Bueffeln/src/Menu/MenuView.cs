@@ -1,12 +1,7 @@
 using System;
-using BueffelnMobile.Logic.UIControler;
-using BueffelnMobile.Menu;
-using BueffelnMobile.Views;
 using Xamarin.Forms;
 using Bueffeln.Dtos.Gui;
-using Bueffeln.Logic.Languages;
 using Bueffeln.Views;
-using Bueffeln.Helper;
 
 namespace Bueffeln.Menu
 {

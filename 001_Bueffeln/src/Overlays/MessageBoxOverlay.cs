@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Bueffeln.Controls;
 using Bueffeln.Dtos.Enums;
-using Bueffeln.Renderer;
 using Xamarin.Forms;
 
 namespace Bueffeln.Overlays

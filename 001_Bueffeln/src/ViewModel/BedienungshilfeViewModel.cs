@@ -1,8 +1,6 @@
 using Bueffeln.Connectoren;
 using Bueffeln.Dtos.Database;
 using Bueffeln.Model;
-using Bueffeln.Popups.Yea;
-using Bueffeln.Repositorys;
 using Bueffeln.Views;
 using Xamarin.Forms;
 

@@ -3,7 +3,6 @@ using System.Windows.Input;
 using Bueffeln.Connectoren;
 using Bueffeln.Dtos.Enums;
 using Bueffeln.Model;
-using Bueffeln.Popups.Yea;
 using Bueffeln.Views;
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -15,7 +15,6 @@ using Bueffeln.Menu;
 using Bueffeln.Model;
 using Bueffeln.Overlays;
 using Bueffeln.Shared;
-using Bueffeln.Translations;
 using Bueffeln.Views;
 using Xamarin.Essentials;
 using Xamarin.Forms;

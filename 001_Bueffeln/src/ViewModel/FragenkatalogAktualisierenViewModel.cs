@@ -9,7 +9,6 @@ using Bueffeln.Dtos.Enums;
 using Bueffeln.Dtos.Exceptions;
 using Bueffeln.Menu;
 using Bueffeln.Model;
-using Bueffeln.Referenzwerte;
 using Bueffeln.Views;
 
 namespace Bueffeln.ViewModel

@@ -5,7 +5,6 @@ using Bueffeln.Model;
 using System.Windows.Input;
 using Xamarin.Forms;
 using Bueffeln.Menu;
-using Bueffeln.Library.Helper;
 using System;
 
 namespace Bueffeln.ViewModel

@@ -9,7 +9,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
 using Xamarin.Forms;
-using Bueffeln.Library.Helper;
 using Bueffeln.Menu;
 
 namespace Bueffeln.ViewModel

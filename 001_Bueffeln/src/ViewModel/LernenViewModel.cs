@@ -2,7 +2,6 @@ using Bueffeln.Model;
 using Bueffeln.Views;
 using System.Windows.Input;
 using Xamarin.Forms;
-using Bueffeln.Command;
 using Bueffeln.Menu;
 using Bueffeln.Connectoren;
 

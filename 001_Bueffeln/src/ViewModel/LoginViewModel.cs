@@ -1,9 +1,6 @@
-using Bueffeln.Command;
 using Bueffeln.Connectoren;
 using Bueffeln.Dtos.Database;
 using Bueffeln.Dtos.Enums;
-using Bueffeln.Dtos.ServerObjects;
-using Bueffeln.Library.ExceptionHandling;
 using Bueffeln.Menu;
 using Bueffeln.Model;
 using System;
@@ -11,7 +8,6 @@ using System.Net.Http;
 using System.Windows.Input;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using static Bueffeln.Shared.Constants;
 
 namespace Bueffeln.ViewModel
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Bueffeln.Model;
 using Bueffeln.Shared;
-using Bueffeln.Shared.Enums;
 using Xamarin.Forms;
 
 namespace Bueffeln.ViewModel

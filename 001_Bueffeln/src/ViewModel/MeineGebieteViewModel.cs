@@ -6,7 +6,6 @@ using Bueffeln.Interfaces;
 using Bueffeln.Menu;
 using Bueffeln.Model;
 using Bueffeln.Shared;
-using Bueffeln.Shared.Enums;
 using Bueffeln.Views;
 using System;
 using System.Collections.Generic;

@@ -4,7 +4,6 @@ using Bueffeln.Dtos.Logic;
 using Bueffeln.Interfaces;
 using Bueffeln.Model;
 using Bueffeln.Shared;
-using Bueffeln.Shared.Enums;
 using System;
 using System.Windows.Input;
 using Xamarin.Essentials;

@@ -6,7 +6,6 @@ using Bueffeln.Dtos.Webservice;
 using Bueffeln.Logic;
 using Bueffeln.Menu;
 using Bueffeln.Model;
-using StoreCenter_6.Gui.Overlay;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Essentials;

@@ -4,7 +4,6 @@ using Bueffeln.Dtos.Webservice;
 using Bueffeln.Logic;
 using Bueffeln.Menu;
 using Bueffeln.Model;
-using StoreCenter_6.Gui.Overlay;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Xamarin.Essentials;

@@ -1,4 +1,3 @@
-using Bueffeln.Models;
 
 using Xamarin.Forms;
 namespace Bueffeln.Views

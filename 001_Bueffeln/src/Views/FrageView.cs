@@ -3,8 +3,6 @@ using Bueffeln.Controls;
 using Bueffeln.Dtos;
 using Bueffeln.Dtos.Gui;
 using Bueffeln.Dtos.Logic;
-using Bueffeln.ExtensionMethods;
-using Bueffeln.Helper;
 using Bueffeln.ViewModel;
 using System;
 using System.Threading.Tasks;

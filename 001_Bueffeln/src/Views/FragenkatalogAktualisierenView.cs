@@ -1,6 +1,5 @@
 using Bueffeln.Controls;
 using Bueffeln.Converter;
-using Bueffeln.Models;
 using Bueffeln.ViewModel;
 
 using Xamarin.Forms;

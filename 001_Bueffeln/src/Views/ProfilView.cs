@@ -1,6 +1,5 @@
 using System;
 using Bueffeln.Controls;
-using Bueffeln.Logic.DataHandling;
 using Bueffeln.ViewModel;
 using Xamarin.Forms;
 

@@ -1,7 +1,6 @@
 using Bueffeln.Connectoren;
 using Bueffeln.Controls;
 using Bueffeln.Dtos.Database;
-using Bueffeln.StaticClasses;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

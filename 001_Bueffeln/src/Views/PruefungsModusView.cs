@@ -4,8 +4,6 @@ using Xamarin.Forms;
 using Xamarin.Essentials;
 
 using Bueffeln.Controls;
-using Bueffeln.Landscape;
-using Bueffeln.Resources;
 using Bueffeln.ViewModel;
 using Bueffeln.Logic;
 

@@ -1,6 +1,5 @@
 using Bueffeln.Connectoren;
 using Bueffeln.Controls;
-using Bueffeln.StaticClasses;
 using Xamarin.Forms;
 using Xamarin.Forms.Shapes;
 

@@ -1,5 +1,4 @@
 using System;
-using Bueffeln.Controls.Accordion;
 using Bueffeln.Connectoren;
 using Bueffeln.Controls;
 using Bueffeln.ViewModel;

@@ -1,5 +1,4 @@
 using Bueffeln.Controls;
-using Bueffeln.Controls.Accordion;
 using Bueffeln.Dtos.Database;
 using Bueffeln.ViewModel;
 using System;

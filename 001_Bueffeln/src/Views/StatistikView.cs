@@ -3,9 +3,7 @@ using Xamarin.Forms;
 using Image = Bueffeln.Controls.BueffelnImage;
 using ListView = Bueffeln.Controls.GroupableItemsView;
 using Label = Bueffeln.Controls.BueffelnLabel;
-using Bueffeln.Resources;
 using Bueffeln.Logic;
-using Bueffeln.Dtos.Util;
 using Bueffeln.Connectoren;
 using Bueffeln.Controls;
 

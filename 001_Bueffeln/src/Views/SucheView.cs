@@ -1,5 +1,4 @@
 using Bueffeln.Controls;
-using Bueffeln.Controls.Accordion;
 using Bueffeln.Converter;
 using Bueffeln.Logic;
 using Bueffeln.ViewModel;

@@ -1,5 +1,4 @@
 using Bueffeln.Controls;
-using Bueffeln.Controls.Accordion;
 using Bueffeln.Menu;
 using Bueffeln.ViewModel;
 using Xamarin.Forms;

@@ -1,11 +1,7 @@
 namespace Bueffeln.Views
 { 
     using Bueffeln.Controls;
-    using Bueffeln.ViewModels;
-    using Bueffeln.DtoTransporter;
-	using Bueffeln.Helper;
 	using Bueffeln.Logic;
-	using Bueffeln.Security;
 	using Xamarin.Forms;
 	using Xamarin.Forms.Internals;
     using Device = Xamarin.Forms.Device;

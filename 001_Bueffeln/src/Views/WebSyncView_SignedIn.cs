@@ -1,10 +1,6 @@
 namespace Bueffeln.Views
 {
     using Bueffeln.Controls;
-    using Bueffeln.ViewModels;
-    using Bueffeln.DtoTransporter;
-	using Bueffeln.Helper;
-	using Bueffeln.Security;
 	using Xamarin.Forms;
 	using Xamarin.Forms.Internals;
     /// <summary>

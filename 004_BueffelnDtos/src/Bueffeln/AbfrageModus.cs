@@ -12,5 +12,16 @@ namespace Bueffeln
 		Suche = 1,
 		Pruefungsmodus = 2,
 		EinzelFrage = 3,
+		Lernumgebung = 4,
+		default_Queried = 5,
+		default_Prüfung = 6,
+		default_SmartPlus1Day = 7,
+		default_Fragebogen = 8,
+		FragenUndAntworten = 9,
+		Freietexteingabe = 10,
+		Pruefungssimulation = 11,
+		Pruefungsfragen = 12,
+		Pruefung = 13,
+		pruefung = 14,
 	}
 }

@@ -77,6 +77,7 @@ namespace Bueffeln
     	/// <summary>
     	/// The login view
     	/// </summary>
-    	LoginView
+    	LoginView,
+    	ThemaDetailView,
     }
 }

@@ -16,6 +16,9 @@ namespace Bueffeln
     	/// <summary>
     	/// The personal application folder
     	/// </summary>
-    	PersonalAppFolder = 2
+    	PersonalAppFolder = 2,
+    	Database = 3,
+    	Download = 4,
+    	Data = 5,
     }
 }

@@ -19,6 +19,7 @@ namespace Bueffeln
 	MultiImageSelection = 14,
 	TextSequenz = 15,
 	SwipePool = 16,
-	SwipePoolLetters = 17
+	SwipePoolLetters = 17,
+	Single = 18,
 }
 }

@@ -16,6 +16,15 @@ namespace Bueffeln
     	/// <summary>
     	/// The reihenfolge lernen
     	/// </summary>
-    	ReihenfolgeLernen = 3
+    	ReihenfolgeLernen = 3,
+    	HistorischStrenger = 4,
+    	HistorischModerater = 5,
+    	SchnellesLernenBis100 = 6,
+    	SchnellesLernenBis50 = 7,
+    	Blank = 8,
+    	Auswendiglernen = 9,
+    	Schnell = 10,
+    	Zeitbasis = 11,
+    	V2018 = 12,
     }
 }

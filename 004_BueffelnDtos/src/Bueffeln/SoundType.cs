@@ -15,6 +15,16 @@ namespace Bueffeln
 	Toggle = 7,
 	Accordion = 8,
 	WishSound = 9,
-	Motivation = 10
+	Motivation = 10,
+	Correct = 11,
+	False = 12,
+	Wichtig = 13,
+	Warning = 14,
+	ClickSoundSoft = 15,
+	ZuklappenImGroßen = 16,
+	SwitchBox = 17,
+	MarkiereAntwort = 18,
+	Next = 19,
+	NewVersionAvaiable = 20,
 }
 }

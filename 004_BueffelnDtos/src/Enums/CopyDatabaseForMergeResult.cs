@@ -6,7 +6,8 @@ namespace Bueffeln.Dtos.Enums
 	public enum CopyDatabaseForMergeResult
 {
 	Success = 0,
-	Failed = 1
+	Failed = 1,
+	NotSuccess = 2,
 }
 
 }

@@ -12,6 +12,8 @@ namespace Bueffeln.Dtos.Enums
 		AccountGeloescht,
 		Logout,
 		UserNotFound,
-		UserTokenNotFound
+		UserTokenNotFound,
+    	AnotherUserLogin,
+    	UserDelete,
 	}
 }

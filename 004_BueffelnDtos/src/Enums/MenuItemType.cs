@@ -6,6 +6,8 @@ namespace Bueffeln.Dtos.Enums
 	public enum MenuItemType
 	{
 		Global = 1,
-		Themenspezifisch = 2
+		Themenspezifisch = 2,
+		MenuItemInsideGroup = 3,
+		IndependentMenuItem = 4,
 	}
 }

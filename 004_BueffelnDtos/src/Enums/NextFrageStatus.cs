@@ -13,6 +13,11 @@ namespace Bueffeln.Dtos.Enums
 		FrageGeladenAusListe,
 		FrageGeladenAusFaelligenFragen,
 		FrageGeladenAusNichtFaelligenFragen,
-		AlleFragenGelernt
+		AlleFragenGelernt,
+		Generated,
+		Error,
+		Done,
+		Due,
+		RepeatAnswer,
 	}
 }

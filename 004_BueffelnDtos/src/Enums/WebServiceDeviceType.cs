@@ -14,6 +14,9 @@ namespace Bueffeln.Dtos.Enums
 	Blackberry = 5,
 	Kindle = 6,
 	Mac = 7,
-	Web = 8
+	Web = 8,
+	Unknown = 9,
+	iOS = 10,
+	Desktop = 11,
 }
 }

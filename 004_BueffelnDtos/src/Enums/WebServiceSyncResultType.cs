@@ -20,6 +20,13 @@ namespace Bueffeln.Dtos.Enums
     	/// <summary>
     	/// The error
     	/// </summary>
-    	Error
+    	Error,
+    	// Names that other parts of the app use for the same results.
+    	NoNewItems = NothingToSync,
+    	Successful = Success,
+    	OK = Success,
+    	success = Success,
+    	ErrorOnline = FalseAccount,
+    	NothingToDo = NothingToSync,
 	}
 }

@@ -2,7 +2,7 @@ using System;
 using System.Windows.Input;
 using Xamarin.Forms;
 
-namespace Talvora.Shared
+namespace Bueffeln.Shared
 {
     /// <summary>
     /// Wraps an action as a Command so it can be bound as a binding source.

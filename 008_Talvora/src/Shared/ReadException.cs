@@ -1,6 +1,6 @@
 using System;
 
-namespace Talvora.Shared
+namespace Bueffeln.Shared
 {
     /// <summary>
     /// Exception that only carries a message text.

@@ -1,4 +1,4 @@
-using Talvora.Dtos.Database;
+using Bueffeln.Dtos.Database;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -6,13 +6,13 @@ using System.Linq;
 using System.Reflection;
 using Xamarin.Forms;
 
-namespace Talvora.Shared
+namespace Bueffeln.Shared
 {
     /// <summary>
     /// Services per topic group. A group without its own implementation falls back to the default
     /// one, and finally to Xamarin's DependencyService.
     /// </summary>
-    public static class TalvoraDependencyService
+    public static class BueffelnDependencyService
     {
         public static void Register(string configKey, string gruppenKz, Type type)
         {

@@ -1,6 +1,5 @@
 using Bueffeln.Controls;
 using Bueffeln.Dtos;
-using Bueffeln.Dtos.Extern;
 using Xamarin.Forms;
 
 using static Bueffeln.Extensions.Bodenseepatent.Constants;

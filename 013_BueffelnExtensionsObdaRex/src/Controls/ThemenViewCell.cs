@@ -5,8 +5,6 @@ using Xamarin.Forms.Xaml;
 
 using Bueffeln.Shared;
 using Bueffeln.Controls;
-using Bueffeln.Extensions.ObdaRex.Classes;
-using Bueffeln.Extensions.ObdaRex.Interfaces;
 
 namespace Bueffeln.Extensions.ObdaRex.Controls
 {

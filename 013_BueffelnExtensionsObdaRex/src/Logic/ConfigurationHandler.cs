@@ -1,13 +1,10 @@
 using Bueffeln.Connectoren;
-using Bueffeln.Dtos.Configuration;
 using Bueffeln.Dtos.Database;
 using Bueffeln.Extensions.ObdaRex.DbAccess;
 using Bueffeln.Extensions.ObdaRex.UI.ViewModel;
 using Bueffeln.Extensions.ObdaRex.UI.Views;
-using Bueffeln.Interfaces.Handlers;
 using Bueffeln.Logic;
 using Bueffeln.Menu;
-using Bueffeln.UI.View;
 using Bueffeln.ViewModel;
 using System;
 using System.Linq;

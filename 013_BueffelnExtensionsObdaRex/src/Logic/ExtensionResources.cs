@@ -1,9 +1,5 @@
 using Bueffeln.Dtos.Database;
-using Bueffeln.Interfaces.Handlers;
 using Bueffeln.Logic;
-using Bueffeln.Resources;
-using Bueffeln.UI.Properties;
-using Bueffeln.UI.View;
 using System;
 using System.Collections.Generic;
 using System.IO;

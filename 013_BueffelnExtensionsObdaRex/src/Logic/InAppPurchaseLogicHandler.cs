@@ -1,8 +1,6 @@
 using Bueffeln.Dtos.Database;
 using Bueffeln.Interfaces;
-using Bueffeln.Interfaces.Handlers;
 using Bueffeln.Logic;
-using Bueffeln.Resources;
 using System;
 using System.Collections.Generic;
 using System.Linq;

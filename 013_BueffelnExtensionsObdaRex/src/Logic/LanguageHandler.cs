@@ -1,4 +1,3 @@
-using Bueffeln.Interfaces.Handlers;
 using Bueffeln.Logic;
 using System.Reflection;
 using System.Xml.Linq;

@@ -2,7 +2,6 @@ using Bueffeln.Logic;
 using Bueffeln.Extensions.Fuehrerscheine.Logic;
 using System.Threading.Tasks;
 using System.Linq;
-using Bueffeln.Interfaces.DbAccess;
 
 namespace Bueffeln.Extensions.Fuehrerscheine.Logic {
     public class InAppPurchaseLogicHandler : Bueffeln.Logic.InAppPurchaseLogicHandler {

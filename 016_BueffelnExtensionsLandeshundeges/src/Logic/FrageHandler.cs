@@ -1,8 +1,6 @@
 using Bueffeln.Dtos.Database;
 using Bueffeln.Extensions.Landeshundegesetz.Logic;
 using Bueffeln.Logic;
-using Bueffeln.Logic.DbAccess;
-using Bueffeln.Logic.Helper;
 
 namespace Bueffeln.Extensions.Landeshundegesetz.Logic
 {

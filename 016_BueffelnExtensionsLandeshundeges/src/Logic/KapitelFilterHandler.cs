@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Bueffeln.Extensions.Landeshundegesetz.Logic;
 using Bueffeln.Logic;
-using Bueffeln.Logic.DbAccess;
-using Bueffeln.Logic.Helper;
 
 namespace Bueffeln.Extensions.Landeshundegesetz.Logic
 {

@@ -1,5 +1,4 @@
 using Bueffeln.Controls;
-using Bueffeln.Helper;
 using System;
 using Xamarin.Forms;
 

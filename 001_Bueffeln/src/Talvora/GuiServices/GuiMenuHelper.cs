@@ -1,17 +1,17 @@
 using System;
 using System.Collections.Generic;
-using Talvora.Dtos.Gui;
-using Talvora.Connectoren;
-using Talvora.Controls;
-using Talvora.Dtos.Database;
-using Talvora.Dtos.Enums;
-using Talvora.Model;
-using Talvora.ViewModel;
-using Talvora.Menu;
+using Bueffeln.Dtos.Gui;
+using Bueffeln.Connectoren;
+using Bueffeln.Controls;
+using Bueffeln.Dtos.Database;
+using Bueffeln.Dtos.Enums;
+using Bueffeln.Model;
+using Bueffeln.ViewModel;
+using Bueffeln.Menu;
 using Xamarin.Forms;
-using MenuItem = Talvora.Dtos.Gui.MenuItem;
+using MenuItem = Bueffeln.Dtos.Gui.MenuItem;
 
-namespace Talvora.GuiServices
+namespace Bueffeln.GuiServices
 {
     /// <summary>
     /// Builds the side menu: four header buttons and the list below them.
@@ -37,8 +37,8 @@ namespace Talvora.GuiServices
                 // resumes it instead of opening the chapter overview.
                 if (IsFrageViewAktiv())
                 {
-                    menuHeaderItems.Item1.IconSource = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.btn_lernen.png");
-                    menuHeaderItems.Item1.Title = TalvoraHelper.Translate("Weiterlernen");
+                    menuHeaderItems.Item1.IconSource = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.btn_lernen.png");
+                    menuHeaderItems.Item1.Title = BueffelnHelper.Translate("Weiterlernen");
                     menuHeaderItems.Item1.Action = () =>
                     {
                         MenuHelper.ThrowMenuItemCalledEvent("FrageView");
@@ -46,8 +46,8 @@ namespace Talvora.GuiServices
                 }
                 else
                 {
-                    menuHeaderItems.Item1.IconSource = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.btn_kapiteluebersicht.png");
-                    menuHeaderItems.Item1.Title = TalvoraHelper.Translate("Lernen");
+                    menuHeaderItems.Item1.IconSource = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.btn_kapiteluebersicht.png");
+                    menuHeaderItems.Item1.Title = BueffelnHelper.Translate("Lernen");
                     menuHeaderItems.Item1.Action = () =>
                     {
                         MenuHelper.ThrowMenuItemCalledEvent("LernenView");
@@ -64,7 +64,7 @@ namespace Talvora.GuiServices
         {
             return FrageModel.CurrentFrageModel != null &&
                     App.MainPageModel.ViewKey != "FrageView"
-                    && TalvoraHelper.GetService<IFrageHandler>().Modus == AbfrageModus.Einzeln;
+                    && BueffelnHelper.GetService<IFrageHandler>().Modus == AbfrageModus.Einzeln;
         }
 
         #endregion
@@ -77,33 +77,33 @@ namespace Talvora.GuiServices
             // Kept in a field so UpdateViewStatus can later change the first button in place.
             menuHeaderItems = new MenuHeaderItems();
 
-            menuHeaderItems.Item1 = new MenuItem() { Title = TalvoraHelper.Translate("LernenView"), IconSource = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.btn_lernen.png"), Action = () =>
+            menuHeaderItems.Item1 = new MenuItem() { Title = BueffelnHelper.Translate("LernenView"), IconSource = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.btn_lernen.png"), Action = () =>
             {
                 MenuHelper.ThrowMenuItemCalledEvent("LernenView");
             } };
             // Exam mode only appears outside topic selection and when the topic has an exam;
             // otherwise the second slot holds settings.
-            if (App.MainPageModel.ViewKey != "ThemenAuswahlView" && TalvoraHelper.GetService<IPruefungsModusHandler>().ThemaHatPruefung())
+            if (App.MainPageModel.ViewKey != "ThemenAuswahlView" && BueffelnHelper.GetService<IPruefungsModusHandler>().ThemaHatPruefung())
             {
                 // Without the full version, the exam button shows a cart icon and opens the topic
                 // page with its name as title instead of exam mode.
-                if (!TalvoraHelper.GetService<IInAppPurchaseLogicHandler>().IsVollversion())
+                if (!BueffelnHelper.GetService<IInAppPurchaseLogicHandler>().IsVollversion())
                 {
                     menuHeaderItems.Item2 = new MenuItem()
                     {
-                        Title = TalvoraHelper.Translate("PruefungsModusView"),
-                        IconSource = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.btn_warenkorb.png"),
+                        Title = BueffelnHelper.Translate("PruefungsModusView"),
+                        IconSource = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.btn_warenkorb.png"),
                         Action = () =>
                         {
                             CalledFromConnector.SetCalledFrom("ThemaView", Dtos.Enums.CalledFrom.MenuView);
                             MenuHelper.ThrowMenuItemCalledEvent("ThemaView",
-                                                              TalvoraHelper.GetService<IThemaAccess>().GetThema(false).Bezeichnung);
+                                                              BueffelnHelper.GetService<IThemaAccess>().GetThema(false).Bezeichnung);
                         }
                     };
                 }
                 else
                 {
-                    menuHeaderItems.Item2 = new MenuItem() { Title = TalvoraHelper.Translate("PruefungsModusView"), IconSource = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.btn_pruefungsmodus.png"), Action = () =>
+                    menuHeaderItems.Item2 = new MenuItem() { Title = BueffelnHelper.Translate("PruefungsModusView"), IconSource = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.btn_pruefungsmodus.png"), Action = () =>
                     {
                         MenuHelper.ThrowMenuItemCalledEvent("PruefungsModusView");
                     } };
@@ -111,19 +111,19 @@ namespace Talvora.GuiServices
             }
             else
             {
-                menuHeaderItems.Item2 = new MenuItem() { Title = TalvoraHelper.Translate("SettingsView"), IconSource = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.btn_optionen.png"), Action = () =>
+                menuHeaderItems.Item2 = new MenuItem() { Title = BueffelnHelper.Translate("SettingsView"), IconSource = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.btn_optionen.png"), Action = () =>
                 {
                     MenuHelper.ThrowMenuItemCalledEvent("SettingsView");
                 } };
             }
 
-            menuHeaderItems.Item3 = new MenuItem() { Title = TalvoraHelper.Translate("StatistikView"), IconSource = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.btn_statistik.png"), Action = () =>
+            menuHeaderItems.Item3 = new MenuItem() { Title = BueffelnHelper.Translate("StatistikView"), IconSource = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.btn_statistik.png"), Action = () =>
             {
                 // Statistics data is prepared before the view is shown.
                 StatistikViewConnector.SetData();
                 MenuHelper.ThrowMenuItemCalledEvent("StatistikView");
             } };
-            menuHeaderItems.Item4 = new MenuItem() { Title = TalvoraHelper.Translate("SucheView"), IconSource = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.btn_suche.png"), Action = () =>
+            menuHeaderItems.Item4 = new MenuItem() { Title = BueffelnHelper.Translate("SucheView"), IconSource = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.btn_suche.png"), Action = () =>
             {
                 MenuHelper.ThrowMenuItemCalledEvent("SucheView");
             } };
@@ -145,109 +145,109 @@ namespace Talvora.GuiServices
 
             // Settings goes into the list only when the header slot is taken by exam mode, so it
             // always appears once.
-            if (App.MainPageModel.ViewKey != "ThemenAuswahlView" && TalvoraHelper.GetService<IPruefungsModusHandler>().ThemaHatPruefung())
+            if (App.MainPageModel.ViewKey != "ThemenAuswahlView" && BueffelnHelper.GetService<IPruefungsModusHandler>().ThemaHatPruefung())
             {
                 menuListData.Add(new MenuItem()
                 {
-                    Title = TalvoraHelper.Translate("SettingsView"),
+                    Title = BueffelnHelper.Translate("SettingsView"),
                     ViewKey = "SettingsView",
-                    IconSource = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.icn_options.png")
+                    IconSource = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.icn_options.png")
                 });
             }
 
-            if (TalvoraHelper.Config().ShowLernstandSync())
+            if (BueffelnHelper.Config().ShowLernstandSync())
             {
                 menuListData.Add(new MenuItem()
                 {
-                    Title = TalvoraHelper.Translate("WebSyncView"),
+                    Title = BueffelnHelper.Translate("WebSyncView"),
                     ViewKey = "WebSyncView",
-                    IconSource = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.icn_lernstandsynchronisation.png")
+                    IconSource = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.icn_lernstandsynchronisation.png")
                 });
             }
 
             menuListData.Add(new MenuItem()
             {
-                Title = TalvoraHelper.Translate("FragenkatalogAktualisierenView"),
+                Title = BueffelnHelper.Translate("FragenkatalogAktualisierenView"),
                 ViewKey = "FragenkatalogAktualisierenView",
-                IconSource = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.icn_fragenkatalogaktualisierung.png")
+                IconSource = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.icn_fragenkatalogaktualisierung.png")
             });
 
             // Either topic selection or the topic page is listed, never both; the topic page title
             // depends on whether the full version is owned.
-            if (TalvoraHelper.GetService<IThemaAccess>().ShowThemenAuswahlView())
+            if (BueffelnHelper.GetService<IThemaAccess>().ShowThemenAuswahlView())
             {
                 menuListData.Add(new MenuItem()
                 {
-                    Title = TalvoraHelper.Translate("ThemenAuswahlView"),
+                    Title = BueffelnHelper.Translate("ThemenAuswahlView"),
                     ViewKey = "ThemenAuswahlView",
-                    IconSource = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.icn_logout.png")
+                    IconSource = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.icn_logout.png")
                 });
             }
             else
             {
                 string title = "";
-                if (!TalvoraHelper.GetService<IInAppPurchaseLogicHandler>().IsVollversion())
+                if (!BueffelnHelper.GetService<IInAppPurchaseLogicHandler>().IsVollversion())
                 {
-                    title = TalvoraHelper.Translate("VollversionKaufen");
+                    title = BueffelnHelper.Translate("VollversionKaufen");
                 }
                 else
                 {
-                    title = TalvoraHelper.Translate("Beschreibung");
+                    title = BueffelnHelper.Translate("Beschreibung");
                 }
 
                 menuListData.Add(new MenuItem()
                 {
                     Title = title,
                     ViewKey = "ThemaView",
-                    IconSource = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.icn_info.png")
+                    IconSource = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.icn_info.png")
                 });
             }	
 
             menuListData.Add(new MenuItem()
             {
-                Title = TalvoraHelper.Translate("BedienungshilfeView"),
+                Title = BueffelnHelper.Translate("BedienungshilfeView"),
                 ViewKey = "BedienungshilfeView",
-                IconSource = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.icn_bedienungshilfe.png")
+                IconSource = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.icn_bedienungshilfe.png")
             });
 
-            if (TalvoraHelper.Config().ShowGutschein())
+            if (BueffelnHelper.Config().ShowGutschein())
             {
                 menuListData.Add(new MenuItem()
                 {
-                    Title = TalvoraHelper.Translate("GutscheinView"),
+                    Title = BueffelnHelper.Translate("GutscheinView"),
                     ViewKey = "GutscheinView",
-                    IconSource = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.icn_euro.png")
+                    IconSource = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.icn_euro.png")
                 });
             }
 
 			// Uses the same euro icon as the voucher entry.
-			if (TalvoraHelper.Config().ShowHighscore())
+			if (BueffelnHelper.Config().ShowHighscore())
 			{
 				menuListData.Add(new MenuItem()
 				{
-					Title = TalvoraHelper.Translate("HighscoreView"),
+					Title = BueffelnHelper.Translate("HighscoreView"),
 					ViewKey = "HighscoreView",
-					IconSource = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.icn_euro.png")
+					IconSource = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.icn_euro.png")
 				});
 			}
 
 			// Feedback has no ViewKey; it opens the configured URI in the browser through its
 			// Action.
-			if (TalvoraHelper.GetService<IConfigurationHandler>().IsFeedbackEnabled())
+			if (BueffelnHelper.GetService<IConfigurationHandler>().IsFeedbackEnabled())
             {
                 menuListData.Add(new MenuItem()
                 {
-                    Title = TalvoraHelper.Translate("FeedbackView"),
-                    IconSource = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.icn_feedback.png"),
-                    Action = () => { Device.OpenUri(new Uri(TalvoraHelper.GetService<IConfigurationHandler>().GetFeedBackUri())); }
+                    Title = BueffelnHelper.Translate("FeedbackView"),
+                    IconSource = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.icn_feedback.png"),
+                    Action = () => { Device.OpenUri(new Uri(BueffelnHelper.GetService<IConfigurationHandler>().GetFeedBackUri())); }
                 });
             }
 
             menuListData.Add(new MenuItem()
             {
-                Title = TalvoraHelper.Translate("RechtlichesView"),
+                Title = BueffelnHelper.Translate("RechtlichesView"),
                 ViewKey = "RechtlichesView",
-                IconSource = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.icn_impressum.png")
+                IconSource = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.icn_impressum.png")
             });
 
             return menuListData;

@@ -1,7 +1,7 @@
-using Talvora.Controls;
+using Bueffeln.Controls;
 using Xamarin.Forms;
 
-namespace Talvora.Menu
+namespace Bueffeln.Menu
 {
     /// <summary>
     /// One side menu row: icon and title bound to "IconSource" and "Title" of the item, centred by
@@ -11,7 +11,7 @@ namespace Talvora.Menu
     {
         public MenuCell()
         {
-            var icon = new TalvoraImage();
+            var icon = new BueffelnImage();
 
             StackLayout stackLayout = new StackLayout();
 
@@ -35,12 +35,12 @@ namespace Talvora.Menu
             };
 
             // Only the third OnPlatform value adds a bottom margin of 10; the others add none.
-            Label text = new Label() { FontSize = Fonts.DefaultFontSize, VerticalOptions = LayoutOptions.Center, Margin = new Thickness(0, 0, 0, TalvoraHelper.OnPlatform(0, 0, 10)) };
+            Label text = new Label() { FontSize = Fonts.DefaultFontSize, VerticalOptions = LayoutOptions.Center, Margin = new Thickness(0, 0, 0, BueffelnHelper.OnPlatform(0, 0, 10)) };
 
             text.SetBinding(Label.TextProperty, "Title");
             icon.SetBinding(Image.SourceProperty, "IconSource");
             icon.HeightRequest = 40;
-            icon.Margin = new Thickness(0, TalvoraHelper.OnPlatform(0, 0, 5), 0, 1);
+            icon.Margin = new Thickness(0, BueffelnHelper.OnPlatform(0, 0, 5), 0, 1);
             icon.VerticalOptions = LayoutOptions.Start;
             stackLayout.Padding = 0;
             grid.Children.Add(icon, 1, 0);

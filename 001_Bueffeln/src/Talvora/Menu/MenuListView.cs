@@ -1,12 +1,12 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Talvora.Dtos.Gui;
-using Talvora.Connectoren;
+using Bueffeln.Dtos.Gui;
+using Bueffeln.Connectoren;
 using Xamarin.Forms;
-using MenuItem = Talvora.Dtos.Gui.MenuItem;
+using MenuItem = Bueffeln.Dtos.Gui.MenuItem;
 
-namespace Talvora.Menu
+namespace Bueffeln.Menu
 {
     /// <summary>
     /// Side menu list sized to show all rows without scrolling inside it.
@@ -20,7 +20,7 @@ namespace Talvora.Menu
         {
             RowHeight = 40;
             SeparatorVisibility = SeparatorVisibility.None;
-            BackgroundColor = TalvoraHelper.LoadColorFromStyle("DefaultBackgroundColor");
+            BackgroundColor = BueffelnHelper.LoadColorFromStyle("DefaultBackgroundColor");
             ItemsSource = data;
             VerticalOptions = LayoutOptions.FillAndExpand;
             HorizontalOptions = LayoutOptions.FillAndExpand;

@@ -1,13 +1,13 @@
 using System;
 using Xamarin.Forms;
 
-namespace Talvora.Model
+namespace Bueffeln.Model
 {
 	/// <summary>
 	/// Bindable state for a topic entry: description, buy label and the download progress of its
 	/// file.
 	/// </summary>
-	public class ThemaModel : Talvora.Dtos.DtoBase
+	public class ThemaModel : Bueffeln.Dtos.DtoBase
 	{
 		//----------------------------------------------------------------------------------------
 		#region Constructor

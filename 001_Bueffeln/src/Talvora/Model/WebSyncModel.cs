@@ -1,7 +1,7 @@
-using Talvora.Dtos;
+using Bueffeln.Dtos;
 using Xamarin.Forms;
 
-namespace Talvora.Model
+namespace Bueffeln.Model
 {
 	/// <summary>
 	/// Bindable state of the web sync screen; ViewKey selects between the login and signed-in

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Talvora.Controls;
-using Talvora.Dtos.Gui;
+using Bueffeln.Controls;
+using Bueffeln.Dtos.Gui;
 using Xamarin.Forms;
 
-namespace Talvora.Overlays
+namespace Bueffeln.Overlays
 {
     /// <summary>
     /// The overlay reads its title, text, image flag, items and callback from static fields, so
@@ -23,7 +23,7 @@ namespace Talvora.Overlays
         private static List<ComboBoxOverlayItem> data;
         private static Action<string> itemSelectedAction;
 
-        private TalvoraImage talvoraImage;
+        private BueffelnImage talvoraImage;
         private StackLayout itemsList;
 
         /// <summary>
@@ -42,7 +42,7 @@ namespace Talvora.Overlays
 
         public ComboBoxOverlay()
         {
-            BackgroundColor = TalvoraHelper.GetStyle().OverlayBackgroundColor;
+            BackgroundColor = BueffelnHelper.GetStyle().OverlayBackgroundColor;
 
             contentGrid = new Grid
             {
@@ -78,9 +78,9 @@ namespace Talvora.Overlays
             // sits behind the title and items rather than taking its own space.
             if (showBueffelImage)
             {
-                talvoraImage = new TalvoraImage
+                talvoraImage = new BueffelnImage
                 {
-                    Source = TalvoraHelper.GetService<IEmbeddedResourceHandler>(true).LoadImageSourceFromConfig("bueffel_textbox.png"),
+                    Source = BueffelnHelper.GetService<IEmbeddedResourceHandler>(true).LoadImageSourceFromConfig("bueffel_textbox.png"),
                     WidthRequest = 185,
                     HeightRequest = 174,
                     Margin = new Thickness(0, 0, 25, 0),
@@ -102,7 +102,7 @@ namespace Talvora.Overlays
 
                 var gridHighlight = new Grid
                 {
-                    BackgroundColor = TalvoraHelper.GetStyle().LightGreen,
+                    BackgroundColor = BueffelnHelper.GetStyle().LightGreen,
                     Margin = new Thickness(7, 7, 7, 0),
                     IsVisible = false,
                 };
@@ -163,7 +163,7 @@ namespace Talvora.Overlays
                 Margin = 20,
                 VerticalOptions = LayoutOptions.Center,
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
-                BackgroundColor = TalvoraHelper.GetStyle().DefaultBackgroundColor,
+                BackgroundColor = BueffelnHelper.GetStyle().DefaultBackgroundColor,
 
                 Content = contentGrid
             };

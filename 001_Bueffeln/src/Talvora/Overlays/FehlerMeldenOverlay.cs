@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
-using Talvora.Connectoren;
-using Talvora.Controls;
-using Talvora.Dtos;
-using Talvora.Dtos.Database;
-using Talvora.Dtos.Enums;
+using Bueffeln.Connectoren;
+using Bueffeln.Controls;
+using Bueffeln.Dtos;
+using Bueffeln.Dtos.Database;
+using Bueffeln.Dtos.Enums;
 using Xamarin.Forms;
 
-namespace Talvora.Overlays
+namespace Bueffeln.Overlays
 {
     /// <summary>
     /// Frage must be set before Send is tapped; the message text reads its Nr, OrgId and
@@ -17,7 +17,7 @@ namespace Talvora.Overlays
     {
         public static Frage Frage { get; set; }
 
-        protected TalvoraSwitch sendAttachement;
+        protected BueffelnSwitch sendAttachement;
         protected Editor text;
 
         protected IMailHandler mailHandler;
@@ -27,12 +27,12 @@ namespace Talvora.Overlays
         public FehlerMeldenOverlay()
         {
             #region MenuHeader
-            GetMenuHeaderContent().HeaderText = TalvoraHelper.Translate("FMO_Title");
+            GetMenuHeaderContent().HeaderText = BueffelnHelper.Translate("FMO_Title");
             #endregion
 
-            mailHandler = TalvoraHelper.GetService<IMailHandler>(true);
+            mailHandler = BueffelnHelper.GetService<IMailHandler>(true);
 
-            BackgroundColor = TalvoraHelper.GetStyle().DefaultBackgroundColor;
+            BackgroundColor = BueffelnHelper.GetStyle().DefaultBackgroundColor;
 
             layout = new Grid
             {
@@ -63,7 +63,7 @@ namespace Talvora.Overlays
             {
                 #region Screenshot
 
-                sendAttachement = new TalvoraSwitch
+                sendAttachement = new BueffelnSwitch
                 {
                     HeightRequest = 25,
                     Margin = new Thickness(5)
@@ -74,7 +74,7 @@ namespace Talvora.Overlays
                 {
                     VerticalOptions = LayoutOptions.Center,
                     FontSize = Fonts.DefaultFontSize,
-                    Text = TalvoraHelper.Translate("FMO_ScreenshotAnhaengen")
+                    Text = BueffelnHelper.Translate("FMO_ScreenshotAnhaengen")
                 }, 2, 1);
 
                 #endregion
@@ -82,7 +82,7 @@ namespace Talvora.Overlays
 
             var senden = new RoundedButton
             {
-                Text = TalvoraHelper.Translate("FMO_Senden"),
+                Text = BueffelnHelper.Translate("FMO_Senden"),
                 Margin = new Thickness(15, 20, 15, 0),
             };
             senden.Clicked += Senden_Clicked;
@@ -92,7 +92,7 @@ namespace Talvora.Overlays
             //Text Frame
             Grid backgroundTextAktiv = new Grid
             {
-                BackgroundColor = TalvoraHelper.GetStyle().OverlayActiveTextboxColor,
+                BackgroundColor = BueffelnHelper.GetStyle().OverlayActiveTextboxColor,
                 IsVisible = false
             };
             // The highlight grid spans all six rows and both columns and is added before the
@@ -103,8 +103,8 @@ namespace Talvora.Overlays
             {
                 IsClippedToBounds = true,
                 HasShadow = false,
-                BorderColor = TalvoraHelper.GetStyle().DefaultSeperatorLineColorLight,
-                BackgroundColor = TalvoraHelper.GetStyle().DefaultBackgroundColor,
+                BorderColor = BueffelnHelper.GetStyle().DefaultSeperatorLineColorLight,
+                BackgroundColor = BueffelnHelper.GetStyle().DefaultBackgroundColor,
                 CornerRadius = 10,
                 Margin = new Thickness(10, 0, 10, 20),
             };
@@ -131,8 +131,8 @@ namespace Talvora.Overlays
             {
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
-                BackgroundColor = TalvoraHelper.GetStyle().DefaultBackgroundColor,
-                TextColor = TalvoraHelper.GetStyle().DefaultTextColor,
+                BackgroundColor = BueffelnHelper.GetStyle().DefaultBackgroundColor,
+                TextColor = BueffelnHelper.GetStyle().DefaultTextColor,
                 Text = "",
                 FontSize = Fonts.DefaultFontSize,
             };
@@ -149,9 +149,9 @@ namespace Talvora.Overlays
 
             textGrid.Children.Add(new Label
             {
-                TextColor = TalvoraHelper.GetStyle().DefaultSeperatorLineColorLight,
+                TextColor = BueffelnHelper.GetStyle().DefaultSeperatorLineColorLight,
                 FontSize = Fonts.DefaultFontSize,
-                Text = TalvoraHelper.Translate("FMO_Text"),
+                Text = BueffelnHelper.Translate("FMO_Text"),
             }, 0, 1);
 
             Content = layout;
@@ -201,20 +201,20 @@ namespace Talvora.Overlays
             // The hint text and line breaks are stripped before counting, so pasting the hint or
             // only pressing Enter does not pass; fewer than 3 remaining characters is rejected.
             // Assumes text.Text is not null.
-            if (text.Text.Replace(TalvoraHelper.Translate("FMO_Text"), "").Replace("\n", "").Replace("\r", "").Length < 3)
+            if (text.Text.Replace(BueffelnHelper.Translate("FMO_Text"), "").Replace("\n", "").Replace("\r", "").Length < 3)
             {
-                ShowMessageBox(TalvoraHelper.Translate("FMO_MsgTextZuKurz_Title"), TalvoraHelper.Translate("FMO_MsgTextZuKurz_Text"));
+                ShowMessageBox(BueffelnHelper.Translate("FMO_MsgTextZuKurz_Title"), BueffelnHelper.Translate("FMO_MsgTextZuKurz_Text"));
                 return;
             }
 
             //Create Mail
-            Thema thema = TalvoraHelper.GetService<IThemaAccess>(true).GetThema(false);
+            Thema thema = BueffelnHelper.GetService<IThemaAccess>(true).GetThema(false);
 
             EmailMessage mail = new EmailMessage(null, null, null)
             {
                 Recipients = new List<string>() { string.IsNullOrEmpty(thema.ServiceEmail) ? GetEmailAdresse() : thema.ServiceEmail },
                 Subject = GetAppName() + " - App - Fehler bei einer Frage - " + thema.Bezeichnung,
-                Message = string.Format(GetAnrede() + ",{0}{0}die Frage Nr. {1}{2}{0}{3}{0}aus der Prüfung '{4}' enthält einen Fehler." + Environment.NewLine + Environment.NewLine, Environment.NewLine, Frage.Nr, string.IsNullOrEmpty(Frage.OrgId) ? "" : "(" + Frage.OrgId + ")", TalvoraHelper.GetService<IBbCodeConverter>(true).ConvertBBCodeToText(Frage.Fragentext), thema.Bezeichnung)
+                Message = string.Format(GetAnrede() + ",{0}{0}die Frage Nr. {1}{2}{0}{3}{0}aus der Prüfung '{4}' enthält einen Fehler." + Environment.NewLine + Environment.NewLine, Environment.NewLine, Frage.Nr, string.IsNullOrEmpty(Frage.OrgId) ? "" : "(" + Frage.OrgId + ")", BueffelnHelper.GetService<IBbCodeConverter>(true).ConvertBBCodeToText(Frage.Fragentext), thema.Bezeichnung)
             };
 
             mail.Message += (text.Text);
@@ -223,7 +223,7 @@ namespace Talvora.Overlays
             // version after "V".
             try
             {
-                versionString = TalvoraHelper.GetService<IAppVersionHandler>(true).GetVersionFromConfig();
+                versionString = BueffelnHelper.GetService<IAppVersionHandler>(true).GetVersionFromConfig();
             }
             catch
             {
@@ -232,7 +232,7 @@ namespace Talvora.Overlays
             mail.Message += string.Format("{0}{0}{1}, {2}, {3}, {4}, {5}{0}DB zuletzt aktualisiert am {6} V{7}",
                 Environment.NewLine,
                 DeviceInformationHandler.DeviceInformation.DeviceModel, DeviceInformationHandler.DeviceInformation.OperatingSystem, DeviceInformationHandler.DeviceInformation.SystemVersion, DeviceInformationHandler.DeviceInformation.HardwareVersion, Device.Idiom.ToString(),
-                TalvoraHelper.GetService<IThemaAccess>(true).GetThema(false).LastUpdate,
+                BueffelnHelper.GetService<IThemaAccess>(true).GetThema(false).LastUpdate,
                 versionString);
 
             if (mailHandler.CanSendEmail)
@@ -241,10 +241,10 @@ namespace Talvora.Overlays
                 {
                     // Storage permission is checked only on Android; other platforms go straight
                     // to the screenshot.
-                    bool permissionNotGranted = Device.RuntimePlatform == "Android" && !await TalvoraHelper.GetService<IPermissionHandler>(true).CheckExternalStoragePermissionAsync();
+                    bool permissionNotGranted = Device.RuntimePlatform == "Android" && !await BueffelnHelper.GetService<IPermissionHandler>(true).CheckExternalStoragePermissionAsync();
                     if (permissionNotGranted)
                     {
-                        ShowMessageBox(TalvoraHelper.Translate("Warnung"), TalvoraHelper.Translate("FMO_MsgZugriffsrechteScreenshot"));
+                        ShowMessageBox(BueffelnHelper.Translate("Warnung"), BueffelnHelper.Translate("FMO_MsgZugriffsrechteScreenshot"));
                     }
                     else
                     {
@@ -254,7 +254,7 @@ namespace Talvora.Overlays
                         OverlayHelper.ThrowHideOverlayCalledEvent(() =>
                         {
                             //Screenshot and Mail should send
-                            byte[] screenshot = TalvoraHelper.GetService<IScreenshotHandler>(true).TakeScreenshot(FrageViewConnector.GetCurrentWebView());
+                            byte[] screenshot = BueffelnHelper.GetService<IScreenshotHandler>(true).TakeScreenshot(FrageViewConnector.GetCurrentWebView());
 
                             if (screenshot != null && screenshot.Length > 0)
                             {
@@ -280,7 +280,7 @@ namespace Talvora.Overlays
             }
             else
             {
-                ShowMessageBox(TalvoraHelper.Translate("Warnung"), TalvoraHelper.Translate("FMO_MsgNoMailaccount"));
+                ShowMessageBox(BueffelnHelper.Translate("Warnung"), BueffelnHelper.Translate("FMO_MsgNoMailaccount"));
             }
         }
     }

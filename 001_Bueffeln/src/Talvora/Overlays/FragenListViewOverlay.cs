@@ -1,11 +1,11 @@
 using System.Collections.ObjectModel;
-using Talvora.Connectoren;
-using Talvora.Dtos.Database;
-using Talvora.Dtos.Enums;
-using Talvora.Menu;
+using Bueffeln.Connectoren;
+using Bueffeln.Dtos.Database;
+using Bueffeln.Dtos.Enums;
+using Bueffeln.Menu;
 using Xamarin.Forms;
 
-namespace Talvora.Overlays
+namespace Bueffeln.Overlays
 {
     /// <summary>
     /// Lists all question keys, marks the current one in blue and jumps to a tapped question.
@@ -17,10 +17,10 @@ namespace Talvora.Overlays
         ListView listView = new ListView();
         public FragenListViewOverlay()
         {
-            Data = new ObservableCollection<Frage_Key>(TalvoraHelper.GetService<IFrageReihenfolgeHandler>(true).GetFragenKeys());
+            Data = new ObservableCollection<Frage_Key>(BueffelnHelper.GetService<IFrageReihenfolgeHandler>(true).GetFragenKeys());
 
             //Set Selected Item
-            Frage_Key selectedFrage = TalvoraHelper.GetService<IFrageReihenfolgeHandler>(true).GetFrageKey(Model.FrageModel.CurrentFrageModel.FrageState);
+            Frage_Key selectedFrage = BueffelnHelper.GetService<IFrageReihenfolgeHandler>(true).GetFrageKey(Model.FrageModel.CurrentFrageModel.FrageState);
 
 
             //Set Item Background Color, assign active color
@@ -28,14 +28,14 @@ namespace Talvora.Overlays
                 frage.ListViewItemBackgroundColor = frage.ActiveListViewItemBackgroundColor;
             // Throws if the current question has no key in the list, since selectedFrage would be
             // null.
-            selectedFrage.ListViewItemBackgroundColor = TalvoraHelper.GetStyle().Blue;
+            selectedFrage.ListViewItemBackgroundColor = BueffelnHelper.GetStyle().Blue;
 
             // This local shadows the field; the field's ListView is never shown, so clearing its
             // SelectedItem on tap has no effect on this list.
             var listView = new ListView
             {
                 RowHeight = 60,
-                BackgroundColor = TalvoraHelper.GetStyle().DefaultBackgroundColor,
+                BackgroundColor = BueffelnHelper.GetStyle().DefaultBackgroundColor,
                 HasUnevenRows = false,
                 SeparatorVisibility = SeparatorVisibility.None,
                 IsPullToRefreshEnabled = false,
@@ -88,7 +88,7 @@ namespace Talvora.Overlays
 
         private void MenuListView_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            TalvoraHelper.GetService<ISoundHelper>(true).Play(SoundType.LaserSchuss);
+            BueffelnHelper.GetService<ISoundHelper>(true).Play(SoundType.LaserSchuss);
 
             Frage_Key item = (Frage_Key)e.Item;
             // The side menu and the overlay are closed after the change is requested, so both

@@ -1,9 +1,9 @@
 using System;
-using Talvora.ViewModel;
-using Talvora.Views;
+using Bueffeln.ViewModel;
+using Bueffeln.Views;
 using Xamarin.Forms;
 
-namespace Talvora.Overlays
+namespace Bueffeln.Overlays
 {
     /// <summary>
     /// Hosts the login view in a scroll view and keeps it narrow in landscape.
@@ -20,7 +20,7 @@ namespace Talvora.Overlays
 
         public LoginViewOverlay()
         {
-            BackgroundColor = TalvoraHelper.GetStyle().OverlayBackgroundColor;
+            BackgroundColor = BueffelnHelper.GetStyle().OverlayBackgroundColor;
 
             scroll = new ScrollView();
 

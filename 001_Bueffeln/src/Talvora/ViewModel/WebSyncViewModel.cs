@@ -1,15 +1,14 @@
 using System;
 using System.Windows.Input;
 using Xamarin.Forms;
-using Talvora.Dtos.Database;
-using Talvora.Dtos.Enums;
-using Talvora.Dtos.Gui;
-using Talvora.Dtos.Webservice;
-using Talvora.Model;
-using Talvora.Connectoren;
-using Talvora.Helpers;
+using Bueffeln.Dtos.Database;
+using Bueffeln.Dtos.Enums;
+using Bueffeln.Dtos.Gui;
+using Bueffeln.Dtos.Webservice;
+using Bueffeln.Model;
+using Bueffeln.Connectoren;
 
-namespace Talvora.ViewModel
+namespace Bueffeln.ViewModel
 {
 	/// <summary>
 	/// View model for the web sync screen: holds the login form state, picks the signed-in or login
@@ -34,8 +33,8 @@ namespace Talvora.ViewModel
 			// Model must exist before HasAccount and SetLastSync, both of which read or write it.
 			Model = new WebSyncModel();
 
-			Settings settings = TalvoraHelper.GetSettings();
-			Talvora.Dtos.Logic.AccountInfo account = TalvoraHelper.GetService<IAccountHelper>().GetAccountInfo(true);
+			Settings settings = BueffelnHelper.GetSettings();
+			Bueffeln.Dtos.Logic.AccountInfo account = BueffelnHelper.GetService<IAccountHelper>().GetAccountInfo(true);
 
 			Model.Username = account.Username;
 			Model.Password = account.Password;
@@ -45,7 +44,7 @@ namespace Talvora.ViewModel
 			if (HasAccount())
 			{
 				Model.ViewKey = "WebSyncView_SignedIn";
-				Model.BueffelImage = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("WebSync.btn_bueffel_activated.png");
+				Model.BueffelImage = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("WebSync.btn_bueffel_activated.png");
 			}
 			else
 			{
@@ -53,14 +52,14 @@ namespace Talvora.ViewModel
 				// account info is kept.
 				try
 				{
-					Model.Username = TalvoraHelper.GetService<ICryptoHandler>().Decrypt(settings.WebSyncLastUserName);
+					Model.Username = BueffelnHelper.GetService<ICryptoHandler>().Decrypt(settings.WebSyncLastUserName);
 				}
 				catch (Exception)
 				{
 				}
 
 				Model.ViewKey = "WebSyncView_Login";
-				Model.BueffelImage = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("WebSync.btn_bueffel_deactivated.png");
+				Model.BueffelImage = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("WebSync.btn_bueffel_deactivated.png");
 			}
 
 			SetLastSync();
@@ -82,7 +81,7 @@ namespace Talvora.ViewModel
 		/// </summary>
 		private void SetLastSync()
 		{
-			DateTime lastSync = TalvoraHelper.GetService<IWebSyncHandler>().GetLastSyncDate();
+			DateTime lastSync = BueffelnHelper.GetService<IWebSyncHandler>().GetLastSyncDate();
 
 			Model.LetzterSync = lastSync > new DateTime(2000, 1, 1) ? lastSync.ToFormattedString("dd.MM.yyyy HH:mm:ss") : "nicht durchgeführt";
 		}
@@ -133,22 +132,22 @@ namespace Talvora.ViewModel
 			// account.
 			var action = new Action(() =>
 			{
-				TalvoraHelper.GetService<ILockHandler>().RunInLock("ResetAccountEvent", () =>
+				BueffelnHelper.GetService<ILockHandler>().RunInLock("ResetAccountEvent", () =>
 				{
 					Model.Username = "";
 					Model.Password = "";
 
-					Settings settings = TalvoraHelper.GetSettings();
+					Settings settings = BueffelnHelper.GetSettings();
 
 					settings.WebSyncPassword = "";
 					settings.WebSyncUserName = "";
 
 					Model.ViewKey = "WebSyncView_Login";
-					Model.BueffelImage = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("WebSync.btn_bueffel_deactivated.png");
+					Model.BueffelImage = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("WebSync.btn_bueffel_deactivated.png");
 				});
 			});
 			
-			OverlayHelper.ShowMessagebox(MessageBoxType.YesNo, TalvoraHelper.Translate("Hinweis"), TalvoraHelper.Translate("MsgWebSync_AnmeldedatenZuruecksetzen"), action);
+			OverlayHelper.ShowMessagebox(MessageBoxType.YesNo, BueffelnHelper.Translate("Hinweis"), BueffelnHelper.Translate("MsgWebSync_AnmeldedatenZuruecksetzen"), action);
 		}
 
 		/// <summary>
@@ -170,8 +169,8 @@ namespace Talvora.ViewModel
 		private void ShowSyncNotAktivMessage()
 		{
 			OverlayHelper.ShowMessagebox(MessageBoxType.Ok,
-									  TalvoraHelper.Translate("Hinweis"),
-									  TalvoraHelper.Translate("Settings_LernalgorithmusHinweis1"));
+									  BueffelnHelper.Translate("Hinweis"),
+									  BueffelnHelper.Translate("Settings_LernalgorithmusHinweis1"));
 		}
 
 		/// <summary>
@@ -191,32 +190,32 @@ namespace Talvora.ViewModel
 		{
 			// If the lock is already held a sync is in progress and the tap is ignored. Every path
 			// below must release lockKey, or later syncs are blocked until restart.
-			if (TalvoraHelper.GetService<ILockHandler>().GetLock(lockKey))
+			if (BueffelnHelper.GetService<ILockHandler>().GetLock(lockKey))
 			{
-				if (TalvoraHelper.GetService<IWebServiceAccess>().ConnectionPossible())
+				if (BueffelnHelper.GetService<IWebServiceAccess>().ConnectionPossible())
 				{
 					try
 					{
 
-						if (TalvoraHelper.GetService<IWebSyncHandler>().AccountChanged(Model.Username))
+						if (BueffelnHelper.GetService<IWebSyncHandler>().AccountChanged(Model.Username))
 						{
 							// Both branches show a Yes/No box; only the message text differs on
 							// iOS. "No" releases the lock, "Yes" hands the release to DoWebSync.
 							if (Device.RuntimePlatform != "iOS")
 							{
 								OverlayHelper.ShowMessagebox(MessageBoxType.YesNo,
-															TalvoraHelper.Translate("Hinweis"),
-															TalvoraHelper.Translate("MsgWebSync_AccountChanged"),
+															BueffelnHelper.Translate("Hinweis"),
+															BueffelnHelper.Translate("MsgWebSync_AccountChanged"),
 															() => DoWebSync(),
-															() => TalvoraHelper.GetService<ILockHandler>().ReleaseLock(lockKey));
+															() => BueffelnHelper.GetService<ILockHandler>().ReleaseLock(lockKey));
 							}
 							else
 							{
 								OverlayHelper.ShowMessagebox(MessageBoxType.YesNo,
-															TalvoraHelper.Translate("Hinweis"),
-															TalvoraHelper.Translate("MsgWebSync_AccountChanged_iOS"),
+															BueffelnHelper.Translate("Hinweis"),
+															BueffelnHelper.Translate("MsgWebSync_AccountChanged_iOS"),
 															() => DoWebSync(),
-															() => TalvoraHelper.GetService<ILockHandler>().ReleaseLock(lockKey));
+															() => BueffelnHelper.GetService<ILockHandler>().ReleaseLock(lockKey));
 							}
 						}
 						else
@@ -233,20 +232,20 @@ namespace Talvora.ViewModel
 				{
 					// No connection to the web service: the message tells apart mobile data being
 					// disabled from having no internet at all.
-					if (TalvoraHelper.GetService<INetworkHandler>().IsInternetAvailable())
+					if (BueffelnHelper.GetService<INetworkHandler>().IsInternetAvailable())
 					{
 						OverlayHelper.ShowMessagebox(MessageBoxType.Ok,
-													 TalvoraHelper.Translate("Warnung"),
-													 TalvoraHelper.Translate("Msg_DatatransferMobileInaktiv"));
+													 BueffelnHelper.Translate("Warnung"),
+													 BueffelnHelper.Translate("Msg_DatatransferMobileInaktiv"));
 					}
 					else
 					{
 						OverlayHelper.ShowMessagebox(MessageBoxType.Ok,
-													 TalvoraHelper.Translate("Warnung"),
-													 TalvoraHelper.Translate("Msg_KeinInternet"));
+													 BueffelnHelper.Translate("Warnung"),
+													 BueffelnHelper.Translate("Msg_KeinInternet"));
 					}
 
-					TalvoraHelper.GetService<ILockHandler>().ReleaseLock(lockKey);
+					BueffelnHelper.GetService<ILockHandler>().ReleaseLock(lockKey);
 				}
 			}
 		}
@@ -272,9 +271,9 @@ namespace Talvora.ViewModel
 				string.IsNullOrEmpty(Model.Password))
 			{
 				OverlayHelper.ShowMessagebox(MessageBoxType.Ok, 
-											TalvoraHelper.Translate("Hinweis"), 
-											TalvoraHelper.Translate("MsgWebSync_LogindatenEingeben"));
-				TalvoraHelper.GetService<ILockHandler>().ReleaseLock(lockKey);
+											BueffelnHelper.Translate("Hinweis"), 
+											BueffelnHelper.Translate("MsgWebSync_LogindatenEingeben"));
+				BueffelnHelper.GetService<ILockHandler>().ReleaseLock(lockKey);
 				return;
 			}
 
@@ -284,50 +283,50 @@ namespace Talvora.ViewModel
 				{
 					// Used as a connectivity probe; a failure here goes to the outer catch and
 					// shows the connection error rather than the sync error.
-					await TalvoraHelper.GetService<IWebServiceAccess>().GetServerTimeAsync();
+					await BueffelnHelper.GetService<IWebServiceAccess>().GetServerTimeAsync();
 
 					try
 					{
-						WebServiceSyncScoresResult result = await TalvoraHelper.GetService<IWebSyncHandler>().DoWebSync(Model.Username, Model.Password, new ProgressStatus());
+						WebServiceSyncScoresResult result = await BueffelnHelper.GetService<IWebSyncHandler>().DoWebSync(Model.Username, Model.Password, new ProgressStatus());
 
 						// A null result is returned without any message unless the learning
-						// algorithm is not Talvora, in which case the user is told sync is not
+						// algorithm is not Bueffeln, in which case the user is told sync is not
 						// active.
 						if (result == null)
 						{
-							if (TalvoraHelper.GetDbSettings().Lernalgorithmus != Lernalgorithmus.Talvora)
+							if (BueffelnHelper.GetDbSettings().Lernalgorithmus != Lernalgorithmus.Bueffeln)
 								ShowSyncNotAktivMessage();
 							return; 
 						}
 
 
-						Settings settings = TalvoraHelper.GetSettings();
+						Settings settings = BueffelnHelper.GetSettings();
 						string msg = "";
 
 						switch (result.Type)
 						{
 							case WebServiceSyncResultType.NewUserAcceptTermsAndSelectedFree:
 							case WebServiceSyncResultType.ExistingUser:
-								msg = TalvoraHelper.Translate("MsgWebSync_SyncErfolgreich");
+								msg = BueffelnHelper.Translate("MsgWebSync_SyncErfolgreich");
 								Model.ViewKey = "WebSyncView_SignedIn";
-								Model.BueffelImage = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("WebSync.btn_bueffel_activated.png");
+								Model.BueffelImage = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("WebSync.btn_bueffel_activated.png");
 								break;
 							// A wrong password is also cleared in the stored settings so it is not
 							// reused on the next start.
 							case WebServiceSyncResultType.Error_WrongPassword:
-								msg = TalvoraHelper.Translate("MsgWebSync_LogindatenFalsch");
+								msg = BueffelnHelper.Translate("MsgWebSync_LogindatenFalsch");
 								settings.WebSyncPassword = "";
 								Model.Password = "";
 								Model.ViewKey = "WebSyncView_Login";
-								Model.BueffelImage = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("WebSync.btn_bueffel_deactivated.png");
+								Model.BueffelImage = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("WebSync.btn_bueffel_deactivated.png");
 								break;
 							// Unhandled result types leave msg empty and still show an empty box.
 							case WebServiceSyncResultType.Error:
-								msg = TalvoraHelper.Translate("MsgWebSync_SyncFehlerWebserver") + "\n" + result.ErrorMessage;
+								msg = BueffelnHelper.Translate("MsgWebSync_SyncFehlerWebserver") + "\n" + result.ErrorMessage;
 								break;
 						}
 
-						OverlayHelper.ShowMessagebox(MessageBoxType.Ok, TalvoraHelper.Translate("Hinweis"), msg);
+						OverlayHelper.ShowMessagebox(MessageBoxType.Ok, BueffelnHelper.Translate("Hinweis"), msg);
 						SetLastSync();
 						// Dropping the current question model forces questions to be reloaded with
 						// the synced progress; it also makes the menu's "Weiterlernen" entry
@@ -336,18 +335,18 @@ namespace Talvora.ViewModel
 					}
 					catch (Exception ex)
 					{
-						ExceptionHandler.HandleException(ex, TalvoraHelper.Translate("MsgWebSync_SyncFehler"));
+						ExceptionHandler.HandleException(ex, BueffelnHelper.Translate("MsgWebSync_SyncFehler"));
 					}
 				}
 				catch
 				{
-					OverlayHelper.ShowMessagebox(MessageBoxType.Ok, TalvoraHelper.Translate("Hinweis"), TalvoraHelper.Translate("MsgWebSync_Verbindungsfehler"));
+					OverlayHelper.ShowMessagebox(MessageBoxType.Ok, BueffelnHelper.Translate("Hinweis"), BueffelnHelper.Translate("MsgWebSync_Verbindungsfehler"));
 				}
 				finally
 				{
 					// Runs after the async work finishes, so the lock spans the whole sync and not
 					// only the LoadAsync call.
-					TalvoraHelper.GetService<ILockHandler>().ReleaseLock(lockKey);
+					BueffelnHelper.GetService<ILockHandler>().ReleaseLock(lockKey);
 				}
 			});
 		} 

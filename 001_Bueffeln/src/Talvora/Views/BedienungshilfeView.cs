@@ -1,12 +1,11 @@
-using Talvora.Controls;
-using Talvora.Controls.Accordion;
-using Talvora.ViewModel;
+using Bueffeln.Controls;
+using Bueffeln.ViewModel;
 using System;
 using System.Collections.Generic;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
-namespace Talvora.Views
+namespace Bueffeln.Views
 {
     /// <summary>
     /// Help page with one collapsible topic per area of the app. Every topic is built when the page
@@ -116,23 +115,23 @@ namespace Talvora.Views
         {
             var grid = new Grid();
             grid.HorizontalOptions = LayoutOptions.FillAndExpand;
-            grid.Children.Add(new TalvoraImage()
+            grid.Children.Add(new BueffelnImage()
             {
                 Margin = new Thickness(0, 5),
                 HeightRequest = 16,
                 Aspect = Aspect.Fill,
-                Source = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageFromConfig(@"Rahmen.bottom_mid_def.png").ToImageSource(),
+                Source = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageFromConfig(@"Rahmen.bottom_mid_def.png").ToImageSource(),
                 VerticalOptions = LayoutOptions.Start,
                 HorizontalOptions = LayoutOptions.FillAndExpand
             });
             // Rotation 180 flips the top image so it closes the content area from below. The image
-            // is loaded again rather than shared, so each TalvoraImage gets its own ImageSource.
-            grid.Children.Add(new TalvoraImage()
+            // is loaded again rather than shared, so each BueffelnImage gets its own ImageSource.
+            grid.Children.Add(new BueffelnImage()
             {
                 Margin = new Thickness(0, 5),
                 HeightRequest = 16,
                 Aspect = Aspect.Fill,
-                Source = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageFromConfig(@"Rahmen.bottom_mid_def.png").ToImageSource(),
+                Source = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageFromConfig(@"Rahmen.bottom_mid_def.png").ToImageSource(),
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.End,
                 Rotation = 180,
@@ -159,12 +158,12 @@ namespace Talvora.Views
             });
             // This screenshot has a fixed height of 200, while the others have a fixed width of
             // 300. AspectFit keeps the image's proportions inside either box.
-            layout.Children.Add(new TalvoraImage()
+            layout.Children.Add(new BueffelnImage()
             {
                 Margin = new Thickness(0, 5),
                 HeightRequest = 200,
                 Aspect = Aspect.AspectFit,
-                Source = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageFromConfig(@"Bedienungshilfe.Entdecken.png").ToImageSource(),
+                Source = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageFromConfig(@"Bedienungshilfe.Entdecken.png").ToImageSource(),
             });
             // Horizontal stack so the plain text, the link and the closing full stop read as one
             // sentence. Unlike a formatted label, it does not wrap, so a longer text can be
@@ -202,12 +201,12 @@ namespace Talvora.Views
                 FontSize = Fonts.DefaultFontSize,
             });
             layout.Children.Add(stackLayout);
-            layout.Children.Add(new TalvoraImage()
+            layout.Children.Add(new BueffelnImage()
             {
                 Margin = new Thickness(0, 5),
                 WidthRequest = 300,
                 Aspect = Aspect.AspectFit,
-                Source = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageFromConfig(@"Bedienungshilfe.obdarex.png").ToImageSource(),
+                Source = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageFromConfig(@"Bedienungshilfe.obdarex.png").ToImageSource(),
             });
         }
 
@@ -218,12 +217,12 @@ namespace Talvora.Views
                 Text = "\"Meine Gebiete\" bietet einen Überblick über alle gekauften oder getesteten Gebiete. Die Gebiete können in aktiv und inaktiv sortiert werden, um einen besseren Überblick zu haben. Tippe dafür auf das Lesezeichen. Der Lernstand bleibt dabei erhalten.",
                 FontSize = Fonts.DefaultFontSize,
             });
-            layout.Children.Add(new TalvoraImage()
+            layout.Children.Add(new BueffelnImage()
             {
                 Margin = new Thickness(0, 5),
                 WidthRequest = 300,
                 Aspect = Aspect.AspectFit,
-                Source = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageFromConfig(@"Bedienungshilfe.Lesezeichen.png").ToImageSource(),
+                Source = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageFromConfig(@"Bedienungshilfe.Lesezeichen.png").ToImageSource(),
             });
             // States the rule that at least one area must always be active, so active areas cannot
             // be moved.
@@ -241,24 +240,24 @@ namespace Talvora.Views
                 Text = "Das Lern-O-Meter zeigt den aktuellen Wissensstand über das gesamte Gebiet an.",
                 FontSize = Fonts.DefaultFontSize,
             });
-            layout.Children.Add(new TalvoraImage()
+            layout.Children.Add(new BueffelnImage()
             {
                 Margin = new Thickness(0, 5),
                 WidthRequest = 300,
                 Aspect = Aspect.AspectFit,
-                Source = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageFromConfig(@"Bedienungshilfe.Lern-O-Meter_2.png").ToImageSource(),
+                Source = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageFromConfig(@"Bedienungshilfe.Lern-O-Meter_2.png").ToImageSource(),
             });
             layout.Children.Add(new Label()
             {
                 Text = "Die Mini-Lern-O-Meter neben den Kapiteltiteln leiten gleichzeitig zur ausführlichen Statistik dieser Kapitel weiter.",
                 FontSize = Fonts.DefaultFontSize,
             });
-            layout.Children.Add(new TalvoraImage()
+            layout.Children.Add(new BueffelnImage()
             {
                 Margin = new Thickness(0, 5),
                 WidthRequest = 300,
                 Aspect = Aspect.AspectFit,
-                Source = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageFromConfig(@"Bedienungshilfe.Mini-Lern-O-Meter.png").ToImageSource(),
+                Source = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageFromConfig(@"Bedienungshilfe.Mini-Lern-O-Meter.png").ToImageSource(),
             });
             // Tells the user that 100 percent is reached only when every question was last
             // answered right three times in a row. This matches the three-attempt rule used in the
@@ -277,43 +276,43 @@ namespace Talvora.Views
                 Text = "Unter dem Menüpunkt \"Statistik\" findet sich die Lern-Chronik und Lernstatistik. Die Lern-Chronik (Säulendiagramm) zeigt, an welchen Tagen wie viel gelernt wurde.",
                 FontSize = Fonts.DefaultFontSize,
             });
-            layout.Children.Add(new TalvoraImage()
+            layout.Children.Add(new BueffelnImage()
             {
                 Margin = new Thickness(0, 5),
                 WidthRequest = 300,
                 Aspect = Aspect.AspectFit,
-                Source = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageFromConfig(@"Bedienungshilfe.Statistik3.png").ToImageSource(),
+                Source = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageFromConfig(@"Bedienungshilfe.Statistik3.png").ToImageSource(),
             });
             layout.Children.Add(new Label()
             {
                 Text = "Die Lernstatistik (Tortendiagramm) gibt einen Überblick darüber, wie viele Prozent der Fragen bereits teilweise oder komplett gelernt wurden.",
                 FontSize = Fonts.DefaultFontSize,
             });
-            layout.Children.Add(new TalvoraImage()
+            layout.Children.Add(new BueffelnImage()
             {
                 Margin = new Thickness(0, 5),
                 WidthRequest = 300,
                 Aspect = Aspect.AspectFit,
-                Source = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageFromConfig(@"Bedienungshilfe.Statistik_rund.png").ToImageSource(),
+                Source = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageFromConfig(@"Bedienungshilfe.Statistik_rund.png").ToImageSource(),
             });
             layout.Children.Add(new Label()
             {
                 Text = "Die ausführliche Fragenstatistik führt jede Frage auf, ihren Lernstand und bei Auswahl den Antwortverlauf.",
                 FontSize = Fonts.DefaultFontSize,
             });
-            layout.Children.Add(new TalvoraImage()
+            layout.Children.Add(new BueffelnImage()
             {
                 Margin = new Thickness(0, 5),
                 WidthRequest = 300,
                 Aspect = Aspect.AspectFit,
-                Source = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageFromConfig(@"Bedienungshilfe.AFS.png").ToImageSource(),
+                Source = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageFromConfig(@"Bedienungshilfe.AFS.png").ToImageSource(),
             });
-            layout.Children.Add(new TalvoraImage()
+            layout.Children.Add(new BueffelnImage()
             {
                 Margin = new Thickness(0, 5),
                 WidthRequest = 300,
                 Aspect = Aspect.AspectFit,
-                Source = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageFromConfig(@"Bedienungshilfe.afs_pop-up.png").ToImageSource(),
+                Source = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageFromConfig(@"Bedienungshilfe.afs_pop-up.png").ToImageSource(),
             });
 
             // Legend for the question statistics: one row per colour. Column 0 is the colour
@@ -353,8 +352,8 @@ namespace Talvora.Views
                             HeightRequest = 20,
                             WidthRequest = 20,
                             CornerRadius = 0,
-                            BorderColor = TalvoraHelper.GetStyle().Gray,
-                            BackgroundColor = TalvoraHelper.GetStyle().Gray,
+                            BorderColor = BueffelnHelper.GetStyle().Gray,
+                            BackgroundColor = BueffelnHelper.GetStyle().Gray,
                             HasShadow = false,
                         }
                     }
@@ -386,8 +385,8 @@ namespace Talvora.Views
                             HeightRequest = 20,
                             WidthRequest = 20,
                             CornerRadius = 0,
-                            BorderColor = TalvoraHelper.GetStyle().Gray,
-                            BackgroundColor = TalvoraHelper.GetStyle().Frage_FalschBeantwortet,
+                            BorderColor = BueffelnHelper.GetStyle().Gray,
+                            BackgroundColor = BueffelnHelper.GetStyle().Frage_FalschBeantwortet,
                             HasShadow = false,
                         }
                     }
@@ -441,8 +440,8 @@ namespace Talvora.Views
                             HeightRequest = 20,
                             WidthRequest = 20,
                             CornerRadius = 0,
-                            BorderColor = TalvoraHelper.GetStyle().Gray,
-                            BackgroundColor = TalvoraHelper.GetStyle().Frage_TeilweiseRichtigBeantwortet,
+                            BorderColor = BueffelnHelper.GetStyle().Gray,
+                            BackgroundColor = BueffelnHelper.GetStyle().Frage_TeilweiseRichtigBeantwortet,
                             HasShadow = false,
                         }
                     }
@@ -494,8 +493,8 @@ namespace Talvora.Views
                             HeightRequest = 20,
                             WidthRequest = 20,
                             CornerRadius = 0,
-                            BorderColor = TalvoraHelper.GetStyle().Gray,
-                            BackgroundColor = TalvoraHelper.GetStyle().Frage_RichtigBeantwortet,
+                            BorderColor = BueffelnHelper.GetStyle().Gray,
+                            BackgroundColor = BueffelnHelper.GetStyle().Frage_RichtigBeantwortet,
                             HasShadow = false,
                         }
                     }
@@ -543,24 +542,24 @@ namespace Talvora.Views
                 Text = "In der Fragensuche können spezifische Fragen gesucht werden, entweder über die Fragennummer oder den Inhalt der Fragen und Antworten.",
                 FontSize = Fonts.DefaultFontSize,
             });
-            layout.Children.Add(new TalvoraImage()
+            layout.Children.Add(new BueffelnImage()
             {
                 Margin = new Thickness(0, 5),
                 WidthRequest = 300,
                 Aspect = Aspect.AspectFit,
-                Source = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageFromConfig(@"Bedienungshilfe.Fragensuche2.png").ToImageSource(),
+                Source = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageFromConfig(@"Bedienungshilfe.Fragensuche2.png").ToImageSource(),
             });
             layout.Children.Add(new Label()
             {
                 Text = "Die obere Liste in der Fragensuche zeigt die Fragen an, die bei der letzten Abfrage falsch beantwortet wurden. Diese können hier gesammelt gelernt werden. In der mittleren Liste stehen die gemerkten Fragen und in der unteren Liste alle Fragen, die sich durch das letzte Fragenkatalog-Update geändert haben.",
                 FontSize = Fonts.DefaultFontSize,
             });
-            layout.Children.Add(new TalvoraImage()
+            layout.Children.Add(new BueffelnImage()
             {
                 Margin = new Thickness(0, 5),
                 WidthRequest = 300,
                 Aspect = Aspect.AspectFit,
-                Source = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageFromConfig(@"Bedienungshilfe.Fragensuche_full2.png").ToImageSource(),
+                Source = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageFromConfig(@"Bedienungshilfe.Fragensuche_full2.png").ToImageSource(),
             });
         }
 
@@ -605,12 +604,12 @@ namespace Talvora.Views
                 FontSize = Fonts.DefaultFontSize,
             };
             layout.Children.Add(linkLabel);
-            layout.Children.Add(new TalvoraImage()
+            layout.Children.Add(new BueffelnImage()
             {
                 Margin = new Thickness(0, 5),
                 WidthRequest = 300,
                 Aspect = Aspect.AspectFit,
-                Source = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageFromConfig(@"Bedienungshilfe.Login.png").ToImageSource(),
+                Source = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageFromConfig(@"Bedienungshilfe.Login.png").ToImageSource(),
             });
             // The sentence is split across two labels with the profile screenshot between them.
             // The text in this label and the one after must be read as one sentence, so keep them
@@ -620,24 +619,24 @@ namespace Talvora.Views
                 Text = "Um den Lernstand zu synchronisieren muss unter \"Profil\"",
                 FontSize = Fonts.DefaultFontSize,
             });
-            layout.Children.Add(new TalvoraImage()
+            layout.Children.Add(new BueffelnImage()
             {
                 Margin = new Thickness(0, 5),
                 WidthRequest = 300,
                 Aspect = Aspect.AspectFit,
-                Source = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageFromConfig(@"Bedienungshilfe.Profil.png").ToImageSource(),
+                Source = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageFromConfig(@"Bedienungshilfe.Profil.png").ToImageSource(),
             });
             layout.Children.Add(new Label()
             {
                 Text = "der Button \"Synchronisieren\" angetippt werden.",
                 FontSize = Fonts.DefaultFontSize,
             });
-            layout.Children.Add(new TalvoraImage()
+            layout.Children.Add(new BueffelnImage()
             {
                 Margin = new Thickness(0, 5),
                 WidthRequest = 300,
                 Aspect = Aspect.AspectFit,
-                Source = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageFromConfig(@"Bedienungshilfe.Synch2.png").ToImageSource(),
+                Source = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageFromConfig(@"Bedienungshilfe.Synch2.png").ToImageSource(),
             });
             layout.Children.Add(new Label()
             {
@@ -656,12 +655,12 @@ namespace Talvora.Views
                 Text = "Der Schul-Modus bietet die Möglichkeit einen lokalen Lernstand zu erstellen, der nicht mit dem Web und anderen Geräten synchronisiert wird. Hier können die Fragen zum Beispiel während des Unterrichts in der offiziellen Reihenfolge des Katalogs gelernt werden. Die Fragen gelten bereits nach der ersten richtigen Beantwortung als vollständig gelernt. Um zwischen dem regulären und dem Schul-Modus hin und her zu schalten, wählen Sie den gewünschten Modus in den „Themenspezifischen Einstellungen“ aus. In den Jagdscheinen bieten wir die schnellere Methode an, es direkt in der Kapitelübersicht umzuschalten",
                 FontSize = Fonts.DefaultFontSize,
             });
-            layout.Children.Add(new TalvoraImage()
+            layout.Children.Add(new BueffelnImage()
             {
                 Margin = new Thickness(0, 5),
                 WidthRequest = 300,
                 Aspect = Aspect.AspectFit,
-                Source = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadImageFromConfig(@"Bedienungshilfe.Schul-Modus2.png").ToImageSource(),
+                Source = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageFromConfig(@"Bedienungshilfe.Schul-Modus2.png").ToImageSource(),
             });
         }
 

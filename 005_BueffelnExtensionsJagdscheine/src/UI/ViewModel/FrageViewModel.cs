@@ -1,4 +1,3 @@
-using Bueffeln.Controls.Renderers;
 using Bueffeln.Extensions.Jagdscheine;
 using Bueffeln.Dtos.Database;
 using Bueffeln.Dtos.Enums;

@@ -1,7 +1,6 @@
 using Bueffeln.ViewModel;
 using Bueffeln.Extensions.Jagdscheine;
 using System.Linq;
-using Bueffeln.Controls.Renderers;
 using Xamarin.Forms;
 using System.Text.RegularExpressions;
 

@@ -1,5 +1,4 @@
 using Bueffeln.Controls;
-using Bueffeln.Controls.Renderers;
 using Bueffeln.Dtos.Database;
 using Bueffeln.Extensions.Jagdscheine.UI.ViewModel;
 using Xamarin.Forms;

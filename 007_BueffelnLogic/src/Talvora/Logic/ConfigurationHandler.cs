@@ -1,16 +1,15 @@
 using System;
 using System.Linq;
 using System.Xml.Linq;
-using Talvora.Dtos;
-using Talvora.Dtos.Database;
-using Talvora.Dtos.Enums;
-using Talvora.Dtos.Gui;
-using Talvora.Interfaces;
-using Talvora.Shared.Constants;
+using Bueffeln.Dtos;
+using Bueffeln.Dtos.Database;
+using Bueffeln.Dtos.Enums;
+using Bueffeln.Dtos.Gui;
+using Bueffeln.Interfaces;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
-namespace Talvora.Logic
+namespace Bueffeln.Logic
 {
     /// <summary>zentrale Steuerung zum konfigurieren der App (abgleich aller Konfigurierbaren Einstellungen)</summary>
     public class ConfigurationHandler : IConfigurationHandler
@@ -34,7 +33,7 @@ namespace Talvora.Logic
         public const string SHOW_STARTVIEW = "ShowStartView";
         public const string SHOW_ALTAROSTARTVIEW = "ShowAltaroStartView";
         public const string WERBUNG_BEI_VOLLVERSION = "WerbungBeiVollversion";
-        public const string SHOWTALVORAICONINTHEMENVIEW = "ShowTalvoraIconInThemenview";
+        public const string SHOWTALVORAICONINTHEMENVIEW = "ShowBueffelnIconInThemenview";
         public const string SHOWBUEFFELINOVERLAY = "ShowBueffelInOverlay";
 
         public const string SUBDOMAIN = "Subdomain";
@@ -172,7 +171,7 @@ namespace Talvora.Logic
             return GetConfigNodeValue(SHOW_HIGHSCORE).ToUpper() == "TRUE";
         }
 
-        public bool ShowTalvoraIconInThemenview()
+        public bool ShowBueffelnIconInThemenview()
         {
             return GetConfigNodeValue(SHOWTALVORAICONINTHEMENVIEW).ToUpper() == "TRUE";
         }
@@ -224,9 +223,9 @@ namespace Talvora.Logic
         {
             XDocument xDoc=null;
             if(forceFromBaseConfig)
-                xDoc = new EmbeddedResourceHandler().LoadTalvoraConfigFromConfig();
+                xDoc = new EmbeddedResourceHandler().LoadBueffelnConfigFromConfig();
             else
-                xDoc = TalvoraHelper.GetService<IEmbeddedResourceHandler>(false).LoadTalvoraConfigFromConfig();
+                xDoc = BueffelnHelper.GetService<IEmbeddedResourceHandler>(false).LoadBueffelnConfigFromConfig();
 
             // Only the first element with this name anywhere in the document counts, whatever its
             // depth. Later duplicates are ignored.
@@ -254,7 +253,7 @@ namespace Talvora.Logic
             {
                 if (fontName == string.Empty)
                 {
-                    XDocument xDoc = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadTalvoraConfigFromConfig();
+                    XDocument xDoc = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadBueffelnConfigFromConfig();
                     if (Device.RuntimePlatform == "UWP" || Device.RuntimePlatform == "WPF")
                     {
                         // UWP and WPF read FontNameUWP and all other platforms read FontName. The
@@ -277,7 +276,7 @@ namespace Talvora.Logic
             {
                 if (fontName2 == string.Empty)
                 {
-                    XDocument xDoc = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadTalvoraConfigFromConfig();
+                    XDocument xDoc = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadBueffelnConfigFromConfig();
 
                     fontName2 = xDoc.Descendants((XName)"FontName2").FirstOrDefault().Value;
                 }
@@ -294,7 +293,7 @@ namespace Talvora.Logic
         /// </summary>
         public virtual string GetPluginViewAttribute(string key, string gruppenKz)
         {
-            XDocument xDocPlugins = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadPluginViewsFromConfig();
+            XDocument xDocPlugins = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadPluginViewsFromConfig();
             // Group entries are skipped when gruppenKz is null or empty, so a user without a group
             // goes straight to the ungrouped overrides.
             var view = xDocPlugins.Descendants((XName)"Override").Nodes().OfType<XElement>().Where(a => a.Attribute((XName)"GruppenKz")?.Value.Split(',').Contains(gruppenKz) == true && !String.IsNullOrEmpty(gruppenKz))
@@ -324,7 +323,7 @@ namespace Talvora.Logic
             // calls with the same id make no lookup.
             if (ConfigurationThema is null || ConfigurationThema.obj_id != themaId)
             {
-                this.ConfigurationThema = TalvoraHelper.GetService<IThemaAccess>().GetThema(themaId);
+                this.ConfigurationThema = BueffelnHelper.GetService<IThemaAccess>().GetThema(themaId);
             }
         }
     }

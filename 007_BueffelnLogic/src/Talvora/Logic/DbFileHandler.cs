@@ -2,36 +2,35 @@ using System;
 using System.IO;
 using System.Threading.Tasks;
 using SQLite;
-using Talvora.Dtos.Database;
-using Talvora.Dtos.Enums;
-using Talvora.Shared.Constants;
-using Talvora.Interfaces;
+using Bueffeln.Dtos.Database;
+using Bueffeln.Dtos.Enums;
+using Bueffeln.Interfaces;
 
-namespace Talvora.Logic
+namespace Bueffeln.Logic
 {
     /// <summary>zentrale Stelle, Handler zur Steuerung der einfachen DB-Interaktion (Datei auf Container-Ebene, also noch keine SQL-Funktionen)</summary>
     public class DbFileHandler : IDbFileHandler
     {
         public async Task CopyDbToFileSystemAsync()
         {
-            var fileHandler = TalvoraHelper.GetService<IFileHandler>();
-            var dbName = TalvoraHelper.GetService<IConfigurationHandler>().GetDbName();
+            var fileHandler = BueffelnHelper.GetService<IFileHandler>();
+            var dbName = BueffelnHelper.GetService<IConfigurationHandler>().GetDbName();
 
             // An existing file is never overwritten, so a database already on the device keeps its
             // data. Only a missing file is seeded from the embedded catalogue.
             if (!fileHandler.Exists(dbName))
             {
-                string onlineDbFileName = "Talvora.Config.Fragenkatalog.sqlite";
+                string onlineDbFileName = "Bueffeln.Config.Fragenkatalog.sqlite";
 
-                using (Stream inputStream = TalvoraHelper.GetService<IEmbeddedResourceHandler>().LoadResourceStreamFromConfig(onlineDbFileName))
+                using (Stream inputStream = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadResourceStreamFromConfig(onlineDbFileName))
                     await fileHandler.SaveStreamAsync(dbName, inputStream);
             }
         }
 
         public bool DatabaseExists()
         {
-            var fileHandler = TalvoraHelper.GetService<IFileHandler>();
-            var dbName = TalvoraHelper.GetService<IConfigurationHandler>().GetDbName();
+            var fileHandler = BueffelnHelper.GetService<IFileHandler>();
+            var dbName = BueffelnHelper.GetService<IConfigurationHandler>().GetDbName();
 
             return fileHandler.Exists(dbName);
         }
@@ -42,9 +41,9 @@ namespace Talvora.Logic
         /// </summary>
         public void InitDatabase(Action<CopyDatabaseForMergeResult> actionAfterInitDatabase)
         {
-            IFileHandler handler = TalvoraHelper.GetService<IFileHandler>();
+            IFileHandler handler = BueffelnHelper.GetService<IFileHandler>();
 
-            string dbLocalStorageFileName = TalvoraHelper.GetService<IConfigurationHandler>().GetDbName();
+            string dbLocalStorageFileName = BueffelnHelper.GetService<IConfigurationHandler>().GetDbName();
 
             #region falls die lokale Datenbankvorhanden ist, aber keinen Inhalt / Themen hat, diese aus sicherheitsgründen neu einspielen)
             try
@@ -52,9 +51,9 @@ namespace Talvora.Logic
                 // A file is recreated only when it has no thema and no scores, so an existing
                 // learner's progress is never dropped. The connection is closed first so the file
                 // can be deleted.
-                if (handler.Exists(dbLocalStorageFileName) && TalvoraHelper.GetService<IThemaAccess>().HasThema() == false && TalvoraHelper.GetService<IScoreAccess>().GetScoreCount() == 0)
+                if (handler.Exists(dbLocalStorageFileName) && BueffelnHelper.GetService<IThemaAccess>().HasThema() == false && BueffelnHelper.GetService<IScoreAccess>().GetScoreCount() == 0)
                 {
-                    TalvoraHelper.GetService<IDatabaseAccess>().CloseDbConnection();
+                    BueffelnHelper.GetService<IDatabaseAccess>().CloseDbConnection();
                     handler.Delete(dbLocalStorageFileName);
                 }
             }
@@ -72,13 +71,13 @@ namespace Talvora.Logic
 
             if (!handler.Exists(dbLocalStorageFileName))
             {
-                TalvoraHelper.GetService<ISQLite>().CopyDatabaseForMerge((result) =>
+                BueffelnHelper.GetService<ISQLite>().CopyDatabaseForMerge((result) =>
                 {
                     // A copy that succeeds but still has no thema counts as failed. The file is
                     // removed so the next start tries again, and the callback receives NotSuccess.
-                    if ((result == CopyDatabaseForMergeResult.Success) && TalvoraHelper.GetService<IThemaAccess>().HasThema() == false)
+                    if ((result == CopyDatabaseForMergeResult.Success) && BueffelnHelper.GetService<IThemaAccess>().HasThema() == false)
                     {
-                        TalvoraHelper.GetService<IDatabaseAccess>().CloseDbConnection();
+                        BueffelnHelper.GetService<IDatabaseAccess>().CloseDbConnection();
                         handler.Delete(dbLocalStorageFileName);
                         result = CopyDatabaseForMergeResult.NotSuccess;
                     }

@@ -1,12 +1,11 @@
 using System;
 using System.Reflection;
-using Talvora.Interfaces;
-using Talvora.Dtos;
-using Talvora.Dtos.Database;
-using Talvora.Dtos.Gui;
-using Talvora.Shared.Constants;
+using Bueffeln.Interfaces;
+using Bueffeln.Dtos;
+using Bueffeln.Dtos.Database;
+using Bueffeln.Dtos.Gui;
 
-namespace Talvora.Logic
+namespace Bueffeln.Logic
 {
     /// <summary>zentrale Stelle, Handler zur Steuerung der Einstellungen, welche in der DB hinterlegt sind (aktuell nur die page "modus" welche per Thema und Gebiet jeweils eigene Einstellungen besitzen kann)</summary>
     public class DbSettingsHandler : IDbSettingsHandler
@@ -22,9 +21,9 @@ namespace Talvora.Logic
         {
             if (settings is null)
             {
-                // preventSelectThemaFromConfignodeIfNull is false, so the thema may be null.
+                // allowToAutoSetAktivesThemaId is true, so the thema may be null.
                 // GetDbSettingsValue then looks up only global entries.
-                Thema thema = TalvoraHelper.GetService<IThemaAccess>().GetThema(preventSelectThemaFromConfignodeIfNull: false);
+                Thema thema = BueffelnHelper.GetService<IThemaAccess>().GetThema(allowToAutoSetAktivesThemaId: true);
 
                 DbSettings defaultValues = GetDefaultValues();
 
@@ -78,24 +77,24 @@ namespace Talvora.Logic
                 DbSetting setting = null;
                 if (thema is object)
                 {
-                    setting = TalvoraHelper.GetService<IDbSettingAccess>().GetDbSetting(key, thema.obj_id);
+                    setting = BueffelnHelper.GetService<IDbSettingAccess>().GetDbSetting(key, thema.obj_id);
 
                     if (setting is object)
                         return setting.Value;
 
-                    setting = TalvoraHelper.GetService<IDbSettingAccess>().GetDbSetting(key, null, thema.Gebiet_id);
+                    setting = BueffelnHelper.GetService<IDbSettingAccess>().GetDbSetting(key, null, thema.Gebiet_id);
 
                     if (setting is object)
                         return setting.Value;
                 }
 
-                setting = TalvoraHelper.GetService<IDbSettingAccess>().GetDbSetting(key);
+                setting = BueffelnHelper.GetService<IDbSettingAccess>().GetDbSetting(key);
 
                 if (setting is object)
                     return setting.Value;
 
                 //Fallback for default-Settings
-                var appSettings = TalvoraHelper.GetService<ISettingsHandler>().GetSettings();
+                var appSettings = BueffelnHelper.GetService<ISettingsHandler>().GetSettings();
                 // When quick learning is on in the app settings it overrides the default
                 // algorithm, but only if no database entry exists at any level.
                 if (key == nameof(settings.Lernalgorithmus) && appSettings.SchnellesLernenAktiv)
@@ -118,12 +117,12 @@ namespace Talvora.Logic
 
         public void SetDbSettingsValue(string key, string value, string thema_id, string gebiet_id)
         {
-            TalvoraHelper.GetService<IDbSettingAccess>().UpdateOrInsert(key, value, thema_id, gebiet_id);
+            BueffelnHelper.GetService<IDbSettingAccess>().UpdateOrInsert(key, value, thema_id, gebiet_id);
         }
 
         private void Settings_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            var thema = TalvoraHelper.GetService<IThemaAccess>().GetThema(preventSelectThemaFromConfignodeIfNull: false);
+            var thema = BueffelnHelper.GetService<IThemaAccess>().GetThema(allowToAutoSetAktivesThemaId: true);
 
             PropertyInfo prop = typeof(DbSettings).GetRuntimeProperty(e.PropertyName);
             string key = prop.Name;
@@ -131,7 +130,7 @@ namespace Talvora.Logic
 
             // Changes are stored per thema only, with gebiet_id null, so they never change the
             // Gebiet or global entries. A null thema throws here.
-            TalvoraHelper.GetService<IDbSettingAccess>().UpdateOrInsert(key, value.ToString(), thema.obj_id, null);
+            BueffelnHelper.GetService<IDbSettingAccess>().UpdateOrInsert(key, value.ToString(), thema.obj_id, null);
         }
     }
 }

@@ -1,0 +1,6 @@
+namespace Bueffeln
+{
+    public interface IFrageToHtml_Zuordnung : IFrageToHtml
+    {
+    }
+}

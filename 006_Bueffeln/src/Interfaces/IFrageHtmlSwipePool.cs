@@ -1,0 +1,6 @@
+namespace Bueffeln
+{
+    public interface IFrageHtmlSwipePool : Interfaces.IFrageHtmlBase
+    {
+    }
+}
