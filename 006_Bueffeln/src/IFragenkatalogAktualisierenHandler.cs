@@ -33,5 +33,8 @@ namespace Bueffeln
             string unzippedFile, 
             bool addToDatabase = false, 
             Action<double, string> progressAction = null);
+
+        Task<List<string>> CheckForNewThemaIdsAsync();
+        Task UpdateThemenlisteAsync();
     }
 }

@@ -51,7 +51,7 @@ namespace Bueffeln
         /// deleteUserContent also removes the user's own data, such as scores, together with the
         /// catalogue.
         /// </summary>
-        bool DeleteFragenkatalog(string thema_id, bool deleteUserContent);
+        bool DeleteFragenkatalog(string thema_id, bool deleteUserContent = true);
 
         bool IsAnyThemaDownloaded();
         /// <summary>
