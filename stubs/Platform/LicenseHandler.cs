@@ -1,0 +1,16 @@
+// Stands in for the phone store's licence check (no class in 003): this machine holds no licence,
+// so the check always refuses and the app is closed, as an unlicensed install is on the phone.
+using Xamarin.Forms;
+
+namespace Bueffeln.Platform
+{
+    public class LicenseHandler : ILicenseHandler
+    {
+        public void CheckLicenseValid()
+        {
+            PlatformInit.Record("licence refused");
+            BueffelnHelper.GetSettings().ValidGoogleLicenseExists = false;
+            Device.PlatformServices.QuitApplication();
+        }
+    }
+}

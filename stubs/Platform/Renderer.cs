@@ -1,0 +1,48 @@
+// Stands in for Xamarin.Forms' Android renderers (FormsAppCompatActivity.LoadApplication): there is nothing to
+// draw, but every element of the shown page is made "platform enabled", the page gets the screen's size
+// and its Appearing, and the app gets its start, as on the phone.
+using System.Linq;
+using Xamarin.Forms;
+
+namespace Bueffeln.Platform
+{
+    public static class Renderer
+    {
+        /// <summary>Shows the application's main page and starts it (OnStart); later main pages are shown too.</summary>
+        public static void LoadApplication(Application app)
+        {
+            PlatformInit.Invoke(() =>
+            {
+                Page shown = null;
+                app.DescendantAdded += (s, e) => Enable(e.Element);
+                app.PropertyChanged += (s, e) =>
+                {
+                    if (e.PropertyName == nameof(Application.MainPage) && app.MainPage != shown)
+                    {
+                        shown?.SendDisappearing();
+                        Show(shown = app.MainPage);
+                    }
+                };
+                Show(shown = app.MainPage);
+                app.SendStart();
+            });
+        }
+
+        static void Show(Page page)
+        {
+            if (page == null)
+                return;
+            Enable(page);
+            page.Layout(new Rectangle(Point.Zero, Device.Info.ScaledScreenSize));
+            page.SendAppearing();
+        }
+
+        static void Enable(Element element)
+        {
+            if (element is VisualElement visual)
+                visual.IsPlatformEnabled = true;
+            foreach (var child in element.Descendants().OfType<VisualElement>())
+                child.IsPlatformEnabled = true;
+        }
+    }
+}

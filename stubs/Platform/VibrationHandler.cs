@@ -1,0 +1,16 @@
+// Stands in for 003's VibrationHandler: the half-second vibration is recorded.
+namespace Bueffeln.Platform
+{
+    public class VibrationHandler : IVibrationHandler
+    {
+        public void Vibrate()
+        {
+            PlatformInit.Record("vibrate 500 ms");
+        }
+
+        public bool DeviceSupportsVibration()
+        {
+            return true;
+        }
+    }
+}
