@@ -43,7 +43,7 @@ namespace Bueffeln.Tests
 
             PlatformInit.Invoke(() => Assert.Equal("No", new Application().Properties["RateApp"]));
 
-            using (var db = BueffelnHelper.GetService<ISQLite>().GetConnection("probe.sqlite"))
+            using (var db = DependencyService.Get<ISQLite>().GetConnection("probe.sqlite"))
                 db.Execute("create table probe (x int)");
             Assert.True(File.Exists(Path.Combine(folder, "probe.sqlite")));
         }
