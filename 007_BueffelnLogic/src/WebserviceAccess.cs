@@ -41,7 +41,7 @@ namespace Bueffeln.Logic
             // The user token is read from the account helper on every request, so a changed login
             // takes effect on the next call without rebuilding this object.
             IAccountHelper accountHelper = BueffelnHelper.GetService<IAccountHelper>();
-            return accountHelper.GetAccountInfo().Token;
+            return accountHelper.GetAccountInfo(true).Token;
         }
 
 
