@@ -21,5 +21,7 @@ namespace Bueffeln
 	SwipePool = 16,
 	SwipePoolLetters = 17,
 	Single = 18,
+	// The drop-down gap text, whose options are AntwortAuswahl rows.
+	AntwortAuswahl = Select,
 }
 }

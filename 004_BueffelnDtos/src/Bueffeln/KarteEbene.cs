@@ -23,6 +23,13 @@ namespace Bueffeln
 		/// <summary>
 		/// The Next Card (independent from ativ or not) and use Fragentyp of NextFrage Fragentyp
 		/// </summary>
-		ChangeFrageNext = 3
+		ChangeFrageNext = 3,
+
+		// Names FrageViewModel uses for the same cards: middle, right, left, and the card after
+		// the next one, written when the page turns forward.
+		Primaer = Current,
+		Sekundaer = Next,
+		Tertiaer = Before,
+		Quartaer = ChangeFrageNext
 	}
 }

@@ -9,12 +9,14 @@ namespace Bueffeln
 	OrgId = 1,
 	Text = 2,
 	Typ = 3,
-	DirectlyFragenNummer = 4,
-	DirectlyFragentyp = 5,
-	DirectlySearchFragenNummerOrgId = 6,
-	TextInFrage = 7,
-	TextInAntworten = 8,
-	FrageNr = 9,
-	Fragentyp = 10,
+	// Names that FrageAccess and SucheHandler use for the same searches; the number shown to
+	// the user is the OrgId, or Nr where there is none.
+	DirectlyFragenNummer = Nr,
+	DirectlySearchFragenNummerOrgId = OrgId,
+	FrageNr = OrgId,
+	TextInFrage = Text,
+	TextInAntworten = Text,
+	DirectlyFragentyp = Typ,
+	Fragentyp = Typ,
 }
 }

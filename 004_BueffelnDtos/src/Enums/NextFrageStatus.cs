@@ -14,10 +14,18 @@ namespace Bueffeln.Dtos.Enums
 		FrageGeladenAusFaelligenFragen,
 		FrageGeladenAusNichtFaelligenFragen,
 		AlleFragenGelernt,
-		Generated,
+		/// <summary>
+		/// No question could be loaded.
+		/// </summary>
 		Error,
-		Done,
-		Due,
-		RepeatAnswer,
+		// Names that FrageReihenfolgeHandler and FrageViewModel use for the same states.
+		Generated = FrageGeladenAusListe,
+		OK = FrageGeladenAusListe,
+		Due = FrageGeladenAusFaelligenFragen,
+		RepeatAnswer = FrageGeladenAusNichtFaelligenFragen,
+		NoFollowUpAvailable_NotAllFragenLearned = FrageGeladenAusNichtFaelligenFragen,
+		Done = AlleFragenGelernt,
+		FollowUpIntervall = AlleFragenGelernt,
+		NoActiveFragen = Error,
 	}
 }
