@@ -31,14 +31,11 @@ namespace Bueffeln.Logic
             }
         }
 
-        /// <summary>
-        /// The writeToScores argument is not passed on; this path always writes the score.
-        /// </summary>
         public void Resolve(FrageState frageState, string resolveParams, bool writeToScores = true)
         {
             this.SaveUserInputToFrageState(frageState, resolveParams);
 
-            this.Resolve(frageState, true);
+            this.Resolve(frageState, writeToScores);
         }
 
         public void Resolve(FrageState frageState, bool writeToScores = true)

@@ -76,9 +76,8 @@ namespace Bueffeln.Logic
         /// <see cref="IFrageStateResolverBase.Resolve(FrageState, bool)"/>
         public void Resolve(FrageState frageState, string resolveParams, bool writeToScores = true)
         {
-            // resolveParams and writeToScores are not used here; the stored entries are resolved
-            // and scores are always written.
-            Resolve(frageState, true);
+            // resolveParams is not used here; the stored entries are resolved.
+            Resolve(frageState, writeToScores);
         }
 
         /// <summary>

@@ -62,10 +62,9 @@ namespace Bueffeln.Logic
         /// <see cref="IFrageStateResolverBase.Resolve(FrageState, bool)"/>
         public void Resolve(FrageState frageState, string resolveParams, bool writeToScores = true)
         {
+            // resolveParams is stored first.
             SaveUserInputToFrageState(frageState, resolveParams);
-            // resolveParams is stored first; writeToScores is not used here, so scores are always
-            // written.
-            Resolve(frageState, true);
+            Resolve(frageState, writeToScores);
         }
 
         /// <summary>

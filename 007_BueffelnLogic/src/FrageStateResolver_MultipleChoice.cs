@@ -53,8 +53,7 @@ namespace Bueffeln.Logic
         public void Resolve(FrageState frageState, string resolveParams, bool writeToScores = true)
         {
             SaveUserInputToFrageState(frageState, resolveParams);
-            // writeToScores is not used here, so scores are always written.
-            Resolve(frageState, true);
+            Resolve(frageState, writeToScores);
         }
 
         /// <summary>

@@ -66,8 +66,8 @@ namespace Bueffeln.Logic
         /// <see cref="IFrageStateResolverBase.Resolve(FrageState, bool)"/>
         public void Resolve(FrageState frageState, string resolveParams, bool writeToScores = true)
         {
-            // resolveParams and writeToScores are not used here, so scores are always written.
-            Resolve(frageState, true);
+            // resolveParams is not used here; the stored letters are resolved.
+            Resolve(frageState, writeToScores);
         }
 
         /// <summary>
