@@ -121,8 +121,10 @@ namespace Bueffeln.Logic
         public string GetFrageStateHtml(IFrageHtmlBase obj, FrageState frageState)
         {
             // The page reads these fields of the card in ebene1; the type classes append FrageTyp,
-            // and the page takes the first FrageTyp field.
-            return "<input type='hidden' name='FrageState' value='" + (IsBeantwortet(frageState) ? "closed" : "open") + "'>" +
+            // and the page takes the first FrageTyp field. Only an open card holds input the page
+            // still has to save (as in FrageViewModel.SaveUserInputAndCallAction).
+            string status = IsBeantwortet(frageState) ? "closed" : frageState.AbfrageStatus == AbfrageStatus.SelectResult ? "selected" : "open";
+            return "<input type='hidden' name='FrageState' value='" + status + "'>" +
                    $"<input type='hidden' name='FrageId' value='{frageState.Frage.obj_id}'>" +
                    obj.GetBookmarkHtml(frageState);
         }

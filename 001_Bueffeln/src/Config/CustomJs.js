@@ -42,8 +42,9 @@ function feld(karteElement, name) {
     return f ? f.value : '';
 }
 
+/* open: input can still change; selected: a free text waits to be judged; closed: graded. */
 function istOffen(karteElement) {
-    return !!karteElement && feld(karteElement, 'FrageState') !== 'closed';
+    return !!karteElement && feld(karteElement, 'FrageState') === 'open';
 }
 
 function senden(action, element, data) {
