@@ -10,7 +10,7 @@ namespace Bueffeln
         /// be 0 or more, spans at least 1, and view not null; otherwise it throws before anything
         /// changes.
         /// </summary>
-        public static void AddChild(this Grid grid, View view, int row, int column, int rowspan = 1, int columnspan = 1)
+        public static void AddChild(this Grid grid, View view, int row = 0, int column = 0, int rowspan = 1, int columnspan = 1)
         {
             if (row < 0)
             {

@@ -79,17 +79,17 @@ namespace Bueffeln
         /// <summary>
         /// Every field is assigned except ConfettiBackground, which keeps its last value.
         /// </summary>
-        public static void ShowMessagebox(Dtos.Enums.MessageBoxType messageBoxType, string title, string text,
-            Action yesAction = null, Action noAction = null, Action thirdAction = null, bool hidestatusBar = false, bool hideMenuHeader = false)
+        public static void ShowMessagebox(Dtos.Enums.MessageBoxType messageBoxType, string title, string message,
+            Action yesAction = null, Action cancelAction = null, Action thirdAction = null, bool hidestatusBar = false, bool hideMenuHeader = false)
         {
             Bueffeln.Overlays.MessageBoxOverlay.HideMenuHeader = hideMenuHeader;
             Bueffeln.Overlays.MessageBoxOverlay.HideStatusbar = hidestatusBar;
             Bueffeln.Overlays.MessageBoxOverlay.MessageBoxType = messageBoxType;
             Bueffeln.Overlays.MessageBoxOverlay.Title = title;
-            Bueffeln.Overlays.MessageBoxOverlay.Text = text;
+            Bueffeln.Overlays.MessageBoxOverlay.Text = message;
             Bueffeln.Overlays.MessageBoxOverlay.MsgView = null;
             Bueffeln.Overlays.MessageBoxOverlay.MessageBoxResult_YesAction = yesAction;
-            Bueffeln.Overlays.MessageBoxOverlay.MessageBoxResult_NoAction = noAction;
+            Bueffeln.Overlays.MessageBoxOverlay.MessageBoxResult_NoAction = cancelAction;
             Bueffeln.Overlays.MessageBoxOverlay.MessageBoxResult_ThirdAction = thirdAction;
             Bueffeln.Overlays.MessageBoxOverlay.HideOverlayAfterButtonClick = true;
             Bueffeln.Overlays.MessageBoxOverlay.ShowMsgView100PercentHeight = false;
@@ -116,16 +116,16 @@ namespace Bueffeln
         }
 
         /// <summary>
-        /// Text is cleared so only msgView is shown. HideStatusbar is not set and keeps its last
+        /// Text is cleared so only message is shown. HideStatusbar is not set and keeps its last
         /// value.
         /// </summary>
-        public static void ShowMessagebox(Dtos.Enums.MessageBoxType messageBoxType, string title, View msgView, bool showMsgView100PercentHeight = false,
+        public static void ShowMessagebox(Dtos.Enums.MessageBoxType messageBoxType, string title, View message, bool showMsgView100PercentHeight = false,
             Action yesAction = null, Action noAction = null, Action thirdAction = null, bool hideMenuHeader = false)
         {
             Bueffeln.Overlays.MessageBoxOverlay.HideMenuHeader = hideMenuHeader;
             Bueffeln.Overlays.MessageBoxOverlay.MessageBoxType = messageBoxType;
             Bueffeln.Overlays.MessageBoxOverlay.Title = title;
-            Bueffeln.Overlays.MessageBoxOverlay.MsgView = msgView;
+            Bueffeln.Overlays.MessageBoxOverlay.MsgView = message;
             Bueffeln.Overlays.MessageBoxOverlay.Text = "";
             Bueffeln.Overlays.MessageBoxOverlay.MessageBoxResult_YesAction = yesAction;
             Bueffeln.Overlays.MessageBoxOverlay.MessageBoxResult_NoAction = noAction;

@@ -62,8 +62,8 @@ namespace Bueffeln
             }
             else
             {
-                Overlays.OverlayHelper.ShowMessagebox(
-                    MessageBoxType.OK,
+                OverlayHelper.ShowMessagebox(
+                    MessageBoxType.Error,
                     BueffelnHelper.Translate("Fehler"),
                     BueffelnHelper.Translate("MsgException_Fehler") + message + "\n",
                     sendAction,

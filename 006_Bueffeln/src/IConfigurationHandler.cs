@@ -71,6 +71,8 @@ namespace Bueffeln
         bool ShowBueffelnIconInThemenview();
 
         bool ShowBueffelInOverlay();
+        bool InAppKaufeSynchronisieren();
+        bool IsWebSyncUserRemovable();
         string Subdomain();
         string WebserviceDomain();
         string MandantID();

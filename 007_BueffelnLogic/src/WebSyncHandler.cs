@@ -130,6 +130,36 @@ namespace Bueffeln.Logic
 			return syncResult;
 		}
 
+		public async Task<WebServiceSyncScoresResult> DoWebSync(string username, string password, ProgressStatus progressStatus)
+		{
+			if (BueffelnHelper.GetDbSettings().Lernalgorithmus != Lernalgorithmus.BueffelnAlgorithmus)
+			{
+				return null;
+			}
+
+			// The signed-in view hands in the stored token in place of the password.
+			var account = BueffelnHelper.GetService<IAccountHelper>().GetAccountInfo(true);
+			if (account.Username != username || account.Token != password)
+			{
+				// As in the login view: a reply starting "Error: " refuses the login.
+				string token = await BueffelnHelper.GetService<IWebServiceAccess>().IsLoginCorrect(username, password);
+				if (string.IsNullOrEmpty(token) || token.Trim().StartsWith("Error: "))
+				{
+					return new WebServiceSyncScoresResult() { Type = WebServiceSyncResultType.FalseAccount, ErrorMessage = token };
+				}
+				BueffelnHelper.GetService<IAccountHelper>().SetAccountData(username, token);
+			}
+
+			return await DoWebSync(BueffelnHelper.GetSettings().AktivesThemaId, progressStatus);
+		}
+
+		public bool AccountChanged(string username)
+		{
+			// WebSyncLastUserName is stored encrypted, like WebSyncUserName.
+			string lastUserName = BueffelnHelper.GetService<ICryptoHandler>(true).Decrypt(BueffelnHelper.GetSettings().WebSyncLastUserName);
+			return !string.IsNullOrEmpty(lastUserName) && lastUserName != username;
+		}
+
 		public async Task<string> DoAutomWebSyncAsync(string themaId, bool forceSync = false)
 		{
 			try

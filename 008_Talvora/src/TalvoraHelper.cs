@@ -87,7 +87,7 @@ namespace Bueffeln
         /// <summary>
         /// Font family is set only on iOS, UWP and WPF; on Android the span keeps its default font.
         /// </summary>
-        public static Span CreateSpan(double fontSize, string text, bool isBold)
+        public static Span CreateSpan(double fontSize, string text, bool isBold = false)
         {
             Span span = new Span()
             {

@@ -148,13 +148,13 @@ namespace Bueffeln.Menu
             switch (this.HeaderContent.MenuType)
             {
                 case MenuType.MenuButton:
-                    this.HeaderContent.MenuImage = BueffelnHelper.GetService<IEmbeddedResourceHandler>(toAssemblyPackage: true).LoadImageSourceFromConfig("Menu.MenuButton.png");
+                    this.HeaderContent.MenuImage = BueffelnHelper.GetService<IEmbeddedResourceHandler>(true).LoadImageSourceFromConfig("Menu.MenuButton.png");
                     break;
                 // Back, return and search all use the same back arrow image.
                 case MenuType.BackButton:
                 case MenuType.ReturnButton:
                 case MenuType.SearchButton:
-                    this.HeaderContent.MenuImage = BueffelnHelper.GetService<IEmbeddedResourceHandler>(toAssemblyPackage: true).LoadImageSourceFromConfig("Menu.MenuBackButton.png");
+                    this.HeaderContent.MenuImage = BueffelnHelper.GetService<IEmbeddedResourceHandler>(true).LoadImageSourceFromConfig("Menu.MenuBackButton.png");
                     break;
                 // None removes the image; the tap area stays, and ThrowMenuButtonCalledEvent
                 // ignores taps while the type is None.

@@ -227,7 +227,7 @@ namespace Bueffeln.Menu
 					// cannot be pulled past its resting edge.
 					if (e.TotalX < 0)
 					{
-						TranslateTo(e.TotalX, 0, 150);
+						this.TranslateTo(e.TotalX, 0, 150);
 						swipePos = (int)e.TotalX;
 					}
 				}
@@ -243,7 +243,7 @@ namespace Bueffeln.Menu
 					}
 					// The view always snaps back to its resting position, whether or not the menu
 					// was hidden.
-					TranslateTo(0, 0, 150);
+					this.TranslateTo(0, 0, 150);
 				}
 			};
 			GestureRecognizers.Add(panGestureRecognizer);

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using Bueffeln.Controls;
 using Bueffeln.Dtos.Enums;
 using Xamarin.Forms;
+using CheckBox = Bueffeln.Controls.CheckBox;
 
 namespace Bueffeln.Overlays
 {

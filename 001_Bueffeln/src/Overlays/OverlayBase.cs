@@ -29,7 +29,7 @@ namespace Bueffeln.Overlays
         {
             return new MenuHeaderContent()
             {
-                HeaderText = BueffelnHelper.GetService<Interfaces.IConfigurationHandler>().GetDefaultHeaderText(),
+                HeaderText = BueffelnHelper.GetService<IConfigurationHandler>().GetDefaultHeaderText(),
                 MenuType = MenuType.Background,
                 HeaderBackgroundColor = BueffelnHelper.GetStyle().HeaderColor,
                 MenuButtonBackgroundColor = BueffelnHelper.GetStyle().HeaderColor

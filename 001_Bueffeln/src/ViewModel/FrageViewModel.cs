@@ -181,28 +181,28 @@ namespace Bueffeln.ViewModel
 
             if (score >= 100.0 && thema.BereitsMotiviert < 100.0)
             {
-                OverlayHelper.ShowBasicFullscreenMessage(MessageBoxType.Information, "Herzlichen Glückwunsch!", "Endlich geschafft! Du bist fit für die Prüfung! Wir drücken dir die Daumen!", closeableByTouch: false);
+                OverlayHelper.ShowBasicFullscreenMessage(MessageBoxType.Information, "Herzlichen Glückwunsch!", "Endlich geschafft! Du bist fit für die Prüfung! Wir drücken dir die Daumen!");
                 BueffelnHelper.GetService<ISoundHelper>().Play(SoundType.Motivation);
                 BueffelnHelper.GetService<IThemaAccess>().SetBereitsMotiviert(thema, 100.0);
             }
             else if (score >= 80.0 && thema.BereitsMotiviert < 80.0)
             {
-                OverlayHelper.ShowBasicFullscreenMessage(MessageBoxType.Information, "Fast geschafft", "Auf der Zielgeraden! Du bist so gut wie prüfungsreif!", closeableByTouch: false);
+                OverlayHelper.ShowBasicFullscreenMessage(MessageBoxType.Information, "Fast geschafft", "Auf der Zielgeraden! Du bist so gut wie prüfungsreif!");
                 BueffelnHelper.GetService<IThemaAccess>().SetBereitsMotiviert(thema, 80.0);
             }
             else if (score >= 60.0 && thema.BereitsMotiviert < 60.0)
             {
-                OverlayHelper.ShowBasicFullscreenMessage(MessageBoxType.Information, "Gut dabei", "Du kannst jetzt schon mehr als die Hälfte des gesamten Lernstoffs!", closeableByTouch: false);
+                OverlayHelper.ShowBasicFullscreenMessage(MessageBoxType.Information, "Gut dabei", "Du kannst jetzt schon mehr als die Hälfte des gesamten Lernstoffs!");
                 BueffelnHelper.GetService<IThemaAccess>().SetBereitsMotiviert(thema, 60.0);
             }
             else if (score >= 40.0 && thema.BereitsMotiviert < 40.0)
             {
-                OverlayHelper.ShowBasicFullscreenMessage(MessageBoxType.Information, "Prima!", "Fast ist die Hälfte geschafft! Du kennst dich schon ganz gut aus...", closeableByTouch: false);
+                OverlayHelper.ShowBasicFullscreenMessage(MessageBoxType.Information, "Prima!", "Fast ist die Hälfte geschafft! Du kennst dich schon ganz gut aus...");
                 BueffelnHelper.GetService<IThemaAccess>().SetBereitsMotiviert(thema, 40.0);
             }
             else if (score >= 20.0 && thema.BereitsMotiviert < 20.0)
             {
-                OverlayHelper.ShowBasicFullscreenMessage(MessageBoxType.Information, "Es geht los", "Aller Anfang ist schwierig! Du machst gute Fortschritte!", closeableByTouch: false);
+                OverlayHelper.ShowBasicFullscreenMessage(MessageBoxType.Information, "Es geht los", "Aller Anfang ist schwierig! Du machst gute Fortschritte!");
                 BueffelnHelper.GetService<IThemaAccess>().SetBereitsMotiviert(thema, 20.0);
             }
         }
@@ -302,12 +302,11 @@ namespace Bueffeln.ViewModel
                                                     // min ahead gives 15.
                                                     BueffelnHelper.GetService<ILocalPushNotification>().SendNotification(string.Format(BueffelnHelper.Translate("Lernen_Hinweis_keineWiederholungsfragen_PushHeader")), string.Format(BueffelnHelper.Translate("Lernen_Hinweis_keineWiederholungsfragen_PushMessage")), nextFollowUpDate.Subtract(DateTime.Now).Minutes);
                                                 }
-                                            }, noAction: () => {
+                                            }, cancelAction: () => {
                                                 //User hat Notification abgelehnt
                                                 pushSetting = -1;
                                                 BueffelnHelper.GetService<ISettingsHandler>().SetAppPropertyValue("RequestPushNotification", pushSetting);
-                                            },
-                                            cancelable: false, withCloseOption: false);
+                                            });
                                         }
                                         else if (pushSetting == 1)
                                         {
@@ -912,8 +911,8 @@ namespace Bueffeln.ViewModel
                 BueffelnHelper.GetService<IFrageHandler>().SetIncorrectAnswer(Model.FrageState.Frage);
                 BueffelnHelper.GetService<ISoundHelper>().Play(SoundType.Falsch);
             }
-            // inMemoryOnly keeps the result out of storage at this point.
-            BueffelnHelper.GetService<IFrageStateHandler>().Resolve(Model.FrageState, result, inMemoryOnly: true);
+            // writeToScores false keeps the result out of storage at this point.
+            BueffelnHelper.GetService<IFrageStateHandler>().Resolve(Model.FrageState, result, writeToScores: false);
 
             SetHtml(KarteEbene.Primaer, Model.FrageState);
         }
@@ -931,7 +930,7 @@ namespace Bueffeln.ViewModel
         private void ResolveEvent(object obj)
         {
             string result = CheckFrageStateIsSynchron(obj);
-            BueffelnHelper.GetService<IFrageStateHandler>().Resolve(Model.FrageState, result, inMemoryOnly: true);
+            BueffelnHelper.GetService<IFrageStateHandler>().Resolve(Model.FrageState, result, writeToScores: false);
             SetHtml(KarteEbene.Primaer, Model.FrageState);
             if (Model.FrageState.IsCorrect)
             {
@@ -1062,8 +1061,7 @@ namespace Bueffeln.ViewModel
                     }
 
                     Launcher.OpenAsync(new Uri(uri));
-                }),
-                htmlMessage: false);
+                }));
             }
             else
             {

@@ -59,8 +59,8 @@ namespace Bueffeln.ViewModel
         {
             BueffelnHelper.GetService<ILockHandler>(true).RunInLock("LernenCommandEvent", () =>
             {
-                BueffelnHelper.GetService<IFrageReihenfolgeHandler>(true).LoadFragen(null);
-                BueffelnHelper.GetService<IFrageHandler>(true).Modus = Dtos.Enums.AbfrageModus.Unterkapitel;
+                BueffelnHelper.GetService<IFrageReihenfolgeHandler>(true).LoadFragen((string)null);
+                BueffelnHelper.GetService<IFrageHandler>(true).Modus = AbfrageModus.Unterkapitel;
 
                 // The trial label is shown only in the container app, without the full version,
                 // and for a topic that is not free; otherwise the header is empty.
@@ -83,7 +83,7 @@ namespace Bueffeln.ViewModel
                 // order stay as they were.
                 if (gemerkteFragen.Count > 0)
                 {
-                    BueffelnHelper.GetService<IFrageHandler>(true).Modus = Dtos.Enums.AbfrageModus.Gemerkt;
+                    BueffelnHelper.GetService<IFrageHandler>(true).Modus = AbfrageModus.Gemerkt;
 
                     var fragenKeys = gemerkteFragen.Select(a => new Dtos.Database.Frage_Key
                     {
@@ -182,9 +182,9 @@ namespace Bueffeln.ViewModel
             {
                 if (this.Model.SelectedFragenCell != null)
                 {
-                    BueffelnHelper.GetService<IFrageHandler>(true).Modus = Dtos.Enums.AbfrageModus.Unterkapitel;
+                    BueffelnHelper.GetService<IFrageHandler>(true).Modus = AbfrageModus.Unterkapitel;
                     BueffelnHelper.GetService<IFrageReihenfolgeHandler>(true).LoadFragen(this.Model.SelectedFragenCell.ObjectId);
-                    BueffelnHelper.GetService<ISoundHelper>(true).Play(Dtos.Enums.SoundType.ButtonTone3);
+                    BueffelnHelper.GetService<ISoundHelper>(true).Play(SoundType.ButtonTone3);
 
                     Menu.MenuHelper.ThrowMenuItemCalledEvent("FrageView", Connectoren.LernOMeterViewConnector.AllesLernenText);
                 }

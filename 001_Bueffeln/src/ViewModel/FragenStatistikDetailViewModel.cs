@@ -25,7 +25,7 @@ namespace Bueffeln.ViewModel
             Bueffeln.Logic.FrageReihenfolgeHandler frageReihenfolgeHandler = new Bueffeln.Logic.FrageReihenfolgeHandler();
             // A new order handler loaded with null gives the full question order, used here only
             // to sort the list.
-            frageReihenfolgeHandler.LoadFragen(null);
+            frageReihenfolgeHandler.LoadFragen((string)null);
             reihenfolgeFrageIds = frageReihenfolgeHandler.GetFragenReihenfolge().Select(a => a.frage_id).ToList();
 
             if (Bueffeln.Connectoren.StatistikViewConnector.Unterkapitel != null)

@@ -415,7 +415,7 @@ namespace Bueffeln.ViewModel
         {
             Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
             {
-                this.Model.InfoText = BueffelnHelper.GetService<ILanguageHandler>(true).TranslateFormatted(key, Fonts.DefaultFontSize, false);
+                this.Model.InfoText = BueffelnHelper.GetService<ILanguageHandler>(true).TranslateFormatted(key, Fonts.DefaultFontSize);
             });
         }
 

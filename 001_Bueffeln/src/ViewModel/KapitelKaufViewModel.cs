@@ -5,6 +5,7 @@ using Bueffeln.Model;
 using System.Windows.Input;
 using Xamarin.Forms;
 using Bueffeln.Menu;
+using Bueffeln.Views;
 using System;
 
 namespace Bueffeln.ViewModel
@@ -60,7 +61,7 @@ namespace Bueffeln.ViewModel
                 });             
 
                 await iap.IsProductPurchasedAsync(iapKey);
-            }, hasOwnLoadingIndicator: false);
+            });
         }
 
         /// <summary>

@@ -10,6 +10,8 @@ using System.Linq;
 using System.Windows.Input;
 using Xamarin.Forms;
 using Bueffeln.Menu;
+using Bueffeln.Overlays;
+using Bueffeln.Views;
 
 namespace Bueffeln.ViewModel
 {

@@ -2,6 +2,8 @@ using Bueffeln.Connectoren;
 using Bueffeln.Dtos.Database;
 using Bueffeln.Dtos.Enums;
 using Bueffeln.Menu;
+using Bueffeln.Overlays;
+using Bueffeln.Views;
 using Bueffeln.Model;
 using System;
 using System.Net.Http;
@@ -231,7 +233,7 @@ namespace Bueffeln.ViewModel
             {
                 await BueffelnHelper.GetService<IInAppPurchaseLogicHandler>().SyncPurchasesAsync();
                 CloseViewAction?.Invoke();
-            }, hasOwnLoadingIndicator: false);
+            });
         }
     }
 }

@@ -31,7 +31,7 @@ namespace Bueffeln.ViewModel
         {
             if(String.IsNullOrEmpty(Model.Email))
             {
-                RootPage.ShowToast("Kein Benutzername oder E-Mail eingegeben!", ToastTime.Short);
+                RootPage.ShowToast("Kein Benutzername oder E-Mail eingegeben!");
                 return;
             }
             string lockKey = "PwVergessenEvent";
@@ -49,11 +49,11 @@ namespace Bueffeln.ViewModel
                     // success. Any other reply shows the retry message.
                     if (result.Trim().ToLower() == "ok")
                     {
-                        RootPage.ShowToast("Wurde versendet", ToastTime.Short);
+                        RootPage.ShowToast("Wurde versendet");
                     }
                     else
                     {
-                        RootPage.ShowToast("Senden nicht möglich, später noch ein Mal probieren", ToastTime.Short);
+                        RootPage.ShowToast("Senden nicht möglich, später noch ein Mal probieren");
                     }
                     // The field is cleared and login shown after failure too, not only on success.
                     this.Model.Email = "";

@@ -498,7 +498,7 @@ namespace Bueffeln.ViewModel
             try
             {
                 //Lokalen Datenstand möglichst zeitnah synchronisieren
-                BueffelnHelper.GetService<IWebSyncHandler>().DoAutomWebSync(true);
+                BueffelnHelper.GetService<IWebSyncHandler>().DoAutomWebSyncAsync(CurrentThema.obj_id, true);
             }
             catch (Exception e)
             {
@@ -516,7 +516,7 @@ namespace Bueffeln.ViewModel
 
             if (dbDownloaded)
             {
-                MenuHelper.OpenThema(CurrentThema.obj_id, CurrentThema.Bezeichnung, false);
+                MenuHelper.OpenThemaView(CurrentThema.obj_id, CurrentThema.Bezeichnung);
             }
             else if (!BueffelnHelper.GetService<INetworkHandler>().IsInternetAvailable())
             {

@@ -9,6 +9,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
 using Xamarin.Forms.Shapes;
+using ProgrammEntryViewModel = Bueffeln.ViewModel.FrageViewModel;
 
 namespace Bueffeln.Views
 {

@@ -8,6 +8,7 @@ namespace Bueffeln.Views
 	{
 		private ContentViewSelector content;
 		private MainPageViewModel viewModel;
+		public new ContentViewSelector Content { get => (ContentViewSelector)base.Content; set => base.Content = value; }
 
 		public MainPage()
 		{

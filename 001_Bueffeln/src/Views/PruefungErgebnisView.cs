@@ -14,7 +14,7 @@ namespace Bueffeln.Views
         {
             // Menu type and binding context are set before the content is built, so the bindings
             // below resolve against this view model.
-            GetMenuHeaderContent().MenuType = Bueffeln.Controls.MenuType.BackOnly;
+            GetMenuHeaderContent().MenuType = MenuType.BackOnly;
             BindingContext = new PruefungErgebnisViewModel();
             // The bindings inside the template resolve against each result item, not against the
             // page view model.

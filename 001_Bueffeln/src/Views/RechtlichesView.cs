@@ -109,9 +109,9 @@ namespace Bueffeln.Views
         /// <summary>
         /// Overridable so a subclass can supply a different view model.
         /// </summary>
-        protected virtual RechtlichtesViewModel GetViewModel()
+        protected virtual RechtlichesViewModel GetViewModel()
         {
-            return new RechtlichtesViewModel();
+            return new RechtlichesViewModel();
         }
 
         private void SetHeaderContent()

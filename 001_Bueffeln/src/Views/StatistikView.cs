@@ -1,8 +1,6 @@
 using Bueffeln.ViewModel;
 using Xamarin.Forms;
 using Image = Bueffeln.Controls.BueffelnImage;
-using ListView = Bueffeln.Controls.GroupableItemsView;
-using Label = Bueffeln.Controls.BueffelnLabel;
 using Bueffeln.Logic;
 using Bueffeln.Connectoren;
 using Bueffeln.Controls;
@@ -66,7 +64,7 @@ namespace Bueffeln.Views
         {
             // Without this flag the header keeps its default menu type.
             if (StatistikViewConnector.ActivateBackButton) {
-                GetMenuHeaderContent().MenuType = MenuHeaderContent.MenuType.Back;
+                GetMenuHeaderContent().MenuType = MenuType.Back;
             }
         }
 	}

@@ -23,5 +23,16 @@ namespace Bueffeln
 		Pruefungsfragen = 12,
 		Pruefung = 13,
 		pruefung = 14,
+		Standard = 15,
+		Einzeln = 16,
+		Lernen = 17,
+		Ansehen = 18,
+		Unterkapitel = 19,
+		Gemerkt = 20,
+		Normal = 21,
+		GemerktLernen = 22,
+		Exam = 23,
+		Lieblingsfragen = 24,
+		STANDARD = 25,
 	}
 }

@@ -17,8 +17,9 @@ namespace Bueffeln
     	/// The personal application folder
     	/// </summary>
     	PersonalAppFolder = 2,
-    	Database = 3,
-    	Download = 4,
-    	Data = 5,
+    	Download = 3,
+    	// Names that other parts of the app use for the same folder.
+    	Database = PersonalAppFolder,
+    	Data = PersonalAppFolder,
     }
 }

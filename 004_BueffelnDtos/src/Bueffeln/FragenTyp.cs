@@ -21,5 +21,6 @@ namespace Bueffeln
 	SwipePool = 16,
 	SwipePoolLetters = 17,
 	Single = 18,
+	AntwortAuswahl = 19,
 }
 }

@@ -23,6 +23,10 @@ namespace Bueffeln
 		/// <summary>
 		/// The Next Card (independent from ativ or not) and use Fragentyp of NextFrage Fragentyp
 		/// </summary>
-		ChangeFrageNext = 3
+		ChangeFrageNext = 3,
+		Primaer = 4,
+		Sekundaer = 5,
+		Tertiaer = 6,
+		Quartaer = 7,
 	}
 }

@@ -26,5 +26,11 @@ namespace Bueffeln
     	Schnell = 10,
     	Zeitbasis = 11,
     	V2018 = 12,
+    	Bueffeln = 13,
+    	Monk_90_Prozent = 14,
+    	Monk_EinmalueberAlles = 15,
+    	intervall = 16,
+    	Reihenfolge = 17,
+    	Intensiv = 18,
     }
 }

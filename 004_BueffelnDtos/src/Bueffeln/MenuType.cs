@@ -28,6 +28,30 @@ namespace Bueffeln
     	/// <summary>
     	/// The close overlay
     	/// </summary>
-    	CloseOverlay
+    	CloseOverlay,
+    	SearchButton,
+    	DataBaseUpdateButton,
+    	Unknown,
+    	Background,
+    	Header,
+    	ProgressOverlay,
+    	Pruefung,
+    	Classic,
+    	AppHeader,
+    	Impressum,
+    	Fragen,
+    	Exit,
+    	OneThema,
+    	BACKBUTTON,
+    	// Names that other parts of the app use for the same types.
+    	Back = BackButton,
+    	BackOnly = BackButton,
+    	Backbutton = BackButton,
+    	Zurueck = BackButton,
+    	HeaderWithBackButtonAndIcon = BackButton,
+    	MenuButton = Menu,
+    	Default = Menu,
+    	None = NoMenu,
+    	Close = CloseOverlay,
     }
 }

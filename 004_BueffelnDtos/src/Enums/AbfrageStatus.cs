@@ -31,5 +31,7 @@ namespace Bueffeln.Dtos.Enums
 		Save,
 		offen,
 		UserInputGegeben,
+		NeueFrage,
+		NichtGeloest,
 	}
 }

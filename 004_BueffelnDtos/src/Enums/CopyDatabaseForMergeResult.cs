@@ -7,7 +7,8 @@ namespace Bueffeln.Dtos.Enums
 {
 	Success = 0,
 	Failed = 1,
-	NotSuccess = 2,
+	// Another name for the same result.
+	NotSuccess = Failed,
 }
 
 }

@@ -13,7 +13,16 @@ namespace Bueffeln.Dtos.Enums
 		Logout,
 		UserNotFound,
 		UserTokenNotFound,
-    	AnotherUserLogin,
-    	UserDelete,
+    	SetHash,
+    	BothLogouts,
+    	// Names that other parts of the app use for the same reasons.
+    	Unknown = Default,
+    	User = Logout,
+    	Account_Gelöscht = AccountGeloescht,
+    	DeleteProfile = AccountGeloescht,
+    	UserDelete = UserNotFound,
+    	AnotherUserLogin = UserTokenNotFound,
+    	WebServiceAccess = UserTokenNotFound,
+    	NeuLogin = UserTokenNotFound,
 	}
 }

@@ -7,7 +7,10 @@ namespace Bueffeln.Dtos.Enums
 	{
 		Global = 1,
 		Themenspezifisch = 2,
-		MenuItemInsideGroup = 3,
-		IndependentMenuItem = 4,
+		// Names that other parts of the app use for the same item types.
+		IndependentMenuItem = Global,
+		Home = Global,
+		MenuItemInsideGroup = Themenspezifisch,
+		Innerhalb_Thema = Themenspezifisch,
 	}
 }

@@ -12,6 +12,27 @@ namespace Bueffeln.Dtos.Enums
 		CancelOnly,
 		RateApp,
 		FehlerMeldenBestaetigung,
-		RetryCancel
+		RetryCancel,
+		HandyWetter,
+		// Names that other parts of the app use for the same boxes.
+		Question = YesNo,
+		Confirmation = YesNo,
+		CancelOk = OkCancel,
+		Yes_Cancel = OkCancel,
+		Info = OkOnly,
+		Information = OkOnly,
+		Ok = OkOnly,
+		OKOnly = OkOnly,
+		OnlyMessageOK = OkOnly,
+		Warning = OkOnly,
+		ErrorMessage = OkOnly,
+		Custom = OkOnly,
+		ConfirmationNoCancel = OkOnly,
+		Akzept = OkOnly,
+		Hint = CancelOnly,
+		Cancel = CancelOnly,
+		Error = FehlerMelden,
+		RetryAbort = RetryCancel,
+		MessageBoxWithCheckBox = HandyWetter,
 	}
 }

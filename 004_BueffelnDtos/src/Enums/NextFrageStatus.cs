@@ -19,5 +19,9 @@ namespace Bueffeln.Dtos.Enums
 		Done,
 		Due,
 		RepeatAnswer,
+		OK,
+		NoActiveFragen,
+		NoFollowUpAvailable_NotAllFragenLearned,
+		FollowUpIntervall,
 	}
 }

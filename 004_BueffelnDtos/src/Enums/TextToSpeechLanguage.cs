@@ -7,5 +7,8 @@ namespace Bueffeln.Dtos.Enums
 		/// </summary>
 		German = 0,
 		English = 1,
+		// Names that other parts of the app use for the same languages.
+		Deutsch = German,
+		Englisch = English,
 	}
 }

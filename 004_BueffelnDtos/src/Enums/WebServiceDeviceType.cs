@@ -16,7 +16,8 @@ namespace Bueffeln.Dtos.Enums
 	Mac = 7,
 	Web = 8,
 	Unknown = 9,
-	iOS = 10,
-	Desktop = 11,
+	Desktop = 10,
+	// Another name for the same device type.
+	iOS = IPhone,
 }
 }

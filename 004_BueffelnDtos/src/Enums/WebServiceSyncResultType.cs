@@ -28,5 +28,8 @@ namespace Bueffeln.Dtos.Enums
     	success = Success,
     	ErrorOnline = FalseAccount,
     	NothingToDo = NothingToSync,
+    	ExistingUser = Success,
+    	NewUserAcceptTermsAndSelectedFree = NothingToSync,
+    	Error_WrongPassword = FalseAccount,
 	}
 }

@@ -60,6 +60,11 @@ namespace Bueffeln.Dtos.Gui
         /// </summary>
         public string UserInput { get; set; }
 
+        /// <summary>
+        /// Scroll position of the question page; 0, as for every new state, scrolls it to the top.
+        /// </summary>
+        public double ScrollHeight { get; set; }
+
         private AbfrageStatus abfrageStatus;
         public AbfrageStatus AbfrageStatus
         {

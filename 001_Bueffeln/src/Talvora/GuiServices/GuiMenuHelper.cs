@@ -95,7 +95,7 @@ namespace Bueffeln.GuiServices
                         IconSource = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.btn_warenkorb.png"),
                         Action = () =>
                         {
-                            CalledFromConnector.SetCalledFrom("ThemaView", Dtos.Enums.CalledFrom.MenuView);
+                            CalledFromConnector.SetCalledFrom("ThemaView", CalledFrom.MenuView);
                             MenuHelper.ThrowMenuItemCalledEvent("ThemaView",
                                                               BueffelnHelper.GetService<IThemaAccess>().GetThema(false).Bezeichnung);
                         }

@@ -55,7 +55,7 @@ namespace Bueffeln.Menu
             }
             else
             {
-                CalledFromConnector.SetCalledFrom(mi.ViewKey, Dtos.Enums.CalledFrom.MenuView);
+                CalledFromConnector.SetCalledFrom(mi.ViewKey, CalledFrom.MenuView);
                 MenuHelper.ThrowMenuItemCalledEvent(mi.ViewKey,
                                                     mi.Title,
                                                     false);

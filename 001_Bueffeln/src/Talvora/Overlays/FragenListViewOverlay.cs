@@ -20,7 +20,7 @@ namespace Bueffeln.Overlays
             Data = new ObservableCollection<Frage_Key>(BueffelnHelper.GetService<IFrageReihenfolgeHandler>(true).GetFragenKeys());
 
             //Set Selected Item
-            Frage_Key selectedFrage = BueffelnHelper.GetService<IFrageReihenfolgeHandler>(true).GetFrageKey(Model.FrageModel.CurrentFrageModel.FrageState);
+            Frage_Key selectedFrage = BueffelnHelper.GetService<IFrageReihenfolgeHandler>(true).GetFrageKey(Model.FrageModel.CurrentFrageModel.FrageState, "FragenListViewOverlay");
 
 
             //Set Item Background Color, assign active color

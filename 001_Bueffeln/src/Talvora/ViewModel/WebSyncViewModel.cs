@@ -37,7 +37,7 @@ namespace Bueffeln.ViewModel
 			Bueffeln.Dtos.Logic.AccountInfo account = BueffelnHelper.GetService<IAccountHelper>().GetAccountInfo(true);
 
 			Model.Username = account.Username;
-			Model.Password = account.Password;
+			Model.Password = account.Token;
 
 			// Signed in only when both username and password are non-empty; a stored username
 			// alone still shows the login view.
@@ -81,7 +81,7 @@ namespace Bueffeln.ViewModel
 		/// </summary>
 		private void SetLastSync()
 		{
-			DateTime lastSync = BueffelnHelper.GetService<IWebSyncHandler>().GetLastSyncDate();
+			DateTime lastSync = BueffelnHelper.GetService<IWebSyncHandler>().GetLastSyncDate(BueffelnHelper.GetSettings().AktivesThemaId);
 
 			Model.LetzterSync = lastSync > new DateTime(2000, 1, 1) ? lastSync.ToFormattedString("dd.MM.yyyy HH:mm:ss") : "nicht durchgeführt";
 		}
@@ -139,7 +139,7 @@ namespace Bueffeln.ViewModel
 
 					Settings settings = BueffelnHelper.GetSettings();
 
-					settings.WebSyncPassword = "";
+					settings.WebSyncToken = "";
 					settings.WebSyncUserName = "";
 
 					Model.ViewKey = "WebSyncView_Login";
@@ -315,7 +315,7 @@ namespace Bueffeln.ViewModel
 							// reused on the next start.
 							case WebServiceSyncResultType.Error_WrongPassword:
 								msg = BueffelnHelper.Translate("MsgWebSync_LogindatenFalsch");
-								settings.WebSyncPassword = "";
+								settings.WebSyncToken = "";
 								Model.Password = "";
 								Model.ViewKey = "WebSyncView_Login";
 								Model.BueffelImage = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("WebSync.btn_bueffel_deactivated.png");

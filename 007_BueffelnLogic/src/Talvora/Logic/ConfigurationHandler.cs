@@ -35,6 +35,8 @@ namespace Bueffeln.Logic
         public const string WERBUNG_BEI_VOLLVERSION = "WerbungBeiVollversion";
         public const string SHOWTALVORAICONINTHEMENVIEW = "ShowBueffelnIconInThemenview";
         public const string SHOWBUEFFELINOVERLAY = "ShowBueffelInOverlay";
+        public const string INAPPKAUFE_SYNCHRONISIEREN = "InAppKaufeSynchronisieren";
+        public const string WEBSYNC_USER_REMOVABLE = "WebSyncUserRemovable";
 
         public const string SUBDOMAIN = "Subdomain";
         public const string WEBSERVICEDOMAIN = "WebserviceDomain";
@@ -179,6 +181,16 @@ namespace Bueffeln.Logic
         public bool ShowBueffelInOverlay()
         {
             return GetConfigNodeValue(SHOWBUEFFELINOVERLAY).ToUpper() == "TRUE";
+        }
+
+        public bool InAppKaufeSynchronisieren()
+        {
+            return GetConfigNodeValue(INAPPKAUFE_SYNCHRONISIEREN).ToUpper() == "TRUE";
+        }
+
+        public bool IsWebSyncUserRemovable()
+        {
+            return GetConfigNodeValue(WEBSYNC_USER_REMOVABLE).ToUpper() == "TRUE";
         }
 
         public bool ShowStartView()
