@@ -50,32 +50,32 @@ namespace Bueffeln.Shared
             T result = null;
             lock (_lock)
             {
-                result = serviceInstances.FirstOrDefault(a => a.GruppenKz == gruppenKz && a.Instanz is T)?.Instanz as T;
+                result = serviceInstances.FirstOrDefault(a => a.GruppenKz == gruppenKz && a.Interface == typeof(T))?.Instanz as T;
                 // wenn unserer Gruppenkennzeichen nicht in der Instanz liegt, dann integrieren
                 if (result == null)
                 {
-                    var serviceType = serviceTypes.FirstOrDefault(a => a.GruppenKz == gruppenKz && a.ImplementedInterfaces.Any(b => b == typeof(T)));
+                    var serviceType = FindType<T>(gruppenKz);
                     if (serviceType != null)
                     {
                         // Needs a public parameterless constructor; one instance per group and
                         // type is then cached.
                         result = Activator.CreateInstance(serviceType.Type) as T;
-                        serviceInstances.Add(new ServiceInstanz() { GruppenKz = gruppenKz, Instanz = result });
+                        serviceInstances.Add(new ServiceInstanz() { GruppenKz = gruppenKz, Interface = typeof(T), Instanz = result });
                     }
                 }
                 // falls für das Gruppenkennzeichen keine Implementierung vorhanden ist, dann schaue nach einem Standard Service ohne Gruppenkennzeichen
                 if (result == null)
                 {
-                    result = serviceInstances.FirstOrDefault(a => string.IsNullOrEmpty(a.GruppenKz) && a.Instanz is T)?.Instanz as T;
+                    result = serviceInstances.FirstOrDefault(a => string.IsNullOrEmpty(a.GruppenKz) && a.Interface == typeof(T))?.Instanz as T;
                     if (result == null)
                     {
-                        var serviceType = serviceTypes.FirstOrDefault(a => string.IsNullOrEmpty(a.GruppenKz) && a.ImplementedInterfaces.Any(b => b == typeof(T)));
+                        var serviceType = FindType<T>("");
                         if (serviceType != null)
                         {
                             result = Activator.CreateInstance(serviceType.Type) as T;
                             // The default implementation is cached under the requested group, so
                             // later lookups for that group find it right away.
-                            serviceInstances.Add(new ServiceInstanz() { GruppenKz = gruppenKz, Instanz = result });
+                            serviceInstances.Add(new ServiceInstanz() { GruppenKz = gruppenKz, Interface = typeof(T), Instanz = result });
                         }
                     }
                 }
@@ -90,6 +90,16 @@ namespace Bueffeln.Shared
             return result;
         }
 
+        /// <summary>
+        /// The class registered under the interface's own name wins over another class that only
+        /// also implements it (a subclass of the registered one, say).
+        /// </summary>
+        private static ServiceType FindType<T>(string gruppenKz)
+        {
+            var candidates = serviceTypes.Where(a => (a.GruppenKz ?? "") == gruppenKz && a.ImplementedInterfaces.Any(b => b == typeof(T))).ToList();
+            return candidates.FirstOrDefault(a => a.ConfigKey == typeof(T).Name) ?? candidates.FirstOrDefault();
+        }
+
         private static ConcurrentBag<ServiceType> serviceTypes = new ConcurrentBag<ServiceType>();
         private static ConcurrentBag<ServiceInstanz> serviceInstances = new ConcurrentBag<ServiceInstanz>();
 
@@ -98,6 +108,7 @@ namespace Bueffeln.Shared
         private class ServiceInstanz
         {
             public string GruppenKz { get; set; }
+            public Type Interface { get; set; }
             public object Instanz { get; set; }
         }
         private class ServiceType
