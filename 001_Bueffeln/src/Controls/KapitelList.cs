@@ -159,7 +159,7 @@ namespace Bueffeln.Controls
             }
             else
             {
-                var line = new SeparatorLine(vertikal: true, insertFirst: true);
+                var line = new SeparatorLine(true, true);
                 line.Margin = new Thickness(40, 0);
                 // The separator is shown only while the item reports IstNichtAufgeklappt.
                 line.SetBinding(IsVisibleProperty, new Binding("IstNichtAufgeklappt", source: item));

@@ -1,8 +1,6 @@
 using Bueffeln.ViewModel;
 using Xamarin.Forms;
 using Image = Bueffeln.Controls.BueffelnImage;
-using ListView = Bueffeln.Controls.GroupableItemsView;
-using Label = Bueffeln.Controls.BueffelnLabel;
 using Bueffeln.Logic;
 using Bueffeln.Connectoren;
 using Bueffeln.Controls;
