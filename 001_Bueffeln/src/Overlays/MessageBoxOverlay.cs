@@ -238,7 +238,7 @@ namespace Bueffeln.Overlays
                         // button again.
                         jaButton.IsEnabled = false;
                         var stackLayout = new StackLayout() { Margin = new Thickness(0, 10, 0, 0), Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.Center };
-                        Controls.CheckBox checkBox = new Controls.CheckBox { WidthRequest = 30, HeightRequest = 30, MinimumWidthRequest = 30, Checked = false };
+                        CheckBox checkBox = new CheckBox { WidthRequest = 30, HeightRequest = 30, MinimumWidthRequest = 30, Checked = false };
                         stackLayout.Children.Add(checkBox);
                         stackLayout.Children.Add(new Label { Margin = new Thickness(0, 2, 0, 0), Text = BueffelnHelper.Translate("Accept_Text") });
                         checkBox.OnCheckedChanged += (s, e) =>

@@ -24,15 +24,6 @@ namespace Bueffeln.Views
 			Content = content;
 		}
 
-		/// <summary>
-		/// The selector that shows the current view; RootPage reaches the view through it.
-		/// </summary>
-		public new ContentViewSelector Content
-		{
-			get => (ContentViewSelector)base.Content;
-			set => base.Content = value;
-		}
-
 		public void Reload()
 		{
 			content.SetContent();
