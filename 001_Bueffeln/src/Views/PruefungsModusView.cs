@@ -288,6 +288,11 @@ namespace Bueffeln.Views
             MainGrid.Children.Add(checkTestfagenButton, 0, 9);
             MainGrid.Children.Add(checkTestfagenButton2, 0, 10);
 
+            // Row 2 holds what a topic group's extension adds (exam area, exam type, topic label).
+            var extensionGrid = new Grid();
+            MainGrid.Children.Add(extensionGrid, 0, 2);
+            SetExtensionContent(extensionGrid);
+
             // Wrapped in a scroll view so the expanded info text and the buttons stay reachable on
             // short screens. The last star row then only absorbs extra height.
             Content = new ScrollView
@@ -385,6 +390,13 @@ namespace Bueffeln.Views
         protected virtual void SetHeaderContent()
         {
             SetHeaderTransparent();
+        }
+
+        /// <summary>
+        /// The base view adds nothing to the extension row.
+        /// </summary>
+        public virtual void SetExtensionContent(Grid layout)
+        {
         }
 
         protected virtual void SetBindingContext()

@@ -16,6 +16,8 @@ namespace Bueffeln.Views
         #region Protected
 
         protected AccordionItemHeaderButton kapitelAuswahlButton;
+        // The extensions fill the chapter selection through this header.
+        protected AccordionItemHeaderButton extensionButton => kapitelAuswahlButton;
 
         protected static int marginTopButtom = 10;
 
@@ -407,6 +409,11 @@ namespace Bueffeln.Views
             // header stays hidden.
             Thema thema = BueffelnHelper.GetService<IThemaAccess>(true).GetThema(false);
 
+            // A topic group's extension brings its own chapter selection.
+            var extensionContent = LoadExtensionContent(thema.obj_id);
+            if (extensionContent != null)
+                return extensionContent;
+
             if (BueffelnHelper.GetService<IGuiKapitelAuswahlHelper>(true).HasKapitelauswahl(thema))
             {
                 kapitelAuswahlButton.HeaderText = "Kapitelauswahl";
@@ -416,6 +423,11 @@ namespace Bueffeln.Views
 
             return new Grid();
         }
+
+        /// <summary>
+        /// The base view has no extension content.
+        /// </summary>
+        public virtual Grid LoadExtensionContent(string aktivesThemaId) => null;
 
         #endregion Protected - virtual
 
