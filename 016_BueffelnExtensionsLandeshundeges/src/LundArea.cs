@@ -167,11 +167,11 @@ namespace Bueffeln.Extensions.Landeshundegesetz.UI
             //Singleton-Instanz initial befüllen damit wir auch auf undefinierte Benutzereinstellungen reagieren können
             var settingsHandler = BueffelnHelper.GetService<ISettingsHandler>(true);
 
-            var configurationThema = BueffelnHelper.GetService<ConfigurationHandler>(true).ConfigurationThema;
+            var configurationThema = BueffelnHelper.GetService<IConfigurationHandler>(true).ConfigurationThema;
             var kapitelList = BueffelnHelper.GetService<IKapitelAccess>(true).GetFullKapitelList(false, configurationThema);
             if (kapitelList.Count > 1)
             {
-                var selectedIds = KapitelFilterHandler.GetKapitelIds();
+                var selectedIds = Logic.KapitelFilterHandler.GetKapitelIds();
                 KapitelAuswahlList = kapitelList.Select(a => new KapitelAuswahlModel() { Text = a.Bezeichnung, Beschreibung = "Alle Fragen für das Kapitel \"" + a.Bezeichnung + "\" lernen", IsChecked = selectedIds.Contains(a.obj_id), KapitelObj = a }).ToList();
                 // Nothing checked, either because nothing is saved yet or because none of the
                 // saved ids matches a current chapter. Every chapter is then selected and saved
@@ -181,7 +181,7 @@ namespace Bueffeln.Extensions.Landeshundegesetz.UI
                     foreach (KapitelAuswahlModel itemVm in KapitelAuswahlList)
                     {
                         itemVm.IsChecked = true;
-                        KapitelFilterHandler.SetKapitelId(itemVm.KapitelObj.obj_id);
+                        Logic.KapitelFilterHandler.SetKapitelId(itemVm.KapitelObj.obj_id);
                     }
                 }
             }
@@ -214,12 +214,12 @@ namespace Bueffeln.Extensions.Landeshundegesetz.UI
             if (vm.IsChecked)
             {
                 vm.IsChecked = false;
-                KapitelFilterHandler.SetKapitelId(vm.KapitelObj.obj_id, true);
+                Logic.KapitelFilterHandler.SetKapitelId(vm.KapitelObj.obj_id, true);
             }
             else
             {
                 vm.IsChecked = true;
-                KapitelFilterHandler.SetKapitelId(vm.KapitelObj.obj_id);
+                Logic.KapitelFilterHandler.SetKapitelId(vm.KapitelObj.obj_id);
             }
         }
         #endregion Methods
@@ -236,7 +236,7 @@ namespace Bueffeln.Extensions.Landeshundegesetz.UI
     {
         protected override Grid LoadExtensionExpandContent()
         {
-            var configurationThema = BueffelnHelper.GetService<ConfigurationHandler>(true).ConfigurationThema;
+            var configurationThema = BueffelnHelper.GetService<IConfigurationHandler>(true).ConfigurationThema;
             var kapitelList = BueffelnHelper.GetService<IKapitelAccess>(true).GetFullKapitelList(false, configurationThema);
             if (kapitelList.Count > 1)
             {

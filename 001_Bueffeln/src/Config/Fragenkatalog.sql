@@ -285,7 +285,8 @@ Verantwortlich für den Inhalt: die Redaktion von Büffeln.'),
 4. Es gilt deutsches Recht.');
 
 -- ---------------------------------------------------------------------------------------------
--- The plain topic: chapters with sub-chapters, every question type, theory
+-- The plain topic: chapters with sub-chapters, every question type, theory; group TASCHENRECHNER
+-- gives it the calculator of 018 (which names no group)
 -- ---------------------------------------------------------------------------------------------
 INSERT INTO Thema (obj_id, Beschreibung, Bezeichnung, Copyright, IPhoneTitel, IPhoneBeschreibung, LastUpdate, ProbeProzent, ServiceEmail, Gebiet_id, Mandant_id,
                    PruefungAktiv, PruefungDauer, PruefungKapitelweise, PruefungAnzFragen, PruefungKorrekt, PruefungKorrektProz, PruefungBeschreibung,
@@ -293,7 +294,7 @@ INSERT INTO Thema (obj_id, Beschreibung, Bezeichnung, Copyright, IPhoneTitel, IP
  ('T-ALLGEMEIN', 'Fragen aus Geografie und Natur in allen Fragearten der App.', 'Allgemeinwissen', '© Büffeln', 'Allgemeinwissen', 'Fragen aus Geografie und Natur',
   '2024-01-01 00:00:00', 0.5, 'info@study-app.example', 'G-ALLGEMEIN', 'b0e1f1e5-0000-4000-8000-000000000001',
   1, 15, 0, 8, 0, 75, 'Die Prüfung besteht aus 8 zufälligen Fragen. Du hast 15 Minuten Zeit und bestehst ab 75 % richtigen Antworten.',
-  'allgemeinwissen', 0, '', 5, 0, 1, 0);
+  'allgemeinwissen', 0, 'TASCHENRECHNER', 5, 0, 1, 0);
 
 INSERT INTO Kapitel (obj_id, Bezeichnung, IsMitUnterkapiteln, IsProbekapitel, Nr, thema_id, IsPruefung, PruefungAnzFragen, PruefungKorrekt, IsPruefungOnly, IsAktiv, InAppId) VALUES
  ('K-ALLG-GEO', 'Geografie', 1, 0, 1, 'T-ALLGEMEIN', 1, 4, 3, 0, 1, NULL),
@@ -391,6 +392,8 @@ INSERT INTO Thema (obj_id, Beschreibung, Bezeichnung, Copyright, LastUpdate, Pro
  -- 005 Jagdscheine
  ('T-TIERSPUREN', 'Fährten und Spuren des heimischen Wildes erkennen.', 'Tierspuren', '© Büffeln', '2024-01-01 00:00:00', 0, '9f21c347-9d0c-476d-accc-172113fa8f40', 'b0e1f1e5-0000-4000-8000-000000000001',
   0, 0, 0, 0, 0, 0, NULL, 'tierspuren', 0, 'TIERSPUREN', 5, 0, 1, 0),
+ ('T-JAGDSIGNALE', 'Jagdhornsignale erkennen.', 'Jagdsignale', '© Büffeln', '2024-01-01 00:00:00', 0, '9f21c347-9d0c-476d-accc-172113fa8f40', 'b0e1f1e5-0000-4000-8000-000000000001',
+  0, 0, 0, 0, 0, 0, NULL, 'jagdsignale', 0, 'JAGDSIGNALE', 5, 0, 1, 0),
  -- 009/010 Amateurfunk Klasse A
  ('T-AFU-A', 'Fragen zur Amateurfunkprüfung Klasse A.', 'Amateurfunk Klasse A', '© Büffeln', '2024-01-01 00:00:00', 0, 'G-FUNK', 'b0e1f1e5-0000-4000-8000-000000000001',
   1, 210, 0, 6, 0, 75, 'Prüfung wie bei der Bundesnetzagentur, getrennt nach Prüfungsteilen.', 'amateurfunka', 0, 'AMATEURFUNKKLASSEA', 5, 0, 1, 0),
@@ -417,6 +420,7 @@ INSERT INTO Thema (obj_id, Beschreibung, Bezeichnung, Copyright, LastUpdate, Pro
 
 INSERT INTO Kapitel (obj_id, Bezeichnung, IsMitUnterkapiteln, IsProbekapitel, Nr, thema_id, IsPruefung, PruefungAnzFragen, PruefungKorrekt, IsPruefungOnly, IsAktiv) VALUES
  ('K-TIERSPUREN-HAARWILD', 'Haarwild', 0, 0, 1, 'T-TIERSPUREN', 0, 0, 0, 0, 1),
+ ('K-JAGDSIGNALE-ALLG', 'Allgemeine Signale', 0, 0, 1, 'T-JAGDSIGNALE', 0, 0, 0, 0, 1),
  -- chapter ids the Amateurfunk extensions draw their exam parts from
  ('ba1f1983-144b-428d-b382-19b50b939a85', 'Technische Kenntnisse Klasse A', 0, 0, 1, 'T-AFU-A', 1, 51, 38, 0, 1),
  ('03c185c3-4646-4a21-8bc3-932aef5fd277', 'Betriebliche Kenntnisse', 0, 0, 2, 'T-AFU-A', 1, 34, 25, 0, 1),
@@ -452,6 +456,10 @@ INSERT INTO McFrage VALUES
  ('F-TIER-2', 'T-TIERSPUREN', 'K-TIERSPUREN-HAARWILD', 2, 'Von welchem Tier stammt diese Spur?', 'Rothirsch #Cervus elaphus#', 'Reh', 'Wildschwein', '<p>Die Schalen des Rothirsches sind deutlich größer als die des Rehs.</p>'),
  ('F-TIER-3', 'T-TIERSPUREN', 'K-TIERSPUREN-HAARWILD', 3, 'Von welchem Tier stammt diese Spur?', 'Feldhase #Lepus europaeus#', 'Wildkaninchen', 'Marder', '<p>Beim Hasen stehen die langen Hinterläufe vor den Vorderläufen.</p>'),
  ('F-TIER-4', 'T-TIERSPUREN', 'K-TIERSPUREN-HAARWILD', 4, 'Von welchem Tier stammt diese Spur?', 'Wildschwein #Sus scrofa#', 'Rothirsch', 'Damhirsch', '<p>Beim Wildschwein drücken sich die Afterklauen deutlich ab.</p>'),
+ ('F-SIG-1', 'T-JAGDSIGNALE', 'K-JAGDSIGNALE-ALLG', 1, 'Welches Signal ist das?', 'Begrüßung', 'Aufbruch zur Jagd', 'Hahn in Ruh', '<p>Die <b>Begrüßung</b> eröffnet jede Gesellschaftsjagd.</p>'),
+ ('F-SIG-2', 'T-JAGDSIGNALE', 'K-JAGDSIGNALE-ALLG', 2, 'Welches Signal ist das?', 'Aufbruch zur Jagd', 'Begrüßung', 'Sammeln der Jäger', NULL),
+ ('F-SIG-3', 'T-JAGDSIGNALE', 'K-JAGDSIGNALE-ALLG', 3, 'Welches Signal ist das?', 'Hahn in Ruh', 'Jagd vorbei', 'Begrüßung', NULL),
+ ('F-SIG-4', 'T-JAGDSIGNALE', 'K-JAGDSIGNALE-ALLG', 4, 'Welches Signal ist das?', 'Jagd vorbei', 'Hahn in Ruh', 'Aufbruch zur Jagd', NULL),
  ('F-AFUA-1', 'T-AFU-A', 'ba1f1983-144b-428d-b382-19b50b939a85', 1, 'Welche Einheit hat die elektrische Kapazität?', 'Farad', 'Henry', 'Ohm', NULL),
  ('F-AFUA-2', 'T-AFU-A', 'ba1f1983-144b-428d-b382-19b50b939a85', 2, 'Ein Widerstand von 100 Ω liegt an 10 V. Welcher Strom fließt?', '0,1 A', '1 A', '10 mA', 'I = U / R'),
  ('F-AFUA-3', 'T-AFU-A', '03c185c3-4646-4a21-8bc3-932aef5fd277', 3, 'Was bedeutet die Abkürzung QRZ?', 'Wer ruft mich?', 'Ich werde gestört.', 'Ich höre Sie gut.', NULL),
@@ -486,6 +494,12 @@ INSERT INTO Antwort (obj_id, Antworttext, IsKorrekt, Nr, frage_id, Zuordnung)
 -- the animal tracks are shown as pictures of the question
 INSERT INTO Bild (obj_id, ContentType, Daten, Filename, frage_id)
  SELECT 'B-' || obj_id, 'image/png', (SELECT Daten FROM Pixel), 'spur.png', obj_id FROM McFrage WHERE thema_id = 'T-TIERSPUREN';
+-- #name# in an answer is a picture of that answer (FrageDetailView shows it in place of the marker)
+INSERT INTO Bild (obj_id, ContentType, Daten, Filename, antwort_id)
+ SELECT 'B-' || obj_id || '-1', 'image/png', (SELECT Daten FROM Pixel), rtrim(substr(Richtig, instr(Richtig, '#') + 1), '#'), obj_id || '-1' FROM McFrage WHERE Richtig LIKE '%#%#';
+-- the hunting horn signals are sounds of the question (an empty 8 kHz WAV each)
+INSERT INTO Datei (obj_id, ContentType, Daten, Filename, frage_id)
+ SELECT 'D-' || obj_id, 'audio/wav', X'524946462400000057415645666D74201000000001000100401F0000401F0000010008006461746100000000', 'signal.wav', obj_id FROM McFrage WHERE thema_id = 'T-JAGDSIGNALE';
 
 -- Führerschein Klasse B: the exam draws chapter by chapter to fixed point totals (014
 -- PruefungsModusHandler): Grundstoff 1.1. 8 questions (4 with picture) = 32, 1.2. 6 (1) = 21,

@@ -277,7 +277,8 @@ namespace Bueffeln.Extensions.Taschenrechner.Logic
                 }
 
                 var formel = new Logic.CaldaVia.Expression(this.Formel);
-                LastErgebnis = formel.Evaluate().ToString();
+                // 15 significant digits, as double.ToString() gave on the phone, so sin(30) shows 0.5.
+                LastErgebnis = formel.Evaluate().ToString("G15");
                 return LastErgebnis;
 
             }

@@ -10,7 +10,7 @@ namespace Bueffeln.Extensions.Taschenrechner.UI
         /// </summary>
         protected override void CallExtensionMethod(string data)
         {
-            Bueffeln.Extensions.Taschenrechner.OverlayHelper.ThrowShowOverlayCalledEvent("TaschenrechnerView");
+            Bueffeln.OverlayHelper.ThrowShowOverlayCalledEvent("TaschenrechnerView");
         }
     }
 }
