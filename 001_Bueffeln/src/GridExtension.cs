@@ -10,33 +10,33 @@ namespace Bueffeln
         /// be 0 or more, spans at least 1, and view not null; otherwise it throws before anything
         /// changes.
         /// </summary>
-        public static void AddChild(this Grid grid, View view, int row = 0, int column = 0, int rowspan = 1, int columnspan = 1)
+        public static void AddChild(this Grid grid, View view, int rowIndex = 0, int columnIndex = 0, int rowSpan = 1, int columnSpan = 1)
         {
-            if (row < 0)
+            if (rowIndex < 0)
             {
-                throw new ArgumentOutOfRangeException("row");
+                throw new ArgumentOutOfRangeException("rowIndex");
             }
-            if (column < 0)
+            if (columnIndex < 0)
             {
-                throw new ArgumentOutOfRangeException("column");
+                throw new ArgumentOutOfRangeException("columnIndex");
             }
-            if (rowspan <= 0)
+            if (rowSpan <= 0)
             {
-                throw new ArgumentOutOfRangeException("rowspan");
+                throw new ArgumentOutOfRangeException("rowSpan");
             }
-            if (columnspan <= 0)
+            if (columnSpan <= 0)
             {
-                throw new ArgumentOutOfRangeException("columnspan");
+                throw new ArgumentOutOfRangeException("columnSpan");
             }
             if (view == null)
             {
                 throw new ArgumentNullException("view");
             }
 
-            Grid.SetRow(view, row);
-            Grid.SetRowSpan(view, rowspan);
-            Grid.SetColumn(view, column);
-            Grid.SetColumnSpan(view, columnspan);
+            Grid.SetRow(view, rowIndex);
+            Grid.SetRowSpan(view, rowSpan);
+            Grid.SetColumn(view, columnIndex);
+            Grid.SetColumnSpan(view, columnSpan);
             grid.Children.Add(view);
         }
     }

@@ -13,7 +13,7 @@ namespace Bueffeln.Extensions.Fuehrerscheine.Logic {
 
             // Exactly one store-specific exam-mode key is always registered.
             string[] keys = null;
-            if (BueffelnHelper.GetService<IConfigurationHandler>().GetStoreName() == Dtos.Enums.Store.iOS) {
+            if (BueffelnHelper.GetService<IConfigurationHandler>().GetStoreName() == Store.iOS) {
                 keys = new string[] { IAPKEY_IOS };
             } else {
                 keys = new string[] { IAPKEY_DEFAULT };
@@ -47,7 +47,7 @@ namespace Bueffeln.Extensions.Fuehrerscheine.Logic {
                 if (BueffelnHelper.GetService<IThemaAccess>().HasOneThema()) {
 
                     //Container mit nur einem Thema
-                    string keyInSingleThemaContainer = BueffelnHelper.Config().GetStoreName() == Dtos.Enums.Store.iOS ? IAPKEY_IOS : IAPKEY_DEFAULT;
+                    string keyInSingleThemaContainer = BueffelnHelper.Config().GetStoreName() == Store.iOS ? IAPKEY_IOS : IAPKEY_DEFAULT;
                     if (await base.IsProductPurchasedAsync(keyInSingleThemaContainer)) {
                         return true;
                     }
@@ -70,7 +70,7 @@ namespace Bueffeln.Extensions.Fuehrerscheine.Logic {
                     && BueffelnHelper.Config().ConfigurationThema.GruppenKz == Constants.FS_KLASSE_B
                     && BueffelnHelper.GetService<IThemaAccess>().HasOneThema()) {
 
-                return BueffelnHelper.Config().GetStoreName() != Dtos.Enums.Store.iOS ? IAPKEY_DEFAULT : IAPKEY_IOS;
+                return BueffelnHelper.Config().GetStoreName() != Store.iOS ? IAPKEY_DEFAULT : IAPKEY_IOS;
             }
 
             return base.CreateIAPKey(InAppId);

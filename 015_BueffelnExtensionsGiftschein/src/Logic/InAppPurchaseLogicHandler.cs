@@ -8,9 +8,9 @@ namespace Bueffeln.Extensions.Giftschein.Logic
         {
             // Asks the registered purchase logic for all in-app ids and hands them to the purchase
             // handler as the entitlements to set up.
-            string[] entitlementIdentifiers = BueffelnHelper.GetService<Interfaces.IInAppPurchaseLogicHandler>()
+            string[] entitlementIdentifiers = BueffelnHelper.GetService<IInAppPurchaseLogicHandler>()
                 .GetAllInAppIds().ToArray();
-            BueffelnHelper.GetService<Interfaces.IInAppPurchaseHandler>().Initialize(entitlementIdentifiers);
+            BueffelnHelper.GetService<IInAppPurchaseHandler>().Initialize(entitlementIdentifiers);
         }
     }
 }
