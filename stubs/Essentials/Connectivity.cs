@@ -25,22 +25,13 @@ namespace Xamarin.Essentials
 
     public static class Connectivity
     {
-        /// <summary>Internet when any interface besides loopback is up; the study service replacement runs on loopback, so Local also counts as reachable there.</summary>
-        public static NetworkAccess NetworkAccess
-        {
-            get
-            {
-                var up = NetworkInterface.GetAllNetworkInterfaces().Where(n => n.OperationalStatus == OperationalStatus.Up).ToList();
-                if (up.Any(n => n.NetworkInterfaceType != NetworkInterfaceType.Loopback)) return NetworkAccess.Internet;
-                return up.Any() ? NetworkAccess.Local : NetworkAccess.None;
-            }
-        }
+        /// <summary>Internet when any interface is up: the study service replacement runs on loopback, so loopback is this machine's internet.</summary>
+        public static NetworkAccess NetworkAccess =>
+            NetworkInterface.GetAllNetworkInterfaces().Any(n => n.OperationalStatus == OperationalStatus.Up || n.NetworkInterfaceType == NetworkInterfaceType.Loopback) ? NetworkAccess.Internet : NetworkAccess.None;
 
+        /// <summary>The phone's link is its WiFi: any interface that is up (the study service is on loopback) counts as WiFi.</summary>
         public static IEnumerable<ConnectionProfile> ConnectionProfiles =>
-            NetworkInterface.GetAllNetworkInterfaces()
-                .Where(n => n.OperationalStatus == OperationalStatus.Up && n.NetworkInterfaceType != NetworkInterfaceType.Loopback)
-                .Select(n => n.NetworkInterfaceType == NetworkInterfaceType.Wireless80211 ? ConnectionProfile.WiFi : ConnectionProfile.Ethernet)
-                .Distinct().ToList();
+            NetworkAccess == NetworkAccess.Internet ? new List<ConnectionProfile> { ConnectionProfile.WiFi } : new List<ConnectionProfile>();
 
         public static event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged
         {

@@ -32,6 +32,8 @@ namespace Bueffeln.Platform
         {
             AppDataFolder = Path.GetFullPath(appDataFolder);
             Directory.CreateDirectory(AppDataFolder);
+            // The phone has one personal folder: the app's files (Logic.FileHandler) lie there too.
+            Bueffeln.Logic.FileHandler.AppDataFolder = AppDataFolder;
             HasQuit = false;
             lock (Events) Events.Clear();
             if (MainThread == null)

@@ -12,6 +12,11 @@ namespace Bueffeln.Tests
     {
         static readonly Assembly App = typeof(Bueffeln.Config.Config).Assembly;
 
+        public ConfigurationTests()
+        {
+            TestApp.Start();
+        }
+
         static object Resolve(string interfaceName, string gruppenKz)
         {
             var type = App.GetType(interfaceName) ?? App.GetTypes().First(t => t.IsInterface && t.Name == interfaceName);

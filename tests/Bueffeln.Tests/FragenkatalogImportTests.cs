@@ -4,8 +4,6 @@ using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
-using Bueffeln.DbAccess;
-using Bueffeln.Logic;
 using Bueffeln.Shared;
 using SQLite;
 using Xunit;
@@ -14,45 +12,9 @@ namespace Bueffeln.Tests
 {
     public class FragenkatalogImportTests
     {
-        static readonly string Folder = Path.Combine(Path.GetTempPath(), "bueffeln-import-" + Guid.NewGuid().ToString("N"));
-        static readonly string DbPath = Path.Combine(Folder, "test.sqlite");
-
-        /// <summary>The phone's database service: a SQLite file in the test's temp folder.</summary>
-        class TempSQLite : ISQLite
+        public FragenkatalogImportTests()
         {
-            public SQLiteConnection GetConnection(string dbname = null) => new SQLiteConnection(DbPath);
-            public string GetLocation(string dbname = null) => DbPath;
-            public void CopyDatabaseForMerge(Action<Dtos.Enums.CopyDatabaseForMergeResult> actionAfterCopy) => throw new NotSupportedException();
-        }
-
-        /// <summary>Only what GZipFileHandler calls: file streams and deletes in the temp folder.</summary>
-        class TempFileHandler : IFileHandler
-        {
-            public Stream GetFileStream(string path) => new FileStream(path, FileMode.OpenOrCreate, FileAccess.ReadWrite);
-            public void Delete(string filename, DirectoryMode mode = DirectoryMode.Database) => File.Delete(Path.Combine(Folder, filename));
-            public Task SaveTextAsync(string filename, string text, DirectoryMode mode = DirectoryMode.Database) => throw new NotSupportedException();
-            public Task SaveStreamAsync(string filename, Stream source, DirectoryMode mode = DirectoryMode.Database) => throw new NotSupportedException();
-            public Task<string> LoadTextAsync(string filename, DirectoryMode mode = DirectoryMode.Database) => throw new NotSupportedException();
-            public bool Exists(string filename, DirectoryMode mode = DirectoryMode.Database) => throw new NotSupportedException();
-            public void Copy(string sourcefilename, string targetFolder, DirectoryMode mode = DirectoryMode.Database) => throw new NotSupportedException();
-            public string GetDbFolderInfo() => throw new NotSupportedException();
-            public string GetPath(DirectoryMode mode = DirectoryMode.Database) => Folder;
-            public string[] GetFiles() => throw new NotSupportedException();
-            public string WriteFileToCache(string fileName, byte[] data, bool overrideOldFile = false) => throw new NotSupportedException();
-            public string GetPersonalAppFolder() => Folder;
-            public string GetDownloadFolder() => Folder;
-        }
-
-        static FragenkatalogImportTests()
-        {
-            Directory.CreateDirectory(Folder);
-            foreach (var type in new[] { typeof(TempSQLite), typeof(TempFileHandler), typeof(GeneralAccess), typeof(DatabaseAccess), typeof(ThemaAccess),
-                typeof(KapitelAccess), typeof(UnterkapitelAccess), typeof(FrageAccess), typeof(AntwortAccess), typeof(AntwortAuswahlAccess), typeof(BildAccess),
-                typeof(DateiAccess), typeof(VideoAccess), typeof(LegalAccess), typeof(GebieteAccess), typeof(MandantAccess), typeof(TheorieAccess),
-                typeof(TheorieKapitelAccess), typeof(TheorieUnterkapitelAccess), typeof(WebServiceAccess), typeof(GZipFileHandler), typeof(FragenkatalogAktualisierenHandler) })
-            {
-                BueffelnDependencyService.Register(type.Name, "", type);
-            }
+            TestApp.Start();
         }
 
         static string B64(string text) => Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
@@ -60,8 +22,11 @@ namespace Bueffeln.Tests
         [Fact]
         public async Task DownloadedCatalogueFileImportsEveryRowTypeOnlyWhenAskedTo()
         {
-            BueffelnHelper.GetService<IDatabaseAccess>().CloseDbConnection();
-            BueffelnHelper.GetService<IGeneralAccess>().RunCreateTables();
+            // The app's database holds the catalogue: rows are counted above the last row before the import.
+            string[] tables = { "Thema", "Kapitel", "Unterkapitel", "Frage", "Antwort", "AntwortAuswahl", "Bild", "Datei", "Video", "Legal", "Theorie", "TheorieKapitel", "TheorieUnterkapitel", "Gebiet", "Mandant" };
+            var db = new SQLiteConnection(BueffelnHelper.GetService<ISQLite>().GetLocation());
+            var lastRow = tables.ToDictionary(table => table, table => db.ExecuteScalar<long>("SELECT IFNULL(MAX(rowid), 0) FROM " + table));
+            string Imported() => string.Join(" ", tables.Select(table => table + "=" + db.ExecuteScalar<int>("SELECT COUNT(*) FROM " + table + " WHERE rowid > ?", lastRow[table])));
 
             string png = Convert.ToBase64String(new byte[] { 1, 2, 3 });
             string[] rows =
@@ -83,7 +48,7 @@ namespace Bueffeln.Tests
                 $"Gebiet|g1|{B64("Gebiet")}|i1",
                 $"Mandant|m1|{B64("Mandant")}|i1",
             };
-            string zip = Path.Combine(Folder, "t1.zip");
+            string zip = Path.Combine(TestApp.Folder, "t1.zip");
             using (var gzip = new GZipStream(File.Create(zip), CompressionLevel.Optimal))
             {
                 gzip.Write(Encoding.UTF8.GetBytes(string.Join("\n", rows) + "\n"));
@@ -96,19 +61,24 @@ namespace Bueffeln.Tests
             var objects = await handler.DownloadDatabase_ImportDataAsync("t1", unzipped);
             Assert.Equal(rows.Length + 2, objects.Count);
             Assert.Equal("Prüfung", objects.OfType<Dtos.Database.Thema>().Single().Bezeichnung);
-            Assert.False(BueffelnHelper.GetService<IThemaAccess>().IsAnyThemaDownloaded());
+            Assert.Equal("Thema=0 Kapitel=0 Unterkapitel=0 Frage=0 Antwort=0 AntwortAuswahl=0 Bild=0 Datei=0 Video=0 Legal=0 Theorie=0 TheorieKapitel=0 TheorieUnterkapitel=0 Gebiet=0 Mandant=0", Imported());
 
             double lastPercent = 0;
             await handler.DownloadDatabase_ImportDataAsync("t1", unzipped, true, (percent, text) => lastPercent = percent);
             Assert.Equal(100, lastPercent);
 
-            using (var db = new SQLiteConnection(DbPath))
+            try
             {
-                var counts = new[] { "Thema", "Kapitel", "Unterkapitel", "Frage", "Antwort", "AntwortAuswahl", "Bild", "Datei", "Video", "Legal", "Theorie", "TheorieKapitel", "TheorieUnterkapitel", "Gebiet", "Mandant" }
-                    .Select(table => table + "=" + db.ExecuteScalar<int>("SELECT COUNT(*) FROM " + table));
-                Assert.Equal("Thema=1 Kapitel=1 Unterkapitel=1 Frage=1 Antwort=1 AntwortAuswahl=1 Bild=3 Datei=2 Video=1 Legal=1 Theorie=1 TheorieKapitel=1 TheorieUnterkapitel=1 Gebiet=1 Mandant=1", string.Join(" ", counts));
+                Assert.Equal("Thema=1 Kapitel=1 Unterkapitel=1 Frage=1 Antwort=1 AntwortAuswahl=1 Bild=3 Datei=2 Video=1 Legal=1 Theorie=1 TheorieKapitel=1 TheorieUnterkapitel=1 Gebiet=1 Mandant=1", Imported());
                 Assert.Equal("2024-02-01 10:00:00", db.ExecuteScalar<string>("SELECT LastUpdate FROM Thema WHERE obj_id = 't1'"));
                 Assert.Equal("Wie heißt?", db.ExecuteScalar<string>("SELECT Fragentext FROM Frage WHERE obj_id = 'f1'"));
+            }
+            finally
+            {
+                // The imported topic leaves the app's catalogue again.
+                foreach (var table in tables)
+                    db.Execute("DELETE FROM " + table + " WHERE rowid > ?", lastRow[table]);
+                db.Dispose();
             }
         }
     }

@@ -2,16 +2,15 @@ using System.Collections.Generic;
 using Bueffeln.Dtos.Database;
 using Bueffeln.Dtos.Gui;
 using Bueffeln.Logic;
-using Bueffeln.Shared;
 using Xunit;
 
 namespace Bueffeln.Tests
 {
     public class GradingTests
     {
-        static GradingTests()
+        public GradingTests()
         {
-            BueffelnDependencyService.Register("IStyleHandler", "", typeof(StyleHandler));
+            TestApp.Start();
         }
 
         [Fact]

@@ -1,8 +1,9 @@
-using System;
 using System.ComponentModel;
 using System.IO;
+using Bueffeln.Logic;
 using Bueffeln.Platform;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using Xunit;
 
 namespace Bueffeln.Tests
@@ -16,23 +17,24 @@ namespace Bueffeln.Tests
             public string Text { get => text; set { text = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Text))); } }
         }
 
+        public PlatformTests()
+        {
+            TestApp.Start();
+        }
+
         [Fact]
         public void FormsRunsHeadlessWithPropertiesAndTheDatabaseLiesInTheAppFolder()
         {
-            var folder = Path.Combine(Path.GetTempPath(), "bueffeln-platform-" + Guid.NewGuid().ToString("N"));
-            PlatformInit.Init(folder);
             Assert.Equal(Device.Android, Device.RuntimePlatform);
 
             var model = new Model { Text = "eins" };
             Label label = null;
             PlatformInit.Run(async () =>
             {
-                var app = new Application();
                 label = new Label { BindingContext = model };
                 label.SetBinding(Label.TextProperty, nameof(Model.Text));
-                app.MainPage = new ContentPage { Content = label };
-                app.Properties["RateApp"] = "No";
-                await app.SavePropertiesAsync();
+                Application.Current.Properties["PlatformTest"] = "No";
+                await Application.Current.SavePropertiesAsync();
             });
             Assert.Equal("eins", label.Text);
 
@@ -41,11 +43,12 @@ namespace Bueffeln.Tests
             Assert.True(PlatformInit.WaitIdle());
             Assert.Equal("zwei", label.Text);
 
-            PlatformInit.Invoke(() => Assert.Equal("No", new Application().Properties["RateApp"]));
+            Assert.Equal("No", DependencyService.Get<IDeserializer>().DeserializePropertiesAsync().Result["PlatformTest"]);
 
-            using (var db = DependencyService.Get<ISQLite>().GetConnection("probe.sqlite"))
-                db.Execute("create table probe (x int)");
-            Assert.True(File.Exists(Path.Combine(folder, "probe.sqlite")));
+            // The phone's database and the app's files share the app folder.
+            string db = DependencyService.Get<ISQLite>().GetLocation();
+            Assert.Equal(Path.Combine(TestApp.AppFolder, BueffelnHelper.Config().GetDbName()), db);
+            Assert.True(new FileHandler().Exists(Path.GetFileName(db)));
         }
     }
 }

@@ -24,77 +24,63 @@ namespace Bueffeln.Tests
     {
         const string ErsteHilfe = "17f86ce2-063f-4873-a998-f1d22766eb89";
 
-        // Configuration and the stored account, as BueffelnConfig.xml and the settings would give them.
-        class TestConfig : ConfigurationHandler
-        {
-            public override string GetConfigNodeValue(string nodeName, bool forceFromBaseConfig = true, Thema thema = null) =>
-                nodeName == "WebserviceDomain" ? "http://127.0.0.1:18765/StudyService.asmx" : nodeName == "Version" ? "1.0" : "";
-        }
-
-        class TestAccount : IAccountHelper
-        {
-            public static string Token;
-            public AccountInfo GetAccountInfo(bool withToken = false) => new AccountInfo { Username = "tester1", Token = withToken ? Token : null };
-            public void SetAccountData(string username, string token) => Token = token;
-        }
-
-        readonly StudyService service = new StudyService();
-        readonly string dataFolder = Path.Combine(Path.GetTempPath(), "webservice-test-" + Guid.NewGuid());
+        readonly StudyService service = TestApp.Service;
         readonly WebServiceAccess access = new WebServiceAccess();
+        // Each test has its own account in the shared service; the app's account is given back after it.
+        readonly string user = "ws" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        readonly AccountInfo account;
 
         public WebServiceTests()
         {
-            BueffelnDependencyService.Register("IConfigurationHandler", "", typeof(TestConfig));
-            BueffelnDependencyService.Register("IAccountHelper", "", typeof(TestAccount));
-            BueffelnDependencyService.Register("IWebServiceAccess", "", typeof(WebServiceAccess));
-            BueffelnDependencyService.Register("IWebServiceConnector", "", typeof(WebServiceConnector));
-            BueffelnDependencyService.Register("IHttpClientHandler", "", typeof(Bueffeln.Logic.HttpClientHandler));
-            CurrentStateHandler.CurrentState.IsConnected = true;
-            CurrentStateHandler.CurrentState.WifiEnabled = true;
-
-            service.Start(new Uri(BueffelnHelper.Config().WebserviceDomain()).Port, dataFolder);
+            TestApp.Start();
+            account = BueffelnHelper.GetService<IAccountHelper>().GetAccountInfo(true);
         }
 
         public void Dispose()
         {
-            service.Stop();
-            Directory.Delete(dataFolder, true);
+            BueffelnHelper.GetService<IAccountHelper>().SetAccountData(account.Username, account.Token);
+        }
+
+        string Token
+        {
+            set => BueffelnHelper.GetService<IAccountHelper>().SetAccountData(user, value);
         }
 
         string Login(string user, string pwd)
         {
-            TestAccount.Token = access.IsLoginCorrect(user, pwd).Result;
-            return TestAccount.Token;
+            string token = access.IsLoginCorrect(user, pwd).Result;
+            BueffelnHelper.GetService<IAccountHelper>().SetAccountData(user, token);
+            return token;
         }
 
         [Fact]
         public void RegisterThenLoginGivesTokenThatUserCallsCarry()
         {
-            Assert.Equal("ok", access.RegisterUser("tester1", "tester1@example.org", "geheim1", "0").Result);
-            Assert.NotEqual("ok", access.RegisterUser("Tester1", "other@example.org", "geheim2", "0").Result);
+            Assert.Equal("ok", access.RegisterUser(user, user + "@example.org", "geheim1", "0").Result);
+            Assert.NotEqual("ok", access.RegisterUser(user.ToUpper(), "other@example.org", "geheim2", "0").Result);
 
-            Assert.StartsWith("Error: ", Login("tester1", "falsch"));
-            Assert.DoesNotMatch("^Error", Login("tester1", "geheim1"));
+            Assert.StartsWith("Error: ", Login(user, "falsch"));
+            Assert.DoesNotMatch("^Error", Login(user, "geheim1"));
 
-            service.SetTester("tester1", true);
+            service.SetTester(user, true);
             Assert.Equal("TRUE", access.IsTester().Result);
-            Assert.True(access.PasswortAendern("tester1", "geheim1", "geheim3").Result);
-            Assert.StartsWith("Error: ", Login("tester1", "geheim1"));
-            Assert.DoesNotMatch("^Error", Login("tester1", "geheim3"));
+            Assert.True(access.PasswortAendern(user, "geheim1", "geheim3").Result);
+            Assert.StartsWith("Error: ", Login(user, "geheim1"));
+            Assert.DoesNotMatch("^Error", Login(user, "geheim3"));
         }
 
         [Fact]
         public void ScoreSyncReturnsOnlyWhatOtherDevicesSentSinceLastSync()
         {
-            access.RegisterUser("tester1", "tester1@example.org", "geheim1", "0").Wait();
-            string deviceA = Login("tester1", "geheim1");
-            string deviceB = Login("tester1", "geheim1");
+            access.RegisterUser(user, user + "@example.org", "geheim1", "0").Wait();
+            string deviceA = Login(user, "geheim1");
+            string deviceB = Login(user, "geheim1");
 
-            TestAccount.Token = deviceA;
+            Token = deviceA;
             var sentByA = access.SyncScoresAsync(ErsteHilfe, new List<Score> { new Score { frage_id = "eh-f1", SaveTime = 100, ScoreVal = 1 } }, new DateTime(2000, 1, 1)).Result;
             Assert.Empty(sentByA.Item2);
 
-            TestAccount.Token = deviceB;
+            Token = deviceB;
             var firstSyncOfB = access.SyncScoresAsync(ErsteHilfe, new List<Score>(), new DateTime(2000, 1, 1)).Result;
             Assert.Equal(WebServiceSyncResultType.Successful, firstSyncOfB.Item1.Type);
             Assert.Equal("eh-f1|100|1", string.Join("|", firstSyncOfB.Item2.Select(a => a.frage_id + "|" + a.SaveTime + "|" + a.ScoreVal)));
@@ -106,25 +92,41 @@ namespace Bueffeln.Tests
         [Fact]
         public void ChangedQuestionShowsInLastUpdateChangeLogObjectsAndDownload()
         {
-            DateTime before = access.GetLastUpdateAsync(ErsteHilfe).Result;
-            Thread.Sleep(1100);
-            service.SetRow(ErsteHilfe, "Frage|eh-f1|" + ErsteHilfe + "|eh-k1||1|Neuer Text?||||Hinweis|||true|1|true|false|EH-1|0|1|eh-t1");
-            service.DeleteRow(ErsteHilfe, "Frage", "eh-f2");
+            // A topic of this test's own, so the shared service's catalogue stays as seeded.
+            string thema = "thema-" + user;
+            service.SetRow(thema, "Thema|" + thema + "|Testthema|Nur für diesen Test.|Testthema|Test|Studyservice|service@studyservice.example|false|10|false|4|3|75||test|-||8b18baca-d7d0-4aee-ac03-3a6c743fc705||true|3|0");
+            service.SetRow(thema, "Kapitel|" + thema + "-k1|1|Eins|false|true|2|1|true|false|true|");
+            foreach (int nr in new[] { 1, 2, 3 })
+            {
+                service.SetRow(thema, $"Frage|{thema}-f{nr}|{thema}|{thema}-k1||{nr}|Frage {nr}?||||Hinweis|||true|1|true|false|T-{nr}|0|1|");
+                service.SetRow(thema, $"Antwort|{thema}-a{nr}|{thema}-f{nr}|1|Ja|||true|");
+            }
+            try
+            {
+                DateTime before = access.GetLastUpdateAsync(thema).Result;
+                Thread.Sleep(1100);
+                service.SetRow(thema, $"Frage|{thema}-f1|{thema}|{thema}-k1||1|Neuer Text?||||Hinweis|||true|1|true|false|T-1|0|1|");
+                service.DeleteRow(thema, "Frage", thema + "-f2");
 
-            Assert.True(access.GetLastUpdateAsync(ErsteHilfe).Result > before);
-            var changes = access.GetChangeLogAsync(ErsteHilfe, before).Result.Changelogs.Select(a => a.ObjType + "|" + a.ChangeType + "|" + a.ObjId);
-            Assert.Equal(new[] { "Frage|E|eh-f1", "Frage|D|eh-f2", "Antwort|D|eh-a4", "Antwort|D|eh-a5" }, changes);
-            Assert.Equal("Neuer Text?", ((Frage)access.GetObjects(ErsteHilfe, new List<string> { "eh-f1" }, "Frage").Result.Single()).Fragentext);
+                Assert.True(access.GetLastUpdateAsync(thema).Result > before);
+                var changes = access.GetChangeLogAsync(thema, before).Result.Changelogs.Select(a => a.ObjType + "|" + a.ChangeType + "|" + a.ObjId.Replace(thema, ""));
+                Assert.Equal(new[] { "Frage|E|-f1", "Frage|D|-f2", "Antwort|D|-a2" }, changes);
+                Assert.Equal("Neuer Text?", ((Frage)access.GetObjects(thema, new List<string> { thema + "-f1" }, "Frage").Result.Single()).Fragentext);
 
-            // The download holds the rows UT_GetObjects sends, as many as UT_GetFragenkatalogInfo counts.
-            var file = access.GetDbFileInfoAsync(ErsteHilfe).Result;
-            string[] rows;
-            using (var gzip = new GZipStream(new HttpClient().GetStreamAsync(file.FilePath).Result, CompressionMode.Decompress))
-                rows = new StreamReader(gzip).ReadToEnd().Split('\n', StringSplitOptions.RemoveEmptyEntries);
-            var info = access.GetFragenkatalogInfo(ErsteHilfe).Result;
-            Assert.Equal(3, info.Fragenanzahl);
-            Assert.Equal(info.Fragenanzahl, rows.Count(a => a.StartsWith("Frage|")));
-            Assert.Equal(info.Antwortanzahl, rows.Count(a => a.StartsWith("Antwort|")));
+                // The download holds the rows UT_GetObjects sends, as many as UT_GetFragenkatalogInfo counts.
+                var file = access.GetDbFileInfoAsync(thema).Result;
+                string[] rows;
+                using (var gzip = new GZipStream(new HttpClient().GetStreamAsync(file.FilePath).Result, CompressionMode.Decompress))
+                    rows = new StreamReader(gzip).ReadToEnd().Split('\n', StringSplitOptions.RemoveEmptyEntries);
+                var info = access.GetFragenkatalogInfo(thema).Result;
+                Assert.Equal(2, info.Fragenanzahl);
+                Assert.Equal(info.Fragenanzahl, rows.Count(a => a.StartsWith("Frage|")));
+                Assert.Equal(info.Antwortanzahl, rows.Count(a => a.StartsWith("Antwort|")));
+            }
+            finally
+            {
+                service.DeleteRow(thema, "Thema", thema);
+            }
         }
     }
 }

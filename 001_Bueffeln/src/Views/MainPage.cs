@@ -8,6 +8,8 @@ namespace Bueffeln.Views
 	{
 		private ContentViewSelector content;
 		private MainPageViewModel viewModel;
+		// Not woven: PropertyChanged.Fody would skip the set when it equals the field content.
+		[PropertyChanged.DoNotNotify]
 		public new ContentViewSelector Content { get => (ContentViewSelector)base.Content; set => base.Content = value; }
 
 		public MainPage()

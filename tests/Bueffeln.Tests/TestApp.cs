@@ -1,0 +1,104 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Threading;
+using Bueffeln.Host;
+using Bueffeln.Menu;
+using Bueffeln.Platform;
+using Bueffeln.WebService;
+
+namespace Bueffeln.Tests
+{
+    /// <summary>
+    /// The app as the tests use it: started once per test process exactly as stubs/Host starts it
+    /// (Phone.Start) in a temp app folder, with the study service in-process on 127.0.0.1:8765 (the
+    /// configured WebserviceDomain) and a temp data folder. Tests call Start() first, then drive the
+    /// app like a user; the commands are the host's (Screen), waiting until the app is idle.
+    /// </summary>
+    public static class TestApp
+    {
+        public static readonly string Folder = Path.Combine(Path.GetTempPath(), "bueffeln-tests-" + Guid.NewGuid().ToString("N"));
+
+        public static string AppFolder => Path.Combine(Folder, "app");
+
+        public static StudyService Service { get; } = new StudyService();
+
+        /// <summary>The page the app showed right after its start.</summary>
+        public static string FirstScreen { get; }
+
+        static TestApp()
+        {
+            // Another test run on this machine may hold the port for a while.
+            for (int attempt = 1; ; attempt++)
+            {
+                try
+                {
+                    Service.Start(8765, Path.Combine(Folder, "webservice"));
+                    break;
+                }
+                catch (HttpListenerException) when (attempt < 120)
+                {
+                    Thread.Sleep(1000);
+                }
+            }
+            Phone.Start(AppFolder);
+            Screen.WaitIdle();
+            FirstScreen = Screen.Tree();
+        }
+
+        /// <summary>Makes sure the app runs; it starts only once per test process.</summary>
+        public static void Start()
+        {
+        }
+
+        /// <summary>The visible page as the host prints it.</summary>
+        public static string Tree => Screen.Tree();
+
+        /// <summary>The view key of the main content (MainPageModel.ViewKey).</summary>
+        public static string ViewKey => App.MainPageModel?.ViewKey;
+
+        public static void Tap(string text) => Do("tap " + text);
+
+        public static void Enter(string label, string value) => Do("enter \"" + label + "\" " + value);
+
+        public static void Web(string action, string data) => Do("web " + action + " " + data);
+
+        public static void Back() => Do("back");
+
+        /// <summary>Opens a view as a menu item does (MenuHelper's menu event) and waits until it is shown.</summary>
+        public static void GoTo(string viewKey, string headerText = "")
+        {
+            Invoke(() => MenuHelper.ThrowMenuItemCalledEvent(viewKey, headerText));
+            WaitIdle();
+        }
+
+        /// <summary>Logs in through the start view's login form; the account is registered first through the app's own client.</summary>
+        public static void Login(string user, string password)
+        {
+            BueffelnHelper.GetService<IWebServiceAccess>().RegisterUser(user, user + "@example.org", password, "0").Wait();
+            GoTo("StartView");
+            Enter(BueffelnHelper.Translate("LoginView_User"), user);
+            Enter(BueffelnHelper.Translate("LoginView_Password"), password);
+            Tap(BueffelnHelper.Translate("RegisterView_HierEinloggen"));
+        }
+
+        public static void WaitIdle() => Screen.WaitIdle();
+
+        /// <summary>Runs app code on the main thread, as the phone's UI thread would.</summary>
+        public static void Invoke(Action action) => PlatformInit.Invoke(action);
+
+        public static T Invoke<T>(Func<T> function)
+        {
+            T result = default(T);
+            PlatformInit.Invoke(() => result = function());
+            return result;
+        }
+
+        static void Do(string command)
+        {
+            string error = Screen.Execute(command);
+            if (error != null)
+                throw new InvalidOperationException(command + ": " + error + Environment.NewLine + Screen.Tree());
+        }
+    }
+}
