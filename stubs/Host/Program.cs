@@ -1,9 +1,8 @@
 // Stands in for the phone (003 SplashScreen, its MainActivity and the screen): starts the app in an app
 // folder (argument, else BUEFFELN_APPDATA, else the user's local application data) and works it by
-// commands from standard input, printing the page after each: tap TEXT | enter LABEL VALUE |
-// web ACTION DATA | back | show | quit.
+// commands from standard input, printing the page after each: tap TEXT (or TYPE#N, the n-th element
+// of that type) | enter LABEL VALUE | web ACTION DATA | back | show | quit.
 using System;
-using System.Linq;
 using Bueffeln.Logic;
 using Bueffeln.Platform;
 
@@ -13,7 +12,6 @@ namespace Bueffeln.Host
     {
         public static void Main(string[] args)
         {
-            AppDomain.CurrentDomain.FirstChanceException += (s, e) => { if (Environment.GetEnvironmentVariable("FCE") != null) Console.WriteLine("FCE: " + e.Exception.GetType().Name + ": " + e.Exception.Message + "\n" + new System.Diagnostics.StackTrace(1, true).ToString().Split('\n').Take(12).Aggregate((a, b) => a + "\n" + b)); };
             Phone.Start(args.Length > 0 ? args[0] : FileHandler.AppDataFolder);
             Screen.WaitIdle();
             Console.WriteLine(Screen.Tree());
