@@ -24,9 +24,6 @@ namespace Bueffeln
 
         public App()
         {
-            // In-app purchases are initialized before styles and the main page are built.
-            BueffelnHelper.GetService<IInAppPurchaseLogicHandler>().Initialize();
-
             // Replaces any existing dictionary, so these implicit styles are the only
             // application-level resources afterwards.
             Current.Resources = new ResourceDictionary();
@@ -42,6 +39,9 @@ namespace Bueffeln
             // is shown.
             if (BueffelnHelper.GetService<IDbFileHandler>().DatabaseExists())
             {
+                // In-app purchases are initialized from the topics in the database, before the main
+                // page is built.
+                BueffelnHelper.GetService<IInAppPurchaseLogicHandler>().Initialize();
                 MainPage = new RootPage();
             }
             else

@@ -23,8 +23,18 @@ namespace Bueffeln.Platform
 
         public void CopyDatabaseForMerge(Action<CopyDatabaseForMergeResult> actionAfterCopy)
         {
-            // As on the phone: blocks until the embedded catalogue is copied, then reports success.
-            Task.Run(async () => await BueffelnHelper.GetService<IDbFileHandler>().CopyDbToFileSystemAsync()).Wait();
+            // As on the phone: blocks until the embedded catalogue is copied, then reports the result;
+            // a copy that cannot be written (no room, no access) reports Failed.
+            try
+            {
+                Task.Run(async () => await BueffelnHelper.GetService<IDbFileHandler>().CopyDbToFileSystemAsync()).Wait();
+            }
+            catch (AggregateException ex)
+            {
+                PlatformInit.Record("database copy failed: " + ex.InnerException?.Message);
+                actionAfterCopy(CopyDatabaseForMergeResult.Failed);
+                return;
+            }
             actionAfterCopy(CopyDatabaseForMergeResult.Success);
         }
     }

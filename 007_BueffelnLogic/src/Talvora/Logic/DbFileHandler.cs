@@ -64,6 +64,7 @@ namespace Bueffeln.Logic
                 // existing file is kept.
                 if (ex.Message.Contains("no such table:")) //db exists but has no tables
                 {
+                    BueffelnHelper.GetService<IDatabaseAccess>().CloseDbConnection();
                     handler.Delete(dbLocalStorageFileName);
                 }
             }
