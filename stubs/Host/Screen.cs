@@ -75,7 +75,7 @@ namespace Bueffeln.Host
             var nodes = Nodes();
             var shown = Shown(text, nodes);
             // The front-most element showing the text that can be tapped.
-            var action = shown.Select(a => TapAction(a.Element)).LastOrDefault(a => a != null);
+            var action = shown.Select(a => TapAction(a.Element) ?? InnerTapAction(a.Element)).LastOrDefault(a => a != null);
             if (shown.Count == 0 || action == null)
                 return shown.Count == 0 ? "nothing shows \"" + text + "\"" : "\"" + text + "\" cannot be tapped";
             action();
@@ -110,6 +110,10 @@ namespace Bueffeln.Host
             }
             return null;
         }
+
+        /// <summary>A finger on an element that takes no tap lands on its content: the first visible inner element with a tap gesture.</summary>
+        static Action InnerTapAction(Element element) => Children(element).Where(a => !(a is VisualElement v) || v.IsVisible)
+            .Select(a => (a as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().Any() == true ? TapAction(a) : InnerTapAction(a)).FirstOrDefault(a => a != null);
 
         /// <summary>The row tap as the ListView renderer reports it (ItemTapped and ItemSelected).</summary>
         static void TapRow(ListView list, Cell cell)

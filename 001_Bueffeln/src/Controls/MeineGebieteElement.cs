@@ -1,4 +1,6 @@
 using System.Windows.Input;
+using Bueffeln.ViewModel;
+using Bueffeln.Views;
 using Xamarin.Forms;
 
 namespace Bueffeln.Controls
@@ -7,18 +9,21 @@ namespace Bueffeln.Controls
     /// One topic of "Meine Gebiete": icon and name in a frame, with the bookmark ribbon of
     /// BookmarkView on the right, full while the topic is one of the user's areas (IsAktiv). A tap
     /// on the frame runs TapCommand, a tap on the ribbon TapBookmarkCommand, both with the row's
-    /// item. The expanded row is the active topic; the frame colours show it.
+    /// item. The expanded row is the active topic; the frame colours show it, and the topic's
+    /// ThemaInfoView (with its learn button) opens below the frame, as in ThemenAuswahlElement.
     /// </summary>
     public class MeineGebieteElement : Grid
     {
         public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(MeineGebieteElement), string.Empty);
         public static readonly BindableProperty IconProperty = BindableProperty.Create(nameof(Icon), typeof(ImageSource), typeof(MeineGebieteElement), null);
         public static readonly BindableProperty IsAktivProperty = BindableProperty.Create(nameof(IsAktiv), typeof(bool), typeof(MeineGebieteElement), false);
-        public static readonly BindableProperty IsExpandedProperty = BindableProperty.Create(nameof(IsExpanded), typeof(bool), typeof(MeineGebieteElement), false);
+        public static readonly BindableProperty IsExpandedProperty = BindableProperty.Create(nameof(IsExpanded), typeof(bool), typeof(MeineGebieteElement), false, propertyChanged: IsExpandedProperty_Changed);
         public static readonly BindableProperty FrameBackgroundColorProperty = BindableProperty.Create(nameof(FrameBackgroundColor), typeof(Color), typeof(MeineGebieteElement), Color.Default);
         public static readonly BindableProperty FrameTextColorProperty = BindableProperty.Create(nameof(FrameTextColor), typeof(Color), typeof(MeineGebieteElement), Color.Default);
         public static readonly BindableProperty TapCommandProperty = BindableProperty.Create(nameof(TapCommand), typeof(ICommand), typeof(MeineGebieteElement), null);
         public static readonly BindableProperty TapBookmarkCommandProperty = BindableProperty.Create(nameof(TapBookmarkCommand), typeof(ICommand), typeof(MeineGebieteElement), null);
+
+        private readonly ContentView infoContainer;
 
         public MeineGebieteElement()
         {
@@ -64,6 +69,29 @@ namespace Bueffeln.Controls
             bookmark.SetBinding(BookmarkView.IsDownloadedProperty, new Binding(nameof(IsAktiv), source: this));
             bookmark.OnBookMarkTapped = (s, e) => TapBookmarkCommand?.Execute(BindingContext);
             Children.Add(bookmark, 1, 0);
+
+            infoContainer = new ContentView();
+            GridExtension.AddChild(this, infoContainer, 1, 0, 1, 2);
+        }
+
+        private static void IsExpandedProperty_Changed(BindableObject bindable, object oldValue, object newValue)
+        {
+            var element = (MeineGebieteElement)bindable;
+
+            if ((bool)newValue)
+            {
+                var infoView = ContentViewSelector.GetPluginViewByKey(nameof(ThemaInfoView));
+                if (infoView.BindingContext is ThemaInfoViewModel viewModel)
+                {
+                    viewModel.CurrentThemaId = (element.BindingContext as ThemenCellContent)?.ThemaId;
+                    viewModel.Init();
+                }
+                element.infoContainer.Content = infoView;
+            }
+            else
+            {
+                element.infoContainer.Content = null;
+            }
         }
 
         public string Text
