@@ -537,4 +537,23 @@ INSERT INTO Bild (obj_id, ContentType, Daten, Filename, frage_id)
 INSERT INTO Video (obj_id, Name, Width, Height, frage_id)
  SELECT 'V-' || obj_id, 'situation.mp4', 640, 360, obj_id FROM FsFrage WHERE OrgId LIKE '%V%';
 
+
+-- ---------------------------------------------------------------------------------------------
+-- A free topic without chapters and without in-app id (LernenView lists its questions in
+-- FragenLernenListView); no ads
+-- ---------------------------------------------------------------------------------------------
+INSERT INTO Thema (obj_id, Beschreibung, Bezeichnung, Copyright, LastUpdate, ProbeProzent, Gebiet_id, Mandant_id,
+                   PruefungAktiv, PruefungDauer, PruefungKapitelweise, PruefungAnzFragen, PruefungKorrekt, PruefungKorrektProz, PruefungBeschreibung,
+                   InAppId, AppKostenlos, GruppenKz, WerbungIntervall, PruefungAbLernstand, IsAvailable, BereitsMotiviert) VALUES
+ ('T-FLAGGEN', 'Die Flaggen europäischer Länder erkennen.', 'Flaggen', '© Büffeln', '2024-01-01 00:00:00', 0, 'G-ALLGEMEIN', 'b0e1f1e5-0000-4000-8000-000000000001',
+  0, 0, 0, 0, 0, 0, NULL, NULL, 1, NULL, 0, 0, 1, 0);
+INSERT INTO Frage (obj_id, Fragentext, IsMultipleChoice, Nr, thema_id, punkte, IsGrundstoff, IsMultipleChoiceExt, MultipleChoiceExtAnz, OrgId, Fragentyp, FrageAktualisiertAm) VALUES
+ ('F-FLAG-1', 'Welches Land hat eine Flagge in Schwarz, Rot und Gold?', 1, 1, 'T-FLAGGEN', 0, 0, 0, 0, 'FL-1', 1, 1704067200),
+ ('F-FLAG-2', 'Welches Land hat ein weißes Kreuz auf rotem Grund?', 1, 2, 'T-FLAGGEN', 0, 0, 0, 0, 'FL-2', 1, 1704067200),
+ ('F-FLAG-3', 'Welches Land hat eine Flagge in Grün, Weiß und Rot?', 1, 3, 'T-FLAGGEN', 0, 0, 0, 0, 'FL-3', 1, 1704067200);
+INSERT INTO Antwort (obj_id, Antworttext, IsKorrekt, Nr, frage_id, Zuordnung) VALUES
+ ('A-FLAG-1-1', 'Deutschland', 1, 1, 'F-FLAG-1', 0), ('A-FLAG-1-2', 'Belgien', 0, 2, 'F-FLAG-1', 0),
+ ('A-FLAG-2-1', 'Dänemark', 1, 1, 'F-FLAG-2', 0), ('A-FLAG-2-2', 'Schweden', 0, 2, 'F-FLAG-2', 0),
+ ('A-FLAG-3-1', 'Italien', 1, 1, 'F-FLAG-3', 0), ('A-FLAG-3-2', 'Irland', 0, 2, 'F-FLAG-3', 0);
+
 COMMIT;

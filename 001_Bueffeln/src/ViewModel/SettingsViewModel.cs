@@ -95,6 +95,7 @@ namespace Bueffeln.ViewModel
                 OverlayHelper.ShowMessagebox(MessageBoxType.YesNo, "Lernalgorithmus Wechsel", "Im dem Modus " + BueffelnHelper.Translate("Settings_Lernalgorithmus_SchnellesLernen") + " kann dein Lernstand nicht synchronisiert werden, möchtest du trotzdem fortfahren ?", () =>
                 {
                     Model.DbSettings.Lernalgorithmus = Lernalgorithmus.Schnell;
+                    RecalculateScores();
                 });
 
             }
@@ -103,17 +104,25 @@ namespace Bueffeln.ViewModel
                 OverlayHelper.ShowMessagebox(MessageBoxType.YesNo, "Lernalgorithmus Wechsel", "Im dem Modus " + BueffelnHelper.Translate("Settings_Lernalgorithmus_ReihenfolgeLernen") + " kann dein Lernstand nicht synchronisiert werden, möchtest du trotzdem fortfahren ?", () =>
                 {
                     Model.DbSettings.Lernalgorithmus = Lernalgorithmus.Reihenfolge;
+                    RecalculateScores();
                 });
             }
             else
             {
                 Model.DbSettings.Lernalgorithmus = Lernalgorithmus.Intensiv;
+                RecalculateScores();
             }
 
-            // Runs without waiting for the confirmation, so the cached question is dropped and
-            // scores recalculated even if the user declines.
+            // Runs without waiting for the confirmation, so the cached question is dropped even if
+            // the user declines.
             FrageModel.CurrentFrageModel = null;
+        }
 
+        /// <summary>
+        /// The scores are kept per algorithm, so they are recalculated once the new one is stored.
+        /// </summary>
+        void RecalculateScores()
+        {
             OverlayHelper.LoadAsync(() =>
             {
                 // Question scores are recalculated before the daily values, which presumably

@@ -336,6 +336,8 @@ namespace Bueffeln.Logic
             if (ConfigurationThema is null || ConfigurationThema.obj_id != themaId)
             {
                 this.ConfigurationThema = BueffelnHelper.GetService<IThemaAccess>().GetThema(themaId);
+                // The settings stored per thema are read again for the new thema.
+                BueffelnHelper.GetService<IDbSettingsHandler>().Reset();
             }
         }
     }
