@@ -78,7 +78,7 @@ namespace Bueffeln.ViewModel
             BueffelnHelper.GetService<ILockHandler>(true).RunInLock("GemerkteFragenLernenEvent", () =>
             {
                 var thema_id = BueffelnHelper.GetService<ISettingsHandler>(true).GetSettings().AktivesThemaId;
-                var gemerkteFragen = BueffelnHelper.GetService<IGemerkteFrageAccess>(true).GetGemerkteFragenForSync(thema_id);
+                var gemerkteFragen = BueffelnHelper.GetService<IGemerkteFrageAccess>(true).GetGemerkteFragenForSync(thema_id).Where(a => a.IsGemerkt).ToList();
                 // With no saved questions, only a message box is shown and the mode and question
                 // order stay as they were.
                 if (gemerkteFragen.Count > 0)

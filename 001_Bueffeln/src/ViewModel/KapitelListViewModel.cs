@@ -74,9 +74,9 @@ namespace Bueffeln.ViewModel
             {
                 var currentSettings = BueffelnHelper.GetService<ISettingsHandler>().GetSettings();
                 var themaId = currentSettings.AktivesThemaId;
-                // Only bookmarks of the active topic are used; with none, an error box is shown
-                // and no session starts.
-                List<GemerkteFrage> gemerkteFragen = BueffelnHelper.GetService<IGemerkteFrageAccess>().GetGemerkteFragenForSync(themaId);
+                // Only questions of the active topic that are still bookmarked are used; with none,
+                // an error box is shown and no session starts.
+                List<GemerkteFrage> gemerkteFragen = BueffelnHelper.GetService<IGemerkteFrageAccess>().GetGemerkteFragenForSync(themaId).Where(a => a.IsGemerkt).ToList();
                 if (gemerkteFragen.Count > 0)
                 {
                     BueffelnHelper.GetService<IFrageHandler>().Modus = AbfrageModus.GemerktLernen;
