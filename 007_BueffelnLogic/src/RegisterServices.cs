@@ -14,9 +14,13 @@ namespace Bueffeln.Logic
     /// </summary>
     public static class RegisterServices
     {
-        public static void Register()
+        /// <summary>
+        /// Without services, the entries of Services.xml; else the given Service elements, for
+        /// every group.
+        /// </summary>
+        public static void Register(List<XElement> services = null)
         {
-            foreach (var register in GetBasisServices())
+            foreach (var register in services?.Select(a => new Tuple<string, string, string>(a.Attribute("Class").Value, a.Attribute("ConfigKey").Value, "")) ?? GetBasisServices())
             {
                 var type = register.Item1;
                 var configKey = register.Item2;

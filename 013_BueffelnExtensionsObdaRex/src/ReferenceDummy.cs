@@ -14,10 +14,8 @@ namespace Bueffeln.Extensions.ObdaRex
             Fuehrerscheine.ReferenceDummy.UseAssembly();
             Jagdscheine.ReferenceDummy.UseAssembly();
             ZenvaLor.Fahrtbereiche.ReferenceDummy.UseAssembly();
-            Einbuergerung.ReferenceDummy.UseAssembly();
             Giftschein.ReferenceDummy.UseAssembly();
             Landeshundegesetz.ReferenceDummy.UseAssembly();
-            Fischerpruefungen.ReferenceDummy.UseAssembly();
         }
     }
 }

@@ -40,7 +40,7 @@ namespace Bueffeln.Tests
             RegisterServices.Register();
 
             var document = new EmbeddedResourceHandler().LoadServicesFromConfig();
-            foreach (var entry in document.Descendants("Override").Elements().Elements())
+            foreach (var entry in document.Descendants("Override").Elements().Where(a => a.Attribute("GruppenKz") != null).Elements())
             {
                 var key = entry.Attribute("ConfigKey").Value;
                 foreach (var gruppenKz in entry.Parent.Attribute("GruppenKz").Value.Split(','))

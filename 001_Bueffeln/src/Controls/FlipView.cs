@@ -409,11 +409,11 @@ namespace Bueffeln.Controls
             return val;
         }
 
-        public void Next(bool animated = true)
+        public void Next(bool autoflow = true)
         {
             if (this.ViewIndex.Value + 1 < this.Views.Count)
             {
-                ViewIndex = new FlipViewIndex(this.ViewIndex.Value + 1, animated);
+                ViewIndex = new FlipViewIndex(this.ViewIndex.Value + 1, autoflow);
             }
         }
     }

@@ -41,6 +41,33 @@ namespace Bueffeln.ViewModel
 
         public ICommand TapThemaCommand { get; set; }
 
+        /// <summary>
+        /// State of a topic in a topic list: 1 to buy, 2 free, 3 bought, 4 to buy and loaded,
+        /// 5 bought and loaded, 6 free and loaded.
+        /// </summary>
+        public static int GetThemeStatus(IInAppPurchaseLogicHandler iapService, Dtos.Database.Thema thema)
+        {
+            bool geladen = BueffelnHelper.GetService<IThemaAccess>().IsDbDownloaded(thema.obj_id);
+            if (BueffelnHelper.GetService<IThemaAccess>().ThemaKostenlos(thema))
+            {
+                return geladen ? 6 : 2;
+            }
+            if (iapService.IsVollversion(thema))
+            {
+                return geladen ? 5 : 3;
+            }
+            return geladen ? 4 : 1;
+        }
+
+        /// <summary>
+        /// The shopping cart for a topic still to buy, else no icon.
+        /// </summary>
+        public static ImageSource GetThemeState(IInAppPurchaseLogicHandler iapService, Dtos.Database.Thema thema)
+        {
+            int status = GetThemeStatus(iapService, thema);
+            return status == 1 || status == 4 ? BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Controls.ic_shoppingcart.png") : null;
+        }
+
         private void InitCommands()
         {
             this.TapThemaCommand = new Command(TapThemaEvent);

@@ -18,7 +18,7 @@ namespace Bueffeln.Extensions.ObdaRex.Logic
     /// </summary>
     public class ConfigurationHandler : Bueffeln.Logic.ConfigurationHandler
     {
-        protected override string GetPluginViewAttribute(string key)
+        public override string GetPluginViewAttribute(string key, string gruppenKz)
         {
             // Every entry must have a Key attribute, otherwise Value throws on null.
             XElement pluginViewElement = ExtensionResources.GetOverrideXmlNodes("PluginViews", this.ConfigurationThema)
@@ -29,10 +29,10 @@ namespace Bueffeln.Extensions.ObdaRex.Logic
                 return pluginViewElement.Attribute("View").Value;
             }
 
-            return base.GetPluginViewAttribute(key);
+            return base.GetPluginViewAttribute(key, gruppenKz);
         }
 
-        public override string GetConfigNodeValue(string nodeName, bool forceFromBaseConfig = true)
+        public override string GetConfigNodeValue(string nodeName, bool forceFromBaseConfig = true, Thema thema = null)
         {
             // Overrides are only looked at when the caller asks for them with false; the default
             // true always reads the base configuration.
@@ -47,7 +47,7 @@ namespace Bueffeln.Extensions.ObdaRex.Logic
                 }
             }
 
-            return base.GetConfigNodeValue(nodeName, forceFromBaseConfig);
+            return base.GetConfigNodeValue(nodeName, forceFromBaseConfig, thema);
         }
 
         private bool CheckIfJagdschein()

@@ -21,7 +21,7 @@ namespace Bueffeln.Extensions.ObdaRex.Logic
 
             List<Tuple<string, string>> kapitelIAPIds = BueffelnHelper.GetService<IKapitelAccess>().GetAllInAppIds();
 
-            foreach (Thema thema in BueffelnHelper.GetService<IThemaAccess>().GetThemenList(false))
+            foreach (Thema thema in BueffelnHelper.GetService<IThemaAccess>().GetThemenList())
             {
                 XElement node = ExtensionResources.GetOverrideXmlNodes("BueffelnConfig", thema)
                     .FirstOrDefault(x => x.Name == "InAppPrefix");

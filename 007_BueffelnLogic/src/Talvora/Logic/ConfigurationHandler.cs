@@ -336,7 +336,16 @@ namespace Bueffeln.Logic
             if (ConfigurationThema is null || ConfigurationThema.obj_id != themaId)
             {
                 this.ConfigurationThema = BueffelnHelper.GetService<IThemaAccess>().GetThema(themaId);
+                EnsureExtensionServicesAvailable();
             }
+        }
+
+        /// <summary>
+        /// Runs when the configuration thema changes; the services of Services.xml are registered at
+        /// start, so the base has nothing to add.
+        /// </summary>
+        public virtual void EnsureExtensionServicesAvailable()
+        {
         }
     }
 }

@@ -198,7 +198,7 @@ namespace Bueffeln.Extensions.ObdaRex.UI.ViewModel
 
             List<Bueffeln.Extensions.ObdaRex.Dtos.ThemenGebiet> gebieteList = new ThemaAccess().GetThemenGebiete();
             List<ThemaIcon> themaIconList = new ThemaAccess().GetThemenIcons();
-            List<Thema> themenList = BueffelnHelper.GetService<IThemaAccess>().GetThemenList(true);
+            List<Thema> themenList = BueffelnHelper.GetService<IThemaAccess>().GetThemenList();
             IInAppPurchaseLogicHandler iapService = BueffelnHelper.GetService<IInAppPurchaseLogicHandler>();
 
 

@@ -131,7 +131,7 @@ namespace Bueffeln.Extensions.ObdaRex.UI.Views
         /// </summary>
         private View GetSubView4()
         {
-            return GetLayout();
+            return base.GetBaseLayout();
         }
     }
 }

@@ -12,6 +12,7 @@ using Bueffeln.Extensions.ObdaRex.UI.ViewModel;
 using Bueffeln.Interfaces;
 using Bueffeln.Logic;
 using Xamarin.Forms;
+using ThemenViewCell = Bueffeln.Extensions.ObdaRex.Controls.ThemenViewCell;
 
 namespace Bueffeln.Extensions.ObdaRex.UI.Views
 {
@@ -95,14 +96,14 @@ namespace Bueffeln.Extensions.ObdaRex.UI.Views
             SetHeaderTransparent();
             // When opened during first start setup the header shows a back button instead of the
             // regular menu.
-            if (CalledFromConnector.GetCalledFrom(nameof(ThemenAuswahlView)) == Bueffeln.Connectoren.CalledFrom.FirstStartsetup)
+            if (CalledFromConnector.GetCalledFrom(nameof(ThemenAuswahlView)) == CalledFrom.FirstStartsetup)
             {
-                menuHeaderContent.MenuType = Bueffeln.Dtos.Gui.MenuType.Backbutton;
+                menuHeaderContent.MenuType = MenuType.Backbutton;
             }
             menuHeaderContent.HeaderText = BueffelnHelper.Translate(nameof(ThemenAuswahlView));
         }
 
-        protected override async Task OnSizeChanged(object sender, EventArgs e)
+        protected override async void OnSizeChanged(object sender, EventArgs e)
         {
             // Falls back to a height of 0 when no background height provider is registered,
             // collapsing the logo row.
@@ -162,14 +163,14 @@ namespace Bueffeln.Extensions.ObdaRex.UI.Views
                 // Bindings use the subject area as explicit source, so they do not depend on the
                 // page binding context.
                 accordionListView.SetBinding(AccordionListView.ListViewItemsProperty, new Binding(nameof(GebietModel.Themen), source: gebietModel));
-                accordionListView.SetBinding(AccordionListView.HeaderTextProperty, new Binding(nameof(GebietModel.Gebiet) + "." + nameof(ThemenAuswahlModel.Bezeichnung), source: gebietModel));
+                accordionListView.SetBinding(AccordionListView.HeaderTextProperty, new Binding(nameof(GebietModel.Gebiet) + "." + nameof(GebietModel.Gebiet.Bezeichnung), source: gebietModel));
                 accordionListView.SetBinding(AccordionListView.IconProperty, new Binding(nameof(GebietModel.Icon), source: gebietModel));
                 accordionListView.ListViewItemTemplate =
                     new DataTemplate(() =>
                     {
                         ThemenViewCell themenViewCell = new ThemenViewCell();
 
-                        themenViewCell.SetBinding(ThemenViewCell.TextProperty, new Binding(nameof(ThemenModel.Thema) + "." + nameof(ThemenAuswahlModel.Bezeichnung)));
+                        themenViewCell.SetBinding(ThemenViewCell.TextProperty, new Binding(nameof(ThemenItemModel.Thema) + "." + nameof(ThemenItemModel.Thema.Bezeichnung)));
                         // Topic icons arrive as byte arrays and are converted to image sources;
                         // one converter instance is shared by all cells.
                         themenViewCell.SetBinding(ThemenViewCell.IconProperty, new Binding("Icon", converter: byteArrayToImageSourceConverter));
