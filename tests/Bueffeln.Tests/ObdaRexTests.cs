@@ -1,37 +1,97 @@
 using System;
-using System.IO;
-using Bueffeln.Dtos.Database;
-using Bueffeln.Platform;
+using System.Threading;
 using Xunit;
-using ObdaRexConfigurationHandler = Bueffeln.Extensions.ObdaRex.Logic.ConfigurationHandler;
 
 namespace Bueffeln.Tests
 {
+    /// <summary>
+    /// Job 35: the multi-area container (013), joined by the entries of its Override.xml for the area
+    /// (Gebiet_id) of the configuration thema.
+    /// </summary>
     public class ObdaRexTests
     {
-        const string FreizeitUndNatur = "8b18baca-d7d0-4aee-ac03-3a6c743fc705";
+        const string ErsteHilfe = "17f86ce2-063f-4873-a998-f1d22766eb89";
+
+        public ObdaRexTests()
+        {
+            TestApp.Start();
+        }
+
+        static void ConfigurationThema(string themaId) => TestApp.Invoke(() => BueffelnHelper.Config().ChangeConfigurationThema(themaId));
+
+        static bool Shows(string text) => TestApp.Tree.Contains("\"" + text + "\"");
+
+        /// <summary>Waits for what the app does in the background (info box, download, service calls, deleting).</summary>
+        static void WaitFor(Func<bool> done)
+        {
+            for (int i = 0; i < 300 && !done(); i++)
+            {
+                Thread.Sleep(100);
+                TestApp.WaitIdle();
+            }
+            Assert.True(done(), TestApp.Tree);
+        }
 
         [Fact]
-        public void AreaEntryOfOverrideXmlWinsOverTheDefaultOnlyForTopicsOfThatArea()
+        public void ObdaRex_AreaOfTheTopicBringsCarouselTopicsByAreaDeleteAndItsConfigAndTexts()
         {
-            var folder = Path.Combine(Path.GetTempPath(), "bueffeln-obdarex-" + Guid.NewGuid().ToString("N"));
-            PlatformInit.Init(folder);
-            Bueffeln.Logic.FileHandler.AppDataFolder = folder;
-            App.Initialize(null);
-            // two topics as the topic-list update stores them: one of the area Override.xml names, one of another area
-            BueffelnHelper.GetService<IThemaAccess>().InsertFromWebService(new Thema { obj_id = "T-OR-1", Bezeichnung = "Erste Hilfe", Gebiet_id = FreizeitUndNatur });
-            BueffelnHelper.GetService<IThemaAccess>().InsertFromWebService(new Thema { obj_id = "T-OR-2", Bezeichnung = "Geografie", Gebiet_id = "G-ALLGEMEIN" });
+            string before = BueffelnHelper.Config().ConfigurationThema?.obj_id;
+            try
+            {
+                // Last worked on: the plain topic, whose area Override.xml does not name.
+                ConfigurationThema("T-ALLGEMEIN");
+                TestApp.Login("obdarex", "geheim123");
+                TestApp.GoTo("ThemenAuswahlView");
+                WaitFor(() => Shows("Erste Hilfe"));
+                Assert.Contains("ThemenAuswahlElement", TestApp.Tree);
 
-            var config = new ObdaRexConfigurationHandler();
-            config.ChangeConfigurationThema("T-OR-1");
-            Assert.Equal("FREIZEIT2025", config.GetGutscheincode());
-            Assert.Equal("BUEFFELN2024", config.GetConfigNodeValue("Gutscheincode"));
-            Assert.Equal("Bueffeln.Extensions.ObdaRex.UI.Views.ThemenAuswahlView", config.GetPluginViewAttribute("ThemenAuswahlView", ""));
-            Assert.Equal("Bueffeln.Views.LernenView", config.GetPluginViewAttribute("LernenView", ""));
+                // A topic of the service's area "Freizeit und Natur", downloaded from its info box.
+                string laden = BueffelnHelper.Translate("ThemaView_KostenlosHerunterladen"), lernen = BueffelnHelper.Translate("Lernen");
+                TestApp.Tap("Erste Hilfe");
+                WaitFor(() => Shows(laden) || Shows(lernen));
+                if (Shows(laden))
+                    TestApp.Tap(laden);
+                WaitFor(() => Shows(lernen) && BueffelnHelper.GetService<IThemaAccess>().IsDbDownloaded(ErsteHilfe));
+                TestApp.Tap(lernen);
 
-            config.ChangeConfigurationThema("T-OR-2");
-            Assert.Equal("BUEFFELN2024", config.GetGutscheincode());
-            Assert.Equal("Bueffeln.Views.ThemenAuswahlView", config.GetPluginViewAttribute("ThemenAuswahlView", ""));
+                // Its area's entries: the values read per thema, the views; forced reads keep the base.
+                Assert.Equal("FREIZEIT2025", BueffelnHelper.Config().GetGutscheincode());
+                Assert.Equal("BUEFFELN2024", BueffelnHelper.Config().GetConfigNodeValue("Gutscheincode"));
+                Assert.Equal("Bueffeln.Views.LernenView", BueffelnHelper.Config().GetPluginViewAttribute("LernenView", ""));
+
+                // The topics grouped by area, once the new topics of the service are taken in.
+                TestApp.GoTo("ThemenAuswahlView");
+                WaitFor(() => Shows(BueffelnHelper.Translate("ThemenAuswahlView_NeueThemenGefunden")));
+                Assert.Contains("AccordionListView", TestApp.Tree);
+                TestApp.Tap(BueffelnHelper.Translate("ja"));
+                WaitFor(() => Shows("Freizeit und Natur"));
+                TestApp.Tap("Freizeit und Natur");
+                Assert.True(Shows("Pilzkunde"));
+
+                // Deleting the downloaded topic's content.
+                TestApp.Tap("Controls.sachgebiet_close.png");
+                TestApp.Tap(BueffelnHelper.Translate("ja"));
+                WaitFor(() => !BueffelnHelper.GetService<IThemaAccess>().IsDbDownloaded(ErsteHilfe) && !Shows("Controls.sachgebiet_close.png"));
+
+                TestApp.GoTo("GutscheinView");
+                Assert.True(Shows("FREIZEIT2025"));
+
+                // The start view: the welcome carousel, ending on the login.
+                TestApp.GoTo("StartView");
+                Assert.Contains("FlipView", TestApp.Tree);
+                Assert.True(Shows(BueffelnHelper.Translate("StartView_Probelernen")));
+                Assert.Contains(BueffelnHelper.Translate("LoginView_User"), TestApp.Tree);
+
+                // The Jagdschein area takes its texts from the Jagdscheine extension, other areas from the app.
+                ConfigurationThema("T-TIERSPUREN");
+                Assert.Equal("Alle ansehen", BueffelnHelper.Translate("FragenListView"));
+                ConfigurationThema("T-ALLGEMEIN");
+                Assert.Equal("Übersicht", BueffelnHelper.Translate("FragenListView"));
+            }
+            finally
+            {
+                ConfigurationThema(before);
+            }
         }
     }
 }
