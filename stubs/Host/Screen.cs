@@ -16,15 +16,15 @@ namespace Bueffeln.Host
 {
     public static class Screen
     {
-        /// <summary>A shown element; Owner is the list a realized list item belongs to.</summary>
+        /// <summary>A shown element.</summary>
         class Node
         {
             public Element Element;
             public int Depth;
             public string Text;
-            public Element Owner;
         }
 
+        /// <summary>The list each realized list item belongs to.</summary>
         static readonly Dictionary<Element, Element> owners = new Dictionary<Element, Element>();
 
         /// <summary>The visible page: one line per element (type, "text", disabled), children indented.</summary>

@@ -36,7 +36,7 @@ namespace Bueffeln.Tests
                     Service.Start(8765, Path.Combine(Folder, "webservice"));
                     break;
                 }
-                catch (HttpListenerException) when (attempt < 120)
+                catch (HttpListenerException) when (attempt < 60)
                 {
                     Thread.Sleep(1000);
                 }
