@@ -36,7 +36,7 @@ namespace Bueffeln.Tests
                     Service.Start(8765, Path.Combine(Folder, "webservice"));
                     break;
                 }
-                catch (HttpListenerException) when (attempt < 60)
+                catch (HttpListenerException) when (attempt < 180)
                 {
                     Thread.Sleep(1000);
                 }
