@@ -336,9 +336,18 @@ namespace Bueffeln.Logic
             if (ConfigurationThema is null || ConfigurationThema.obj_id != themaId)
             {
                 this.ConfigurationThema = BueffelnHelper.GetService<IThemaAccess>().GetThema(themaId);
+                EnsureExtensionServicesAvailable();
                 // The settings stored per thema are read again for the new thema.
                 BueffelnHelper.GetService<IDbSettingsHandler>().Reset();
             }
+        }
+
+        /// <summary>
+        /// Runs when the configuration thema changes; the services of Services.xml are registered at
+        /// start, so the base has nothing to add.
+        /// </summary>
+        public virtual void EnsureExtensionServicesAvailable()
+        {
         }
     }
 }
