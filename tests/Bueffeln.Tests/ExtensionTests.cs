@@ -1,6 +1,5 @@
-using System;
-using System.IO;
 using System.Linq;
+using Bueffeln.Connectoren;
 using Bueffeln.Platform;
 using Xunit;
 using Fuehrerschein = Bueffeln.Extensions.Fuehrerscheine;
@@ -8,22 +7,162 @@ using Fuehrerschein = Bueffeln.Extensions.Fuehrerscheine;
 namespace Bueffeln.Tests
 {
     /// <summary>
-    /// The extensions of the topic groups, joined through Services.xml / PluginViews.xml.
+    /// Jobs 33, 34, 36, 37: the extensions of the topic groups, joined through Services.xml /
+    /// PluginViews.xml, driven in the running app.
     /// </summary>
     public class ExtensionTests
     {
-        static void StartApp()
+        public ExtensionTests()
         {
-            PlatformInit.Init(Path.Combine(Path.GetTempPath(), "bueffeln-ext-" + Guid.NewGuid().ToString("N")));
-            Bueffeln.Logic.FileHandler.AppDataFolder = PlatformInit.AppDataFolder;
-            // Until stubs/Host is in: the app's services and database, and an application for the settings.
-            PlatformInit.Invoke(() => { App.Initialize(null); new Xamarin.Forms.Application(); });
+            TestApp.Start();
+            // The exam asks the study service, so the user is logged in.
+            if (string.IsNullOrEmpty(BueffelnHelper.GetSettings().WebSyncUserName))
+                TestApp.Login("erweiterungen", "geheim1");
         }
 
-        static void SetActiveThema(string themaId)
+        /// <summary>
+        /// Makes the topic the active one as the user does in Meine Gebiete: a tap adds it to the
+        /// user's areas, a tap on it there makes it active.
+        /// </summary>
+        static void ThemaWaehlen(string bezeichnung, string themaId)
         {
-            BueffelnHelper.GetSettings().AktivesThemaId = themaId;
-            BueffelnHelper.GetService<IThemaAccess>().GetThema();
+            TestApp.GoTo("MeineGebieteView");
+            for (int i = 0; i < 2 && BueffelnHelper.GetSettings().AktivesThemaId != themaId; i++)
+                TestApp.Tap(bezeichnung);
+            Assert.Equal(themaId, BueffelnHelper.GetSettings().AktivesThemaId);
+        }
+
+        /// <summary>
+        /// Buys the active topic's full version through its info page; the store stand-in takes
+        /// the money only from a test.
+        /// </summary>
+        static void VollversionKaufen()
+        {
+            var iap = BueffelnHelper.GetService<IInAppPurchaseLogicHandler>();
+            if (iap.IsVollversion())
+                return;
+            TestApp.GoTo("PruefungsModusView");
+            TestApp.Tap("Prüfung starten");
+            InAppPurchaseHandler.MarkBought(iap.CreateIAPKey(BueffelnHelper.GetService<IThemaAccess>().GetThema()));
+            TestApp.Tap("Vollversion für");
+            Assert.True(iap.IsVollversion());
+        }
+
+        /// <summary>Starts the exam from the exam page; returns the exam page.</summary>
+        static string PruefungStarten()
+        {
+            VollversionKaufen();
+            TestApp.GoTo("PruefungsModusView");
+            TestApp.Tap("Prüfung starten");
+            // After an earlier exam the app asks whether its result may be replaced.
+            if (TestApp.Tree.Contains(BueffelnHelper.Translate("MsgPruefung_StartenUndAltenStandLoeschen")))
+                TestApp.Tap("OK");
+            Assert.Equal("PruefungView", TestApp.ViewKey);
+            return TestApp.Tree;
+        }
+
+        /// <summary>
+        /// Ends the running exam as the question page does without asking: the app has the page
+        /// save its input, the page answers with the shown question (nothing entered).
+        /// </summary>
+        static void PruefungBeenden()
+        {
+            var frageId = BueffelnHelper.GetService<IPruefungsModusHandler>().GetPruefungsfragen().First().obj_id;
+            TestApp.Invoke(() => PruefungViewModelConnector.PruefungBeendenAction(false));
+            TestApp.Web("saveUserInputAction", frageId + "_");
+            Assert.False(BueffelnHelper.GetService<IPruefungsModusHandler>().IsPruefungRunning);
+        }
+
+        static void KapitelauswahlInOptionen(string eintrag)
+        {
+            TestApp.GoTo("SettingsView");
+            TestApp.Tap("Kapitelauswahl");
+            TestApp.Tap(eintrag);
+        }
+
+        static string Kapitel()
+        {
+            TestApp.GoTo("LernenView");
+            return TestApp.Tree;
+        }
+
+        [Fact]
+        public void Job33_Amateurfunk_KapitelfilterUndPruefungsbereich()
+        {
+            ThemaWaehlen("Amateurfunk Klasse A", "T-AFU-A");
+            // Class A: the extension of the E licence only, chosen in the options ...
+            KapitelauswahlInOptionen("Erweiterung der E-Lizenz");
+            Assert.Contains("Technische Kenntnisse Klasse A", Kapitel());
+            Assert.DoesNotContain("Betriebliche Kenntnisse", TestApp.Tree);
+            // ... and back to the complete set on the topic page.
+            TestApp.GoTo("ThemaView");
+            TestApp.Tap("Kapitelauswahl");
+            TestApp.Tap("Amateurfunk A");
+            Assert.Contains("Betriebliche Kenntnisse", Kapitel());
+
+            // The exam area sets what the handler draws: one part of class A is 60 minutes.
+            TestApp.GoTo("PruefungsModusView");
+            TestApp.Tap("Prüfungbereich:");
+            TestApp.Tap("Betriebliche Kenntnisse");
+            var pruefung = PruefungStarten();
+            Assert.Contains("\"00:59:", pruefung);
+            Assert.Contains("0 von 1", pruefung);
+            PruefungBeenden();
+
+            // Class E: the whole exam is three parts in 180 minutes.
+            ThemaWaehlen("Amateurfunk Klasse E", "T-AFU-E");
+            TestApp.GoTo("PruefungsModusView");
+            TestApp.Tap("Prüfungbereich:");
+            TestApp.Tap("Komplett");
+            pruefung = PruefungStarten();
+            Assert.Contains("\"02:59:", pruefung);
+            Assert.Contains("0 von 3", pruefung);
+            PruefungBeenden();
+        }
+
+        [Fact]
+        public void Job34_Bodenseepatent_KapitelauswahlPruefungszeitUndThemen()
+        {
+            ThemaWaehlen("Bodenseeschifferpatent", "T-BODENSEE");
+            // Motorbootschein instead of Segelschein; Hochrhein stays chosen.
+            KapitelauswahlInOptionen("Motorbootschein");
+            var kapitel = Kapitel();
+            Assert.Contains("Allgemeine Fragen", kapitel);
+            Assert.Contains("Hochrhein", kapitel);
+            Assert.DoesNotContain("Segeln", kapitel);
+
+            TestApp.GoTo("PruefungsModusView");
+            Assert.Contains("Prüfungsthemen: Motorbootschein und Hochrheinstrecke", TestApp.Tree);
+            // 60 minutes for the Motorbootschein, 15 more for the Hochrhein.
+            Assert.Contains("\"01:14:", PruefungStarten());
+            PruefungBeenden();
+        }
+
+        [Fact]
+        public void Job36_Fuehrerschein_PunkteKopfzeileUndPruefungstyp()
+        {
+            ThemaWaehlen("Führerschein Klasse B", "T-KLASSE-B");
+            TestApp.GoTo("PruefungsModusView");
+            TestApp.Tap("Ersterwerb");
+            Assert.Contains("\"Erweiterung\"", TestApp.Tree);
+            TestApp.Tap("Erweiterung");
+            Assert.Contains("\"Ersterwerb\"", TestApp.Tree);
+
+            // Ersterwerb B: basic questions for 77 points and class questions for 33.
+            var pruefung = PruefungStarten();
+            var fragen = BueffelnHelper.GetService<IPruefungsModusHandler>().GetPruefungsfragen()
+                .Select(a => BueffelnHelper.GetService<IFrageAccess>().GetFrage(a.obj_id)).ToList();
+            Assert.Equal(110, fragen.Sum(a => a.Punkte));
+            Assert.Equal(33, fragen.Where(a => !a.IsGrundstoff).Sum(a => a.Punkte));
+            var erste = fragen.First();
+            Assert.Contains($"Nr. 1 [{erste.OrgId}, {erste.Punkte} Pt.]", pruefung);
+
+            // Nothing answered: every point is an error point, the topic's own texts name them.
+            PruefungBeenden();
+            TestApp.GoTo("PruefungsModusView");
+            Assert.Contains("Nicht bestanden", TestApp.Tree);
+            Assert.Contains("\"Fehlerpunkte\"", TestApp.Tree);
+            Assert.Contains("\"110\"", TestApp.Tree);
         }
 
         /// <summary>
@@ -51,13 +190,8 @@ namespace Bueffeln.Tests
         [Fact]
         public void FuehrerscheinPassesByErrorPointsAndFailsOnTwoWrongFivePointQuestions()
         {
-            StartApp();
-            SetActiveThema("T-KLASSE-B");
-            // The exam is for the full version: the topic bought in the store, as the app learns it.
-            var iap = BueffelnHelper.GetService<IInAppPurchaseLogicHandler>();
-            var key = iap.CreateIAPKey(BueffelnHelper.GetService<IThemaAccess>().GetThema());
-            InAppPurchaseHandler.MarkBought(key);
-            Assert.True(iap.IsProductPurchasedAsync(key).Result);
+            ThemaWaehlen("Führerschein Klasse B", "T-KLASSE-B");
+            VollversionKaufen();
 
             // Ersterwerb B: up to 10 error points pass, one wrong 5-point question is allowed.
             Assert.True(FuehrerscheinPruefung(false));
@@ -73,6 +207,21 @@ namespace Bueffeln.Tests
             var auswertung = BueffelnHelper.GetService<IPruefungsModusHandler>().LoadLastPruefungAuswertung();
             Assert.Equal(7, auswertung.AnzahlFragenRichtig);
             Assert.Equal(6, auswertung.BestandenBei);
+            BueffelnHelper.GetService<ISettingsHandler>().SetAppPropertyValue("IsErweiterungsPruefung", false);
+        }
+
+        [Fact]
+        public void Job37_Giftschein_SachkundePruefungszeitUndThemen()
+        {
+            ThemaWaehlen("Giftschein", "T-GIFTSCHEIN");
+            KapitelauswahlInOptionen("Eingeschränkte Sachkunde");
+            Assert.DoesNotContain("Schädlingsbekämpfung", Kapitel());
+            Assert.Contains("Rechtsvorschriften", TestApp.Tree);
+
+            TestApp.GoTo("PruefungsModusView");
+            Assert.Contains("Prüfungsthemen: Eingeschränkte Sachkunde", TestApp.Tree);
+            Assert.Contains("\"00:59:", PruefungStarten());
+            PruefungBeenden();
         }
     }
 }
