@@ -1,0 +1,140 @@
+using System.Collections.Generic;
+using System.Linq;
+using Bueffeln.Controls;
+using Bueffeln.Host;
+using Bueffeln.Platform;
+using Xamarin.Forms;
+using Xunit;
+using Landeshundegesetz = Bueffeln.Extensions.Landeshundegesetz;
+
+namespace Bueffeln.Tests
+{
+    /// <summary>
+    /// Jobs 32 (Jagdscheine), 38 (Landeshundegesetz), 39 (ZenvaLor Fahrtbereiche) and 40
+    /// (Taschenrechner): the topic is chosen in "Meine Gebiete", then its views are used.
+    /// </summary>
+    public class ExtensionATests : System.IDisposable
+    {
+        readonly string aktivesThemaVorher;
+
+        public ExtensionATests()
+        {
+            TestApp.Start();
+            aktivesThemaVorher = BueffelnHelper.GetSettings().AktivesThemaId;
+        }
+
+        /// <summary>The other tests find the topic that was active before.</summary>
+        public void Dispose()
+        {
+            if (!string.IsNullOrEmpty(aktivesThemaVorher))
+                BueffelnHelper.GetSettings().AktivesThemaId = aktivesThemaVorher;
+        }
+
+        /// <summary>Makes the topic the active one in "Meine Gebiete" (a topic of the other list is added first) and opens its learning view.</summary>
+        static void Thema(string bezeichnung)
+        {
+            TestApp.GoTo("MeineGebieteView");
+            TestApp.Tap(bezeichnung);
+            TestApp.Tap(bezeichnung);
+            Assert.Equal(bezeichnung, BueffelnHelper.GetService<IThemaAccess>().GetThema().Bezeichnung);
+            TestApp.GoTo("LernenView");
+        }
+
+        static string Rechner => TestApp.Tree.Substring(TestApp.Tree.IndexOf("TaschenrechnerView"));
+
+        static IEnumerable<Element> Elemente(Element element) =>
+            new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(Elemente));
+
+        [Fact]
+        public void Jagdscheine_LernmodusListeDetailTonUndHinweis()
+        {
+            Thema("Tierspuren");
+            // The footer switches to order learning after the reset prompt (the extension's own text).
+            TestApp.Tap("In Katalogreihenfolge lernen");
+            Assert.Contains("Soll dein Lernstand dabei zurückgesetzt werden?", TestApp.Tree);
+            TestApp.Tap("Ja");
+            Assert.Equal(Lernalgorithmus.SQ8_Reihe, BueffelnHelper.GetDbSettings().Lernalgorithmus);
+
+            // The tiles list the answers without their picture markers; a free tile opens the detail view.
+            TestApp.Tap("Alle Tierspuren ansehen");
+            Assert.Equal("FragenListView", TestApp.ViewKey);
+            Assert.Contains("\"Rotfuchs\"", TestApp.Tree);
+            TestApp.Tap("Rotfuchs");
+            Assert.Contains("FrageDetailView", TestApp.Tree);
+            TestApp.Back();
+
+            // A signal tile plays its sound.
+            Thema("Jagdsignale");
+            TestApp.Tap("Alle Jagdsignale anhören");
+            int events = PlatformInit.Events.Count;
+            TestApp.Tap("Begrüßung");
+            Assert.Contains("play sound (44 bytes)", PlatformInit.Events.Skip(events));
+
+            // The hint of a question shows as HTML.
+            TestApp.GoTo("LernenView");
+            TestApp.Tap("Alles lernen");
+            TestApp.Web("openHinweisBox", "F-SIG-1_");
+            var hinweis = TestApp.Invoke(() => Elemente(Phone.App.MainPage).OfType<HybridWebView>().Last().Html);
+            Assert.Contains("<b>Begrüßung</b> eröffnet", hinweis);
+            TestApp.Tap("OK");
+        }
+
+        [Fact]
+        public void Landeshundegesetz_KapitelauswahlUndProbeanteil()
+        {
+            Thema("Landeshundegesetz");
+            Assert.Contains("round(0.05 * count(*))", BueffelnHelper.GetService<IFrageHandler>().GetFragenLimit());
+
+            TestApp.GoTo("SettingsView");
+            TestApp.Tap("Kapitelauswahl");
+            // One check box per chapter; clearing every chapter leaves the first one in the filter.
+            var kapitel = BueffelnHelper.GetService<IKapitelAccess>().GetFullKapitelList();
+            Assert.All(kapitel, k => Assert.Contains("\"" + k.Bezeichnung + "\"", TestApp.Tree));
+            foreach (var k in kapitel.Where(k => Landeshundegesetz.Logic.KapitelFilterHandler.GetKapitelIds().Contains(k.obj_id)).ToList())
+                TestApp.Tap(k.Bezeichnung);
+            Assert.Empty(Landeshundegesetz.Logic.KapitelFilterHandler.GetKapitelIds());
+            Assert.Equal(new[] { "Rechtliche Grundlagen" }, BueffelnHelper.GetService<IKapitelAccess>().GetKapitelList().Select(a => a.Bezeichnung));
+
+            TestApp.Tap("Verhalten des Hundes");
+            Assert.Equal(new[] { "Rechtliche Grundlagen", "Verhalten des Hundes" }, BueffelnHelper.GetService<IKapitelAccess>().GetKapitelList().Select(a => a.Bezeichnung));
+        }
+
+        [Fact]
+        public void ZenvaLorFahrtbereiche_ModulfilterUndPruefungsthemen()
+        {
+            Thema("Fahrtbereich 1");
+            Assert.Equal(new[] { "Basisfragen" }, BueffelnHelper.GetService<IKapitelAccess>().GetKapitelList().Select(a => a.Bezeichnung));
+
+            TestApp.GoTo("SettingsView");
+            TestApp.Tap("Kapitelauswahl");
+            TestApp.Tap("Modul Segelyacht");
+            Assert.Equal(new[] { "Basisfragen", "Modul Segeln" }, BueffelnHelper.GetService<IKapitelAccess>().GetKapitelList().Select(a => a.Bezeichnung));
+
+            TestApp.GoTo("PruefungsModusView");
+            Assert.Contains("Prüfungsthemen: Fahrtbereich 1 mit Modul Segeln", TestApp.Tree);
+        }
+
+        [Fact]
+        public void Taschenrechner_AusDemFragenkopf()
+        {
+            Thema("Allgemeinwissen");
+            TestApp.Tap("Alles lernen");
+            var html = TestApp.Invoke(() => Elemente(Phone.App.MainPage).OfType<HybridWebView>().First().Html);
+            Assert.Contains("animateElementInvokeCSCode(this, 'callExtensionMethod', 'taschenrechner');", html);
+
+            TestApp.Web("callExtensionMethod", "taschenrechner");
+            Assert.Contains("TaschenrechnerView", TestApp.Tree);
+            foreach (var taste in new[] { "C", "( )", "2", "+", "3", "( )", "×", "4", "=" })
+                TestApp.Tap(taste);
+            Assert.Contains("\"= 20\"", TestApp.Tree);
+            foreach (var taste in new[] { "C", "5", "+", "=" })
+                TestApp.Tap(taste);
+            Assert.Contains("\"= Ungültige Formel\"", TestApp.Tree);
+            TestApp.Tap("←");
+            Assert.Contains("Label \"5\"", Rechner);
+            TestApp.Tap("C");
+            Assert.DoesNotContain("Label \"5\"", Rechner);
+            TestApp.Back();
+        }
+    }
+}
