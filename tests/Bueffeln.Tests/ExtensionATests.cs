@@ -20,6 +20,9 @@ namespace Bueffeln.Tests
         public ExtensionATests()
         {
             TestApp.Start();
+            // "Meine Gebiete" syncs the areas of an account, so the user is logged in.
+            if (string.IsNullOrEmpty(BueffelnHelper.GetSettings().WebSyncToken))
+                TestApp.Login("erweiterungen", "geheim1");
             aktivesThemaVorher = BueffelnHelper.GetSettings().AktivesThemaId;
         }
 
