@@ -234,6 +234,7 @@ namespace Bueffeln.Tests
             TestApp.Tap(schnell);
             TestApp.Tap("Ja");
             // The scores of the fast mode: none yet for this question.
+            WaitFor(() => score() == 0);
             Assert.Equal(Lernalgorithmus.Schnell, BueffelnHelper.GetDbSettings().Lernalgorithmus);
             Assert.Equal(0, score());
 
@@ -248,6 +249,7 @@ namespace Bueffeln.Tests
             TestApp.Tap(BueffelnHelper.Translate("Settings_Kategorie_ThemenspezifischeEinstellungen"));
             TestApp.Tap(schnell);
             TestApp.Tap(intensiv);
+            WaitFor(() => score() > 0);
             Assert.Equal(Lernalgorithmus.Intensiv, BueffelnHelper.GetDbSettings().Lernalgorithmus);
             Assert.True(score() > 0);
         }
