@@ -88,8 +88,9 @@ namespace Bueffeln.Platform
             task.GetAwaiter().GetResult();
         }
 
-        /// <summary>Waits (from another thread) until the main thread has had nothing to do for quietMs; false on timeout.</summary>
-        public static bool WaitIdle(int quietMs = 200, int timeoutMs = 30000) => MainThread.WaitIdle(quietMs, timeoutMs);
+        /// <summary>Waits (from another thread) until the main thread has had nothing to do for quietMs (longer than the
+        /// 200 ms a message box button waits before it acts); false on timeout.</summary>
+        public static bool WaitIdle(int quietMs = 300, int timeoutMs = 30000) => MainThread.WaitIdle(quietMs, timeoutMs);
 
         internal static void Quit()
         {

@@ -1,7 +1,10 @@
 // Stands in for Xamarin.Forms' Android renderers (FormsAppCompatActivity.LoadApplication): there is nothing to
 // draw, but every element of the shown page is made "platform enabled", the page gets the screen's size
-// and its Appearing, and the app gets its start, as on the phone.
+// and its Appearing, and the app gets its start, as on the phone. No script runs in a HybridWebView's page
+// here: what the app runs in it is recorded, without the markup.
 using System.Linq;
+using System.Text.RegularExpressions;
+using Bueffeln.Controls;
 using Xamarin.Forms;
 
 namespace Bueffeln.Platform
@@ -43,6 +46,8 @@ namespace Bueffeln.Platform
                 visual.IsPlatformEnabled = true;
             foreach (var child in element.Descendants().OfType<VisualElement>())
                 child.IsPlatformEnabled = true;
+            foreach (var web in element.Descendants().Prepend(element).OfType<HybridWebView>().Where(a => a.InvokeJSCommand == null))
+                web.InvokeJSCommand = new Command<string>(script => PlatformInit.Record("page: " + Regex.Replace(Regex.Replace(script, "<[^>]*>|\\\\[rn]", " "), "\\s+", " ")));
         }
     }
 }

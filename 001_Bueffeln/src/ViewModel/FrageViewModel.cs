@@ -417,6 +417,7 @@ namespace Bueffeln.ViewModel
         public ICommand FragenWiederholungTappedCommand { get; set; }
         public ICommand LernstandTappedCommand { get; set; }
         public ICommand ShowLetzteFrageHinweisCommand { get; set; }
+        public ICommand VollbildCommand { get; set; }
 
 
         private void InitCommands()
@@ -444,6 +445,7 @@ namespace Bueffeln.ViewModel
             FragenWiederholungTappedCommand = new Command(FragenWiederholungTappedEvent);
             LernstandTappedCommand = new Command(LernstandTappedEvent);
             ShowLetzteFrageHinweisCommand = new Command(ShowLetzteFrageHinweisEvent);
+            VollbildCommand = new Command(VollbildEvent);
         }
 
         private void FragenNeuTappedEvent(object obj)
@@ -930,7 +932,7 @@ namespace Bueffeln.ViewModel
         private void ResolveEvent(object obj)
         {
             string result = CheckFrageStateIsSynchron(obj);
-            BueffelnHelper.GetService<IFrageStateHandler>().Resolve(Model.FrageState, result, writeToScores: false);
+            BueffelnHelper.GetService<IFrageStateHandler>().Resolve(Model.FrageState, result);
             SetHtml(KarteEbene.Primaer, Model.FrageState);
             if (Model.FrageState.IsCorrect)
             {

@@ -318,6 +318,10 @@ namespace Bueffeln.Views
                     FrageMarkierenCommand.Execute(data);
                 }
             });
+            hybridWebView.RegisterAction("vollbild", (data) =>
+            {
+                viewModel.VollbildCommand.Execute(data);
+            });
             hybridWebView.RegisterAction("fehlerMeldenAction", (data) =>
             {
                 if (FehlerMeldenCommand != null)
