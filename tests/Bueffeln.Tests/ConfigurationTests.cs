@@ -45,7 +45,7 @@ namespace Bueffeln.Tests
             RegisterServices.Register();
 
             var document = new EmbeddedResourceHandler().LoadServicesFromConfig();
-            foreach (var entry in document.Descendants("Override").Elements().Elements())
+            foreach (var entry in document.Descendants("Override").Elements().Where(a => a.Attribute("GruppenKz") != null).Elements())
             {
                 var key = entry.Attribute("ConfigKey").Value;
                 foreach (var gruppenKz in entry.Parent.Attribute("GruppenKz").Value.Split(','))
@@ -53,7 +53,7 @@ namespace Bueffeln.Tests
                     Assert.Equal(entry.Attribute("Class").Value, Resolve(key, gruppenKz).GetType().FullName);
                 }
 
-                var defaultClass = document.Descendants("Default").Elements().FirstOrDefault(a => a.Attribute("ConfigKey").Value == key)?.Attribute("Class").Value;
+                var defaultClass = document.Descendants("Override").Elements().Where(a => a.Attribute("GruppenKz") == null).Elements().Concat(document.Descendants("Default").Elements()).FirstOrDefault(a => a.Attribute("ConfigKey").Value == key)?.Attribute("Class").Value;
                 if (defaultClass != null)
                 {
                     Assert.Equal(defaultClass, Resolve(key, "OHNE-ERWEITERUNG").GetType().FullName);
