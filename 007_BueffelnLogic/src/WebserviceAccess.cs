@@ -1532,6 +1532,7 @@ namespace Bueffeln.Logic
                 WebServiceResponse response = await BueffelnHelper.GetService<IWebServiceConnector>().SendRequest("UT_PasswortAendern",
                             new KeyValuePair<string, string>("sAT", GetAppToken()),
                             new KeyValuePair<string, string>("sUT", GetUserToken()),
+                            new KeyValuePair<string, string>("sUserOrEmail", Encode(userOrEmail)),
                             new KeyValuePair<string, string>("sPwdOld", Encode(pwdOld)),
                             new KeyValuePair<string, string>("sPwdNew", Encode(pwdNew))
                 );

@@ -73,6 +73,8 @@ namespace Bueffeln.WebService
 
         public void AddPurchase(string user, string themaId) => Aendern(() => store.KontoZuName(user).Kaeufe.Add(themaId));
 
+        public void AddAbo(string user, string themaId) => Aendern(() => store.KontoZuName(user).Abos.Add(themaId));
+
         public void SetTester(string user, bool isTester) => Aendern(() => store.KontoZuName(user).IsTester = isTester);
 
         void Aendern(Action aenderung)
@@ -156,6 +158,8 @@ namespace Bueffeln.WebService
                     var login = store.KontoZuName(B64("sUsr"));
                     if (login == null || login.Kennwort != StudyStore.Hash(login, B64("sPwd")))
                         return "Error: Benutzername oder Kennwort falsch";
+                    if (login.MussAendern)
+                        return "Error: Change";
                     string token = Guid.NewGuid().ToString("N");
                     store.Inhalt.Tokens[token] = login.Id;
                     return token;
@@ -166,8 +170,18 @@ namespace Bueffeln.WebService
                         return "Error: Kein Konto zu diesem Namen oder dieser E-Mail-Adresse";
                     string neuesKennwort = Guid.NewGuid().ToString("N").Substring(0, 10);
                     vergessen.Kennwort = StudyStore.Hash(vergessen, neuesKennwort);
+                    vergessen.MussAendern = true;
                     Ablegen("outbox", vergessen.Name, "An: " + vergessen.Email + "\nBetreff: Neues Kennwort\n\nHallo " + vergessen.Name + ",\n\nIhr neues Kennwort lautet: " + neuesKennwort + "\n");
                     return "ok";
+
+                case "UT_PasswortAendern":
+                    // After a reset the app has no token yet ("Error: Change"): the name identifies the account.
+                    var aendern = konto ?? store.KontoZuName(B64("sUserOrEmail"));
+                    if (aendern == null || aendern.Kennwort != StudyStore.Hash(aendern, B64("sPwdOld")))
+                        return "Error: Das alte Kennwort ist falsch";
+                    aendern.Kennwort = StudyStore.Hash(aendern, B64("sPwdNew"));
+                    aendern.MussAendern = false;
+                    return "Ok";
 
                 case "AT_ProtokollEmail":
                     Ablegen("errors", "device" + P("iDevice"), "Betreff: " + B64("sTitle") + "\n\n" + B64("sBody"));
@@ -246,12 +260,6 @@ namespace Bueffeln.WebService
                     konto.Email = P("sEmail");
                     return "Ok";
 
-                case "UT_PasswortAendern":
-                    if (konto.Kennwort != StudyStore.Hash(konto, B64("sPwdOld")))
-                        return "Error: Das alte Kennwort ist falsch";
-                    konto.Kennwort = StudyStore.Hash(konto, B64("sPwdNew"));
-                    return "Ok";
-
                 case "UT_DeleteUser":
                     store.Inhalt.Konten.Remove(konto);
                     foreach (string key in store.Inhalt.Lernstaende.Keys.Where(a => a.StartsWith(konto.Id + "|")).ToList())
@@ -262,7 +270,8 @@ namespace Bueffeln.WebService
                     return konto.Abos.Where(store.HatThema).ToList();
 
                 case "UT_SyncPurchases":
-                    // Only purchases stored through the service's own API (AddPurchase) count.
+                    // The device's store purchases (sThemenIds) join the account's; the answer is all of them.
+                    konto.Kaeufe = konto.Kaeufe.Union(P("sThemenIds").Split('|', StringSplitOptions.RemoveEmptyEntries)).ToList();
                     return string.Join("|", konto.Kaeufe);
 
                 case "UT_SyncScoresUTC":

@@ -19,6 +19,8 @@ namespace Bueffeln.WebService
         {
             public string Id, Name, Email, Kennwort, Mandant;
             public bool IsTester, Newsletter;
+            // Set by a password reset: the mailed password only leads to the password change.
+            public bool MussAendern;
             public List<string> Abos = new List<string>(), Kaeufe = new List<string>();
         }
 

@@ -117,8 +117,11 @@ namespace Bueffeln.ViewModel
                             // message box is confirmed.
                             if (PasswortAendernConnector.ActionAfterPasswortGeaendert != null)
                             {
+                                // Reached from a login answered "Error: Change": the login is completed with the new password.
+                                BueffelnHelper.GetService<IAccountHelper>(true).SetAccountData(Model.Benutzername, await BueffelnHelper.GetService<IWebServiceAccess>(true).IsLoginCorrect(Model.Benutzername, Model.NewPwd1));
                                 await PasswortAendernConnector.ActionAfterPasswortGeaendert();
                                 PasswortAendernConnector.ActionAfterPasswortGeaendert = null;
+                                Xamarin.Essentials.MainThread.BeginInvokeOnMainThread(() => OverlayHelper.ThrowHideOverlayCalledEvent(null, nameof(Views.PasswortAendernView)));
                                 BueffelnHelper.GetService<IGuiAppStartHelper>(true).SetLoginView(LogoutInfo.NeuLogin);
                             }
                             else

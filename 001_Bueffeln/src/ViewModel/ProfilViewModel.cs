@@ -133,7 +133,7 @@ namespace Bueffeln.ViewModel
 
 					// An empty or whitespace result means the sync succeeded; any other text is
 					// the message to show the user.
-					string mandatoryWorkResult = await BueffelnHelper.GetService<IWebSyncHandler>().DoAutomWebSyncAsync(themaId);
+					string mandatoryWorkResult = await BueffelnHelper.GetService<IWebSyncHandler>().DoAutomWebSyncAsync(themaId, true);
 
 					if (string.IsNullOrWhiteSpace(mandatoryWorkResult))
 					{
@@ -189,7 +189,7 @@ namespace Bueffeln.ViewModel
 					string aktivesThemaId = BueffelnHelper.GetSettings().AktivesThemaId;
 					// A sync is attempted first so progress is uploaded before the local data is
 					// deleted.
-					string mandatoryWorkResult = await BueffelnHelper.GetService<IWebSyncHandler>().DoAutomWebSyncAsync(aktivesThemaId);
+					string mandatoryWorkResult = await BueffelnHelper.GetService<IWebSyncHandler>().DoAutomWebSyncAsync(aktivesThemaId, true);
 
 					if (string.IsNullOrEmpty(mandatoryWorkResult))
 					{
