@@ -175,8 +175,8 @@ namespace Bueffeln.WebService
                     return "ok";
 
                 case "UT_PasswortAendern":
-                    // After a reset the app has no token yet ("Error: Change"): the name identifies the account.
-                    var aendern = konto ?? store.KontoZuName(B64("sUserOrEmail"));
+                    // The account named (after a reset the app has no token of it yet: "Error: Change"), else the token's.
+                    var aendern = store.KontoZuName(B64("sUserOrEmail")) ?? konto;
                     if (aendern == null || aendern.Kennwort != StudyStore.Hash(aendern, B64("sPwdOld")))
                         return "Error: Das alte Kennwort ist falsch";
                     aendern.Kennwort = StudyStore.Hash(aendern, B64("sPwdNew"));

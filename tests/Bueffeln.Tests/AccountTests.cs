@@ -52,12 +52,33 @@ namespace Bueffeln.Tests
             return text;
         }
 
+        /// <summary>The start view, once a notice toast it may show on opening is gone.</summary>
+        static void GoToStartView()
+        {
+            TestApp.GoTo("StartView");
+            Thread.Sleep(300);
+            Until(a => !a.Contains("  Toast"));
+        }
+
         static void LoginForm(string user, string password)
         {
             TestApp.Enter(T("LoginView_User"), user);
             TestApp.Enter(T("LoginView_Password"), password);
             TestApp.Tap(T("RegisterView_HierEinloggen"));
         }
+
+        /// <summary>Logs in an account subscribed to Erste Hilfe (the login downloads it) and learns that topic.</summary>
+        static string LoginErsteHilfe()
+        {
+            string user = NewUser();
+            TestApp.Service.AddAbo(user, ErsteHilfe);
+            TestApp.Login(user, "geheim1");
+            Until(a => TestApp.ViewKey == "ThemenAuswahlView");
+            TestApp.Invoke(() => BueffelnHelper.GetSettings().AktivesThemaId = ErsteHilfe);
+            return user;
+        }
+
+        static Bueffeln.Dtos.Database.Frage Frage => TestApp.Invoke(() => Bueffeln.Model.FrageModel.CurrentFrageModel.FrageState.Frage);
 
         [Fact]
         public void Login_EmptyFieldAndWrongPasswordAnswered_ThenAccountTesterTopicsAndPurchasesTaken()
@@ -66,7 +87,7 @@ namespace Bueffeln.Tests
             TestApp.Service.SetTester(user, true);
             TestApp.Service.AddAbo(user, ErsteHilfe);
             TestApp.Service.AddPurchase(user, Pilzkunde);
-            TestApp.GoTo("StartView");
+            GoToStartView();
 
             LoginForm("", "");
             Assert.Equal("Kein Benutzername angegeben!", Toast());
@@ -88,7 +109,7 @@ namespace Bueffeln.Tests
         public void Register_LocalChecksRejectTheFormUntilValid_ThenTheAccountExists()
         {
             string user = "reg" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            TestApp.GoTo("StartView");
+            GoToStartView();
             TestApp.Tap(T("LoginView_Registrieren"));
             void Form(string name, string email, string password, string repeat)
             {
@@ -121,7 +142,7 @@ namespace Bueffeln.Tests
         public void ForgotPassword_MailedPasswordLeadsToThePasswordChange_ThenLoggedIn()
         {
             string user = NewUser();
-            TestApp.GoTo("StartView");
+            GoToStartView();
             TestApp.Tap(T("LoginView_KennwortVergessen"));
             TestApp.Enter(T("PwVergessenView_Email"), user + "@example.org");
             TestApp.Tap(T("PwVergessenView_Senden"));
@@ -140,6 +161,86 @@ namespace Bueffeln.Tests
             Assert.Equal(user, BueffelnHelper.GetService<IAccountHelper>().GetAccountInfo(true).Username);
             Assert.True(BueffelnHelper.GetService<IAccountHelper>().GetAccountInfo(true).IsLoggedIn);
             Assert.StartsWith("Error: ", BueffelnHelper.GetService<IWebServiceAccess>().IsLoginCorrect(user, mailed).Result);
+        }
+
+        [Fact]
+        public void Profile_ShowsAccountAndNews_ChangesEmailAndPassword_DeletesTheAccount()
+        {
+            string user = LoginErsteHilfe();
+            TestApp.GoTo("ProfilView");
+            Until(a => a.Contains("\"" + user + "\"") && a.Contains(user + "@example.org") && a.Contains("Neu im Katalog: Erste Hilfe und Pilzkunde."));
+
+            TestApp.Tap(T("Profil_Aendern"));   // the second "Ändern", the e-mail's
+            TestApp.Enter(T("EMailAendernView_EMail"), user + "@example.net");
+            TestApp.Enter(T("EMailAendernView_Passwort"), "geheim1");
+            TestApp.Tap("RoundedButton#1");   // its header shows the same text
+            Until(a => a.Contains(T("EMailAendernView_Geaendert")));
+            TestApp.Tap("OK");
+            Assert.DoesNotMatch("^Error", BueffelnHelper.GetService<IWebServiceAccess>().IsLoginCorrect(user + "@example.net", "geheim1").Result);
+
+            TestApp.GoTo("ProfilView");
+            TestApp.Tap("RoundedButton#1");   // the password's "Ändern"
+            TestApp.Enter(T("PasswortAendernView_AltesPasswort"), "geheim1");
+            TestApp.Enter(T("PasswortAendernView_NeuesPasswort"), "geheim2");
+            TestApp.Enter(T("PasswortAendernView_NeuesPasswortWiederholen"), "geheim2");
+            TestApp.Tap("RoundedButton#1");
+            Until(a => a.Contains(T("PasswortAendernView_Geaendert")));
+            TestApp.Tap("OK");
+            Until(a => TestApp.ViewKey == "StartView");
+            LoginForm(user, "geheim2");
+            Until(a => TestApp.ViewKey == "ThemenAuswahlView");
+
+            TestApp.GoTo("ProfilView");
+            TestApp.Tap(T("Löschen"));
+            TestApp.Tap("OK");
+            Until(a => TestApp.ViewKey == "StartView");
+            Assert.StartsWith("Error: ", BueffelnHelper.GetService<IWebServiceAccess>().IsLoginCorrect(user, "geheim2").Result);
+        }
+
+        [Fact]
+        public void WebSync_ProgressOfOneInstallReachesAFreshInstallOfTheSameUser()
+        {
+            string user = LoginErsteHilfe();
+            // The sync view shows the signed-in account and syncs.
+            TestApp.GoTo("WebSyncView");
+            Assert.Contains("\"" + user + "\"", TestApp.Tree);
+            TestApp.Tap(T("synchronisieren"));
+            Until(a => a.Contains(T("MsgWebSync_SyncErfolgreich")));
+            TestApp.Tap("OK");
+
+            TestApp.GoTo("LernenView");
+            TestApp.Tap("Alles lernen");
+            // Answers the first question right and goes on, then bookmarks the next question with theory and reads its theory.
+            var beantwortet = Frage;
+            string antworten = string.Concat(TestApp.Invoke(() => Bueffeln.Model.FrageModel.CurrentFrageModel.FrageState.Antworten).Where(a => a.IsKorrekt).Select(a => a.obj_id + ";"));
+            TestApp.Web("saveUserInputAction", beantwortet.obj_id + "_" + antworten);
+            TestApp.Web("resolveAction", beantwortet.obj_id + "_" + antworten);
+            do
+                TestApp.Web("nextFrage", Frage.obj_id + "_");
+            while (string.IsNullOrEmpty(Frage.theorie_id));
+            var gemerkt = Frage;
+            TestApp.Web("frageMerkenAction", gemerkt.obj_id + "_");
+            TestApp.Web("openTheorie", gemerkt.obj_id + "_");
+
+            TestApp.GoTo("ProfilView");
+            TestApp.Tap(T("Profil_Synchronisieren"));
+            Until(a => a.Contains("Der Lernstand wurde erfolgreich synchronisiert."));
+            TestApp.Tap("OK");
+            // The logout wipes this install's progress.
+            TestApp.Tap(T("Profil_Abmelden"));
+            Until(a => TestApp.ViewKey == "StartView");
+            Assert.Empty(BueffelnHelper.GetService<IScoreAccess>().GetAllScores(beantwortet.obj_id));
+            Assert.Empty(BueffelnHelper.GetService<ITheorieScoreAccess>().GetTheorieScores(ErsteHilfe));
+
+            // A second install (its own app folder, the host in its own process) logs in: the subscribed topic comes with the progress.
+            string folder = Path.Combine(TestApp.Folder, Guid.NewGuid().ToString("N"));
+            StartTests.RunHost(folder, "enter \"" + T("LoginView_User") + "\" " + user + "\nenter \"" + T("LoginView_Password") + "\" geheim1\ntap " + T("RegisterView_HierEinloggen") + "\nquit\n");
+            using (var db = new SQLite.SQLiteConnection(Path.Combine(folder, BueffelnHelper.Config().GetDbName())))
+            {
+                Assert.Equal(1, db.ExecuteScalar<int>("SELECT COUNT(*) FROM Scores WHERE frage_id = ? AND score = 1", beantwortet.obj_id));
+                Assert.Equal(1, db.ExecuteScalar<int>("SELECT COUNT(*) FROM GemerkteFrage WHERE frage_id = ? AND IsGemerkt = 1", gemerkt.obj_id));
+                Assert.Equal(1, db.ExecuteScalar<int>("SELECT COUNT(*) FROM TheorieScore WHERE theorie_id = ?", gemerkt.theorie_id));
+            }
         }
     }
 }

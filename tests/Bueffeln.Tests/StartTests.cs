@@ -21,7 +21,7 @@ namespace Bueffeln.Tests
             TestApp.Start();
         }
 
-        static string RunHost(string folder, string commands = "quit\n")
+        internal static string RunHost(string folder, string commands = "quit\n")
         {
             var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Bueffeln.Host.dll") + "\" \"" + folder + "\"")
             {
@@ -47,7 +47,7 @@ namespace Bueffeln.Tests
             // A new install without an account: GuiAppStartHelper shows the start view's login.
             Assert.Contains("StartView", TestApp.FirstScreen);
             Assert.Contains(BueffelnHelper.Translate("LoginView_User"), TestApp.FirstScreen);
-            Assert.Equal(1, BueffelnHelper.GetSettings().AnzahlStarts);
+            Assert.Equal(1, TestApp.FirstStarts);
 
             string folder = NewFolder();
             Assert.Contains("StartView", RunHost(folder));

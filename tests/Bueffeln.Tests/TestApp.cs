@@ -26,6 +26,9 @@ namespace Bueffeln.Tests
         /// <summary>The page the app showed right after its start.</summary>
         public static string FirstScreen { get; }
 
+        /// <summary>The starts the app had counted then (a logout later resets the app's settings).</summary>
+        public static int FirstStarts { get; }
+
         static TestApp()
         {
             // Another test run on this machine may hold the port for a while.
@@ -44,6 +47,7 @@ namespace Bueffeln.Tests
             Phone.Start(AppFolder);
             Screen.WaitIdle();
             FirstScreen = Screen.Tree();
+            FirstStarts = BueffelnHelper.GetSettings().AnzahlStarts;
         }
 
         /// <summary>Makes sure the app runs; it starts only once per test process.</summary>

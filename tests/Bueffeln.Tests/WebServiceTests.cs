@@ -54,22 +54,6 @@ namespace Bueffeln.Tests
         }
 
         [Fact]
-        public void RegisterThenLoginGivesTokenThatUserCallsCarry()
-        {
-            Assert.Equal("ok", access.RegisterUser(user, user + "@example.org", "geheim1", "0").Result);
-            Assert.NotEqual("ok", access.RegisterUser(user.ToUpper(), "other@example.org", "geheim2", "0").Result);
-
-            Assert.StartsWith("Error: ", Login(user, "falsch"));
-            Assert.DoesNotMatch("^Error", Login(user, "geheim1"));
-
-            service.SetTester(user, true);
-            Assert.Equal("TRUE", access.IsTester().Result);
-            Assert.True(access.PasswortAendern(user, "geheim1", "geheim3").Result);
-            Assert.StartsWith("Error: ", Login(user, "geheim1"));
-            Assert.DoesNotMatch("^Error", Login(user, "geheim3"));
-        }
-
-        [Fact]
         public void ScoreSyncReturnsOnlyWhatOtherDevicesSentSinceLastSync()
         {
             access.RegisterUser(user, user + "@example.org", "geheim1", "0").Wait();

@@ -930,7 +930,7 @@ namespace Bueffeln.ViewModel
         private void ResolveEvent(object obj)
         {
             string result = CheckFrageStateIsSynchron(obj);
-            BueffelnHelper.GetService<IFrageStateHandler>().Resolve(Model.FrageState, result, writeToScores: false);
+            BueffelnHelper.GetService<IFrageStateHandler>().Resolve(Model.FrageState, result);
             SetHtml(KarteEbene.Primaer, Model.FrageState);
             if (Model.FrageState.IsCorrect)
             {
@@ -1025,6 +1025,8 @@ namespace Bueffeln.ViewModel
                         {
                             OverlayHelper.ThrowShowOverlayCalledEvent("WebViewOverlay");
                         });
+                        // The view counts for the theory progress and the web sync.
+                        BueffelnHelper.GetService<ITheorieScoreAccess>().InsertTheorieScore(theorieId);
                     }
                 }
 
