@@ -190,7 +190,7 @@ namespace Bueffeln
                         Bueffeln.Overlays.WerbungOverlay.WerbungWidth = werbeObj.Width;
                         Bueffeln.Overlays.WerbungOverlay.Link = System.Text.Encoding.UTF8.GetString(base64EncodedBytes, 0, base64EncodedBytes.Length);
 
-                        Bueffeln.OverlayHelper.ThrowShowOverlayCalledEvent("WerbungOverlay");
+                        Device.BeginInvokeOnMainThread(() => Bueffeln.OverlayHelper.ThrowShowOverlayCalledEvent("WerbungOverlay"));
                     });
                 }
             }

@@ -13,7 +13,7 @@ namespace Bueffeln.Tests
     /// </summary>
     public class AccountTests
     {
-        const string ErsteHilfe = "17f86ce2-063f-4873-a998-f1d22766eb89";
+        internal const string ErsteHilfe = "17f86ce2-063f-4873-a998-f1d22766eb89";
         const string Pilzkunde = "83258409-9add-495d-b50d-197e70861a60";
 
         public AccountTests()
@@ -32,7 +32,7 @@ namespace Bueffeln.Tests
         }
 
         /// <summary>Waits until the tree shows what the app does in the background.</summary>
-        static string Until(Func<string, bool> shown)
+        internal static string Until(Func<string, bool> shown)
         {
             string tree = TestApp.Tree;
             for (var end = DateTime.UtcNow.AddSeconds(20); !shown(tree) && DateTime.UtcNow < end; tree = TestApp.Tree)
@@ -68,7 +68,7 @@ namespace Bueffeln.Tests
         }
 
         /// <summary>Logs in an account subscribed to Erste Hilfe (the login downloads it) and learns that topic.</summary>
-        static string LoginErsteHilfe()
+        internal static string LoginErsteHilfe()
         {
             string user = NewUser();
             TestApp.Service.AddAbo(user, ErsteHilfe);
@@ -78,7 +78,7 @@ namespace Bueffeln.Tests
             return user;
         }
 
-        static Bueffeln.Dtos.Database.Frage Frage => TestApp.Invoke(() => Bueffeln.Model.FrageModel.CurrentFrageModel.FrageState.Frage);
+        internal static Bueffeln.Dtos.Database.Frage Frage => TestApp.Invoke(() => Bueffeln.Model.FrageModel.CurrentFrageModel.FrageState.Frage);
 
         [Fact]
         public void Login_EmptyFieldAndWrongPasswordAnswered_ThenAccountTesterTopicsAndPurchasesTaken()
