@@ -1027,6 +1027,8 @@ namespace Bueffeln.ViewModel
                         {
                             OverlayHelper.ThrowShowOverlayCalledEvent("WebViewOverlay");
                         });
+                        // The view counts for the theory progress and the web sync.
+                        BueffelnHelper.GetService<ITheorieScoreAccess>().InsertTheorieScore(theorieId);
                     }
                 }
 
