@@ -16,10 +16,8 @@ namespace Bueffeln.Logic
             string sqlitePath = Path.Combine(Path.GetDirectoryName(zipFilePath), Path.GetFileNameWithoutExtension(zipFilePath) + ".txt");
 
             // Falls Datei schon vorhanden: löschen
-            BueffelnHelper.GetService<IFileHandler>().Delete(Path.GetFileName(sqlitePath), DirectoryMode.Download);
+            BueffelnHelper.GetService<IFileHandler>().Delete(Path.GetFileName(sqlitePath), DirectoryMode.PersonalAppFolder);
 
-            // Only the file name is handed to Delete, so it resolves against the download
-            // directory, not against the directory of zipFilePath.
             using (Stream inputStream = BueffelnHelper.GetService<IFileHandler>().GetFileStream(zipFilePath))
             using (GZipStream gZipStream = new GZipStream(inputStream, CompressionMode.Decompress))
             using (Stream db = BueffelnHelper.GetService<IFileHandler>().GetFileStream(sqlitePath))

@@ -139,6 +139,7 @@ namespace Bueffeln.Logic
 						exception.Message.Contains("No such host is known") ||
 						exception.Message.Contains("Network is unreachable") ||
 						exception.Message.Contains("Connection timed out") ||
+						exception.Message.Contains("Connection refused") ||
 						exception.Message.Contains("No route to host"))
 				{
 					throw new ConnectionNotPossibleException(exception.Message);

@@ -14,10 +14,7 @@ namespace Bueffeln.Tests
     {
         static void StartApp()
         {
-            PlatformInit.Init(Path.Combine(Path.GetTempPath(), "bueffeln-ext-" + Guid.NewGuid().ToString("N")));
-            Bueffeln.Logic.FileHandler.AppDataFolder = PlatformInit.AppDataFolder;
-            // Until stubs/Host is in: the app's services and database, and an application for the settings.
-            PlatformInit.Invoke(() => { App.Initialize(null); new Xamarin.Forms.Application(); });
+            TestApp.Start();
         }
 
         static void SetActiveThema(string themaId)
@@ -52,6 +49,22 @@ namespace Bueffeln.Tests
         public void FuehrerscheinPassesByErrorPointsAndFailsOnTwoWrongFivePointQuestions()
         {
             StartApp();
+            string aktivesThema = BueffelnHelper.GetSettings().AktivesThemaId;
+            try
+            {
+                Fuehrerschein_Pruefungen();
+            }
+            finally
+            {
+                // The app is shared with the other tests: back to learning the topic shown before.
+                BueffelnHelper.GetService<IFrageHandler>().Modus = AbfrageModus.Normal;
+                InAppPurchaseHandler.ResetBought();
+                SetActiveThema(aktivesThema);
+            }
+        }
+
+        static void Fuehrerschein_Pruefungen()
+        {
             SetActiveThema("T-KLASSE-B");
             // The exam is for the full version: the topic bought in the store, as the app learns it.
             var iap = BueffelnHelper.GetService<IInAppPurchaseLogicHandler>();

@@ -117,12 +117,14 @@ namespace Bueffeln.ViewModel
                 CalledFromConnector.SetCalledFrom(nameof(KapitelKaufView), CalledFrom.KapitelListView);
 
                 MenuHelper.ThrowMenuItemCalledEvent(nameof(KapitelKaufView), BueffelnHelper.GetService<IThemaAccess>().GetThema().Bezeichnung);
+                return;
             }
             else if (CheckOpenThemaView(selectedKapitelCell))
             {
                 CalledFromConnector.SetCalledFrom(nameof(ThemaInfoView), CalledFrom.KapitelListView);
 
                 OverlayHelper.ThrowShowOverlayCalledEvent(nameof(ThemaInfoOverlay));
+                return;
             }
             else if (selectedKapitelCell.Unterkapitel != null)
             {
