@@ -404,7 +404,7 @@ namespace Bueffeln.Logic
                                 // Saved input must be restored before resolving, so the state
                                 // reflects the stored answer.
                                 BueffelnHelper.GetService<IFrageStateHandler>().SaveUserInput(fragenState, antwort.ResolveParams);
-                                BueffelnHelper.GetService<IFrageStateHandler>().ResolveSavedInput(fragenState);
+                                BueffelnHelper.GetService<IFrageStateHandler>().ResolveSavedInput(fragenState, false);
 
                                 lastPruefungAuswertung.Fragen.Add(fragenState);
 

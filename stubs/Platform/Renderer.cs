@@ -39,10 +39,24 @@ namespace Bueffeln.Platform
 
         static void Enable(Element element)
         {
-            if (element is VisualElement visual)
+            foreach (var visual in new[] { element }.Concat(element.Descendants()).OfType<VisualElement>())
+            {
                 visual.IsPlatformEnabled = true;
-            foreach (var child in element.Descendants().OfType<VisualElement>())
-                child.IsPlatformEnabled = true;
+                if (visual is ScrollView scroll)
+                {
+                    scroll.ScrollToRequested -= ScrollTo;
+                    scroll.ScrollToRequested += ScrollTo;
+                }
+            }
+        }
+
+        /// <summary>A scroll view scrolls where asked and reports the scroll finished (ScrollToAsync waits for it).</summary>
+        static void ScrollTo(object sender, ScrollToRequestedEventArgs e)
+        {
+            IScrollViewController scroll = (ScrollView)sender;
+            var point = e.Mode == ScrollToMode.Element ? scroll.GetScrollPositionForElement((VisualElement)e.Element, e.Position) : new Point(e.ScrollX, e.ScrollY);
+            scroll.SetScrolledPosition(point.X, point.Y);
+            scroll.SendScrollFinished();
         }
     }
 }

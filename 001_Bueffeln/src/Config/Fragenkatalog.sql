@@ -293,7 +293,7 @@ INSERT INTO Thema (obj_id, Beschreibung, Bezeichnung, Copyright, IPhoneTitel, IP
                    InAppId, AppKostenlos, GruppenKz, WerbungIntervall, PruefungAbLernstand, IsAvailable, BereitsMotiviert) VALUES
  ('T-ALLGEMEIN', 'Fragen aus Geografie und Natur in allen Fragearten der App.', 'Allgemeinwissen', '© Büffeln', 'Allgemeinwissen', 'Fragen aus Geografie und Natur',
   '2024-01-01 00:00:00', 0.5, 'info@study-app.example', 'G-ALLGEMEIN', 'b0e1f1e5-0000-4000-8000-000000000001',
-  1, 15, 0, 8, 0, 75, 'Die Prüfung besteht aus 8 zufälligen Fragen. Du hast 15 Minuten Zeit und bestehst ab 75 % richtigen Antworten.',
+  1, 15, 1, 8, 0, 75, 'Die Prüfung besteht aus je 4 zufälligen Fragen der Kapitel Geografie und Natur. Du hast 15 Minuten Zeit und bestehst mit 3 richtigen Antworten in jedem Kapitel.',
   'allgemeinwissen', 0, 'TASCHENRECHNER', 5, 0, 1, 0);
 
 INSERT INTO Kapitel (obj_id, Bezeichnung, IsMitUnterkapiteln, IsProbekapitel, Nr, thema_id, IsPruefung, PruefungAnzFragen, PruefungKorrekt, IsPruefungOnly, IsAktiv, InAppId) VALUES
