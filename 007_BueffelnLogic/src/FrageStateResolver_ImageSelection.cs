@@ -13,7 +13,7 @@ namespace Bueffeln.Logic
         public void SaveUserInputToFrageState(FrageState frageState, string resolveParams)
         {
             // Aufbau: sout.append(userinput+"|"+sfrage[i][5]+"|"+sfrage[i][6]);|
-            var splitParams = resolveParams.Split('|');
+            var splitParams = (resolveParams ?? "").Split('|');
 
             // Input with fewer than two parts is ignored; the second part is the answer obj_id.
             if (splitParams.Length >= 2)

@@ -21,7 +21,7 @@ namespace Bueffeln.Logic
         {
             // Input is split on '#' into id, position and color; fewer than three fields is only
             // accepted as the single "-" reset token below.
-            string[] inputParams = resolveParams.Split('#');
+            string[] inputParams = (resolveParams ?? "").Split('#');
             if (inputParams.Length >= 3)
             {
                 string antwortId = inputParams[0];

@@ -19,7 +19,7 @@ namespace Bueffeln.Logic
         public void SaveUserInputToFrageState(FrageState frageState, string resolveParams)
         {
             // Input is "True|id" or "False|id"; bool.Parse throws on any other first field.
-            string[] splitParams = resolveParams.Split('|');
+            string[] splitParams = (resolveParams ?? "").Split('|');
 
             if (splitParams.Length >= 2)
             {

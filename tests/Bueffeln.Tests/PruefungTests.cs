@@ -226,5 +226,53 @@ namespace Bueffeln.Tests
                 Assert.False(Pruefung.LoadLastPruefungAuswertung().Bestanden);
             });
         }
+
+        [Fact]
+        public void ExamReview_ReadOnlyQuestionsWithMarksAndResultsPerChapter()
+        {
+            MitThema(true, () =>
+            {
+                // Geography all right, nature only once: failed in nature.
+                var fragen = Starten();
+                var falsch = Natur(fragen, 3);
+                AllesBeantwortenUndBeenden(fragen, falsch);
+
+                // The questions: the list with a right/wrong mark each, no timer, nothing can be changed.
+                TestApp.Tap(BueffelnHelper.Translate("FragenAnsehen"));
+                WaitFor(() => TestApp.ViewKey == "PruefungView" && TestApp.Tree.Contains("PruefungFragenView"));
+                Assert.DoesNotMatch("\"00:\\d\\d:\\d\\d\"", TestApp.Tree);
+                var liste = Pruefung.GetPruefungsfragen();
+                Assert.Equal(fragen.Select(a => a.obj_id), liste.Select(a => a.obj_id));
+                Assert.All(liste, a => Assert.Equal(falsch.Contains(a.obj_id) ? BueffelnHelper.GetStyle().Frage_FalschBeantwortet : BueffelnHelper.GetStyle().Frage_RichtigBeantwortet, a.QuestionResultColor));
+                TestApp.Tap(liste[4].AusgabeText);
+                Assert.DoesNotContain("PruefungFragenView", TestApp.Tree);
+                Beantworten(falsch[0], true);
+                Assert.False(BueffelnHelper.GetService<IFrageReihenfolgeHandler>().GetFrage(liste.First(a => a.obj_id == falsch[0])).IsCorrect);
+                TestApp.Back();
+                Assert.Contains("PruefungFragenView", TestApp.Tree);
+                TestApp.Back();
+                Assert.Equal("PruefungsModusView", TestApp.ViewKey);
+
+                // The results per chapter: questions, needed and right answers, passed or not.
+                TestApp.Tap("Kapitelauswertung");
+                Assert.Equal("PruefungErgebnisView", TestApp.ViewKey);
+                var ergebnisse = TestApp.Invoke(() => ((Bueffeln.ViewModel.PruefungErgebnisViewModel)Bueffeln.Menu.MenuHelper.GetCurrentView().BindingContext).Model.Pruefungsergebnisse.ToList());
+                Assert.Equal(new[] { ("Geografie", 4, 3, 4, true), ("Natur", 4, 3, 1, false) },
+                    ergebnisse.Select(a => (a.Name, a.AnzahlFragen, a.BestandenBei, a.RichtigBeantwortet, a.Bestanden)));
+                Assert.Equal(BueffelnHelper.GetStyle().Frage_FalschBeantwortet, ergebnisse[1].HeaderColor);
+                Assert.True(Shows("Natur"));
+                TestApp.Back();
+                Assert.Equal("PruefungsModusView", TestApp.ViewKey);
+
+                // Loaded again from the database, as after a new start: all questions, and the
+                // stored answers count as nothing learnt.
+                double lernstand = BueffelnHelper.GetService<IQueryAccess>().GetScore().Score;
+                Pruefung.ResetLastPruefungAuswertungCache();
+                TestApp.GoTo("PruefungsModusView");
+                Assert.True(Shows(BueffelnHelper.Translate("PruefungNichtBestanden")));
+                Assert.Equal(fragen.Select(a => (a.obj_id, a.Nr)), Pruefung.GetPruefungsfragen().Select(a => (a.obj_id, a.Nr)));
+                Assert.Equal(lernstand, BueffelnHelper.GetService<IQueryAccess>().GetScore().Score);
+            });
+        }
     }
 }
