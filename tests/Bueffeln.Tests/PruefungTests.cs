@@ -274,5 +274,137 @@ namespace Bueffeln.Tests
                 Assert.Equal(lernstand, BueffelnHelper.GetService<IQueryAccess>().GetScore().Score);
             });
         }
+
+        /// <summary>
+        /// An exam drawn and graded by the topic's handler, the given numbers of questions of each
+        /// chapter answered wrong (the first ones of the chapter), the rest right.
+        /// </summary>
+        static PruefungAuswertung Auswerten(int falschGeografie, int falschNatur)
+        {
+            BueffelnHelper.GetService<IFrageHandler>().Modus = AbfrageModus.Exam;
+            BueffelnHelper.GetService<IFrageReihenfolgeHandler>().SetFragenListe(Pruefung.LoadNewPruefungsFragen());
+            var states = BueffelnHelper.GetService<IFrageReihenfolgeHandler>().GetFragen();
+            var falsch = states.Where(a => Geografie(a.Frage.obj_id)).Take(falschGeografie).Concat(states.Where(a => !Geografie(a.Frage.obj_id)).Take(falschNatur)).ToList();
+            foreach (var state in states)
+                foreach (var daten in falsch.Contains(state) ? new[] { Antworten[state.Frage.obj_id].Falsch } : Antworten[state.Frage.obj_id].Richtig)
+                    BueffelnHelper.GetService<IFrageStateHandler>().SaveUserInput(state, daten);
+            bool bestanden = Pruefung.PruefungAuswerten();
+            var auswertung = Pruefung.LoadLastPruefungAuswertung();
+            Assert.Equal(bestanden, auswertung.Bestanden);
+            return auswertung;
+        }
+
+        [Fact]
+        public void ExamPassRule_EachChapterItsShareAndTheTopicItsOwn()
+        {
+            MitThema(true, () =>
+            {
+                // By chapter: 3 of 4 right in each one.
+                var auswertung = Auswerten(1, 1);
+                Assert.True(auswertung.Bestanden);
+                Assert.Equal((8, 6, 6), (auswertung.AnzahlFragen, auswertung.BestandenBei, auswertung.AnzahlFragenRichtig));
+                Assert.Equal(new[] { true, true }, auswertung.Auswertung.OrderBy(a => a.KapitelNr).Select(a => a.Bestanden));
+                Assert.False(Auswerten(0, 2).Bestanden);
+
+                var thema = AktivesThema;
+                try
+                {
+                    // A fixed number of right answers for the topic counts on top of the chapters.
+                    thema.PruefungKorrekt = 7;
+                    auswertung = Auswerten(1, 1);
+                    Assert.False(auswertung.Bestanden);
+                    Assert.Equal(7, auswertung.BestandenBei);
+                    Assert.True(Auswerten(0, 1).Bestanden);
+
+                    // Over the whole topic: 75 % of the 8 questions, however they fall.
+                    thema.PruefungKorrekt = 0;
+                    thema.PruefungKapitelweise = 0;
+                    auswertung = Auswerten(2, 0);
+                    Assert.True(auswertung.Bestanden);
+                    Assert.Equal((thema.Bezeichnung, 8, 6), (auswertung.Auswertung.Single().Name, auswertung.Auswertung.Single().AnzahlFragen, auswertung.BestandenBei));
+                    Assert.False(Auswerten(2, 1).Bestanden);
+                }
+                finally
+                {
+                    thema.PruefungKorrekt = 0;
+                    thema.PruefungKapitelweise = 1;
+                }
+            });
+        }
+
+        [Fact]
+        public void ExamTimeLimit_TheTopicsMinutesRunOutAndTheExamIsGraded()
+        {
+            MitThema(true, () =>
+            {
+                var thema = AktivesThema;
+                try
+                {
+                    thema.PruefungDauer = 1;
+                    var fragen = Starten();
+                    Assert.Matches("\"00:00:[45]\\d\"", TestApp.Tree);
+                    Beantworten(fragen[0].obj_id, true);
+
+                    // At the end of the minute the page is asked for its input, then told.
+                    string zeitAbgelaufen = BueffelnHelper.Translate("MsgPruefungBeenden_ZeitAbgelaufen");
+                    for (int sekunde = 0; sekunde < 80 && !Shows(zeitAbgelaufen); sekunde++)
+                    {
+                        Thread.Sleep(1000);
+                        if (sekunde > 50)
+                            SeiteSpeichert(fragen[0].obj_id);
+                    }
+                    Assert.True(Shows(zeitAbgelaufen), TestApp.Tree);
+                    TestApp.Tap(BueffelnHelper.Translate("ok"));
+                    WaitFor(() => TestApp.ViewKey == "PruefungsModusView");
+                    Assert.False(Pruefung.IsPruefungRunning);
+                    Assert.True(Shows(BueffelnHelper.Translate("PruefungNichtBestanden")));
+                    Assert.Equal(8, Pruefung.LoadLastPruefungAuswertung().AnzahlFragen);
+                }
+                finally
+                {
+                    thema.PruefungDauer = 15;
+                }
+            });
+        }
+
+        [Fact]
+        public void RateApp_AfterAPassedExamYesNoAndLaterAreKept()
+        {
+            var properties = Xamarin.Forms.Application.Current.Properties;
+            string titel = BueffelnHelper.Translate("RA_Title"), storeSeite = "rate app: store page opened";
+            MitThema(true, () =>
+            {
+                try
+                {
+                    TestApp.Invoke(() => properties.Remove("RateApp"));
+                    AllesBeantwortenUndBeenden(Starten());
+                    Assert.True(Shows(BueffelnHelper.Translate("PruefungBestanden")));
+
+                    // Some seconds after a passed exam: later.
+                    WaitFor(() => Shows(titel), 20);
+                    TestApp.Tap(BueffelnHelper.Translate("RA_Button_RemindLater"));
+                    Assert.Equal("RemindLater", properties["RateApp"]);
+
+                    // Asked again: no thanks, and then never again.
+                    TestApp.Invoke(() => BueffelnHelper.GetService<IGuiRateAppHelper>().RateApp());
+                    TestApp.Tap(BueffelnHelper.Translate("RA_Button_DontRate"));
+                    Assert.Equal("No", properties["RateApp"]);
+                    TestApp.Invoke(() => BueffelnHelper.GetService<IGuiRateAppHelper>().RateApp());
+                    Assert.False(Shows(titel));
+                    Assert.DoesNotContain(storeSeite, PlatformInit.Events);
+
+                    // Yes opens the store page; asked once.
+                    TestApp.Invoke(() => properties.Remove("RateApp"));
+                    TestApp.Invoke(() => BueffelnHelper.GetService<IGuiRateAppHelper>().RateApp());
+                    TestApp.Tap(BueffelnHelper.Translate("RA_Button_RateApp"));
+                    Assert.Contains(storeSeite, PlatformInit.Events);
+                    Assert.Equal("No", properties["RateApp"]);
+                }
+                finally
+                {
+                    TestApp.Invoke(() => properties.Remove("RateApp"));
+                }
+            });
+        }
     }
 }
