@@ -91,7 +91,12 @@ namespace Bueffeln.Tests
             }
             finally
             {
-                TestApp.Invoke(() => BueffelnHelper.GetSettings().InAppPurchases = kaeufe);
+                // Back to learning, as after the app's start.
+                TestApp.Invoke(() =>
+                {
+                    BueffelnHelper.GetSettings().InAppPurchases = kaeufe;
+                    BueffelnHelper.GetService<IFrageHandler>().Modus = AbfrageModus.Lernen;
+                });
                 InAppPurchaseHandler.ResetBought();
             }
         }
