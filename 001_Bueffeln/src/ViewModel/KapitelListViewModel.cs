@@ -74,9 +74,9 @@ namespace Bueffeln.ViewModel
             {
                 var currentSettings = BueffelnHelper.GetService<ISettingsHandler>().GetSettings();
                 var themaId = currentSettings.AktivesThemaId;
-                // Only bookmarks of the active topic are used; with none, an error box is shown
-                // and no session starts.
-                List<GemerkteFrage> gemerkteFragen = BueffelnHelper.GetService<IGemerkteFrageAccess>().GetGemerkteFragenForSync(themaId);
+                // Only questions of the active topic that are still bookmarked are used; with none,
+                // an error box is shown and no session starts.
+                List<GemerkteFrage> gemerkteFragen = BueffelnHelper.GetService<IGemerkteFrageAccess>().GetGemerkteFragenForSync(themaId).Where(a => a.IsGemerkt).ToList();
                 if (gemerkteFragen.Count > 0)
                 {
                     BueffelnHelper.GetService<IFrageHandler>().Modus = AbfrageModus.GemerktLernen;
@@ -117,12 +117,14 @@ namespace Bueffeln.ViewModel
                 CalledFromConnector.SetCalledFrom(nameof(KapitelKaufView), CalledFrom.KapitelListView);
 
                 MenuHelper.ThrowMenuItemCalledEvent(nameof(KapitelKaufView), BueffelnHelper.GetService<IThemaAccess>().GetThema().Bezeichnung);
+                return;
             }
             else if (CheckOpenThemaView(selectedKapitelCell))
             {
                 CalledFromConnector.SetCalledFrom(nameof(ThemaInfoView), CalledFrom.KapitelListView);
 
                 OverlayHelper.ThrowShowOverlayCalledEvent(nameof(ThemaInfoOverlay));
+                return;
             }
             else if (selectedKapitelCell.Unterkapitel != null)
             {

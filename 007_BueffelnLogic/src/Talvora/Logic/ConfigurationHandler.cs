@@ -337,6 +337,8 @@ namespace Bueffeln.Logic
             {
                 this.ConfigurationThema = BueffelnHelper.GetService<IThemaAccess>().GetThema(themaId);
                 EnsureExtensionServicesAvailable();
+                // The settings stored per thema are read again for the new thema.
+                BueffelnHelper.GetService<IDbSettingsHandler>().Reset();
             }
         }
 
