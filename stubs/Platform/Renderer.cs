@@ -39,15 +39,15 @@ namespace Bueffeln.Platform
 
         static void Enable(Element element)
         {
-            foreach (var visual in new[] { element }.Concat(element.Descendants()).OfType<VisualElement>())
+            foreach (var scroll in element.Descendants().Prepend(element).OfType<ScrollView>())
             {
-                visual.IsPlatformEnabled = true;
-                if (visual is ScrollView scroll)
-                {
-                    scroll.ScrollToRequested -= ScrollTo;
-                    scroll.ScrollToRequested += ScrollTo;
-                }
+                scroll.ScrollToRequested -= ScrollTo;
+                scroll.ScrollToRequested += ScrollTo;
             }
+            if (element is VisualElement visual)
+                visual.IsPlatformEnabled = true;
+            foreach (var child in element.Descendants().OfType<VisualElement>())
+                child.IsPlatformEnabled = true;
         }
 
         /// <summary>A scroll view scrolls where asked and reports the scroll finished (ScrollToAsync waits for it).</summary>
