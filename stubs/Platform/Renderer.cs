@@ -42,12 +42,26 @@ namespace Bueffeln.Platform
 
         static void Enable(Element element)
         {
+            foreach (var scroll in element.Descendants().Prepend(element).OfType<ScrollView>())
+            {
+                scroll.ScrollToRequested -= ScrollTo;
+                scroll.ScrollToRequested += ScrollTo;
+            }
             if (element is VisualElement visual)
                 visual.IsPlatformEnabled = true;
             foreach (var child in element.Descendants().OfType<VisualElement>())
                 child.IsPlatformEnabled = true;
             foreach (var web in element.Descendants().Prepend(element).OfType<HybridWebView>().Where(a => a.InvokeJSCommand == null))
                 web.InvokeJSCommand = new Command<string>(script => PlatformInit.Record("page: " + Regex.Replace(Regex.Replace(script, "<[^>]*>|\\\\[rn]", " "), "\\s+", " ")));
+        }
+
+        /// <summary>A scroll view scrolls where asked and reports the scroll finished (ScrollToAsync waits for it).</summary>
+        static void ScrollTo(object sender, ScrollToRequestedEventArgs e)
+        {
+            IScrollViewController scroll = (ScrollView)sender;
+            var point = e.Mode == ScrollToMode.Element ? scroll.GetScrollPositionForElement((VisualElement)e.Element, e.Position) : new Point(e.ScrollX, e.ScrollY);
+            scroll.SetScrolledPosition(point.X, point.Y);
+            scroll.SendScrollFinished();
         }
     }
 }
