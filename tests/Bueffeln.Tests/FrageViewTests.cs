@@ -29,22 +29,26 @@ namespace Bueffeln.Tests
         /// <summary>
         /// The plain topic (every question type) as a learner with its full version learns it:
         /// active, bought in the store, progress reset, the learning algorithm chosen, then "Alles
-        /// lernen" on the learning overview. Disposing gives back purchase and algorithm.
+        /// lernen" on the learning overview. Disposing gives back purchase, algorithm and progress.
         /// </summary>
         internal static IDisposable Lernen(Lernalgorithmus algorithmus)
         {
             var settings = BueffelnHelper.GetSettings();
             string kaeufe = settings.InAppPurchases;
             var vorher = BueffelnHelper.GetDbSettings().Lernalgorithmus;
+            Action lernstandZuruecksetzen = () =>
+            {
+                BueffelnHelper.GetService<IScoreHandler>().ResetScores();
+                BueffelnHelper.GetService<IThemaAccess>().SetBereitsMotiviert(BueffelnHelper.GetService<IThemaAccess>().GetThema(), 0);
+            };
             TestApp.Invoke(() =>
             {
                 settings.AktivesThemaId = "T-ALLGEMEIN";
-                var thema = BueffelnHelper.GetService<IThemaAccess>().GetThema();
                 var iap = BueffelnHelper.GetService<IInAppPurchaseLogicHandler>();
-                InAppPurchaseHandler.MarkBought(iap.CreateIAPKey(thema));
-                Assert.True(iap.IsProductPurchasedAsync(iap.CreateIAPKey(thema)).Result);
-                BueffelnHelper.GetService<IScoreHandler>().ResetScores();
-                BueffelnHelper.GetService<IThemaAccess>().SetBereitsMotiviert(thema, 0);
+                string key = iap.CreateIAPKey(BueffelnHelper.GetService<IThemaAccess>().GetThema());
+                InAppPurchaseHandler.MarkBought(key);
+                Assert.True(iap.IsProductPurchasedAsync(key).Result);
+                lernstandZuruecksetzen();
                 BueffelnHelper.GetDbSettings().Lernalgorithmus = algorithmus;
             });
             TestApp.GoTo("LernenView");
@@ -52,6 +56,7 @@ namespace Bueffeln.Tests
             Assert.Equal("FrageView", TestApp.ViewKey);
             return new Rueckgabe(() => TestApp.Invoke(() =>
             {
+                lernstandZuruecksetzen();
                 InAppPurchaseHandler.ResetBought();
                 settings.InAppPurchases = kaeufe;
                 BueffelnHelper.GetDbSettings().Lernalgorithmus = vorher;
@@ -103,15 +108,12 @@ namespace Bueffeln.Tests
                 TestApp.Web("vollbild", "F-ALLG-01_");
                 Assert.Contains("MenuHeaderView", TestApp.Tree);
 
-                // Bookmark and mark toggle.
+                // The bookmark toggles (marking is offered in the exam only).
+                Assert.DoesNotContain("fragemarkieren(this)", FrageViewConnector.GetCurrentWebView().Html);
                 TestApp.Web("frageMerkenAction", "F-ALLG-01_");
-                TestApp.Web("frageMarkierenAction", "F-ALLG-01_");
                 Assert.True(BueffelnHelper.GetService<IGemerkteFrageAccess>().IsFrageGemerkt(Aktuell.Frage));
-                Assert.True(Aktuell.IsFrageMarkiert);
                 TestApp.Web("frageMerkenAction", "F-ALLG-01_");
-                TestApp.Web("frageMarkierenAction", "F-ALLG-01_");
                 Assert.False(BueffelnHelper.GetService<IGemerkteFrageAccess>().IsFrageGemerkt(Aktuell.Frage));
-                Assert.False(Aktuell.IsFrageMarkiert);
 
                 // One answer gives one score, one question score and today's value.
                 FragenTypenTests.Beantworten(true);
