@@ -47,7 +47,7 @@ namespace Bueffeln.Platform
             foreach (var child in element.Descendants().OfType<VisualElement>())
                 child.IsPlatformEnabled = true;
             foreach (var web in element.Descendants().Prepend(element).OfType<HybridWebView>().Where(a => a.InvokeJSCommand == null))
-                web.InvokeJSCommand = new Command<string>(script => PlatformInit.Record("page: " + Regex.Replace(Regex.Replace(script, "<[^>]*>|\\\\[rn]", " "), "\\s+", " ")));
+                web.InvokeJSCommand = new Command<string>(script => PlatformInit.Record("page: " + System.Net.WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(script, "<[^>]*>|\\\\[rn]", " "), "\\s+", " "))));
         }
     }
 }

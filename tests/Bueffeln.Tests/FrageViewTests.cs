@@ -82,6 +82,7 @@ namespace Bueffeln.Tests
         public void AnsweringQuestions_ScoredOnceHelpsOpenBarCountsMilestoneAndListJumps()
         {
             BueffelnHelper.GetSettings().VorlesefunktionEnabled = true;
+            using (new Rueckgabe(() => BueffelnHelper.GetSettings().VorlesefunktionEnabled = false))
             using (Lernen(Lernalgorithmus.Reihenfolge))
             {
                 // In order mode the first question comes first; the study bar counts 14 new ones.
@@ -150,7 +151,6 @@ namespace Bueffeln.Tests
                 Assert.Equal(20.0, BueffelnHelper.GetService<IThemaAccess>().GetThema().BereitsMotiviert);
                 TestApp.Tap("OK");
             }
-            BueffelnHelper.GetSettings().VorlesefunktionEnabled = false;
         }
 
         [Fact]
