@@ -52,12 +52,18 @@ namespace Bueffeln.Tests
             return text;
         }
 
+        /// <summary>Waits until a toast shown is gone (a shown toast swallows the next one).</summary>
+        internal static void ToastGone()
+        {
+            Thread.Sleep(300);
+            Until(a => !a.Contains("  Toast"));
+        }
+
         /// <summary>The start view, once a notice toast it may show on opening is gone.</summary>
         static void GoToStartView()
         {
             TestApp.GoTo("StartView");
-            Thread.Sleep(300);
-            Until(a => !a.Contains("  Toast"));
+            ToastGone();
         }
 
         static void LoginForm(string user, string password)
@@ -195,6 +201,7 @@ namespace Bueffeln.Tests
             TestApp.Tap("OK");
             Until(a => TestApp.ViewKey == "StartView");
             Assert.StartsWith("Error: ", BueffelnHelper.GetService<IWebServiceAccess>().IsLoginCorrect(user, "geheim2").Result);
+            ToastGone();
         }
 
         [Fact]
@@ -231,6 +238,7 @@ namespace Bueffeln.Tests
             Until(a => TestApp.ViewKey == "StartView");
             Assert.Empty(BueffelnHelper.GetService<IScoreAccess>().GetAllScores(beantwortet.obj_id));
             Assert.Empty(BueffelnHelper.GetService<ITheorieScoreAccess>().GetTheorieScores(ErsteHilfe));
+            ToastGone();
 
             // A second install (its own app folder, the host in its own process) logs in: the subscribed topic comes with the progress.
             string folder = Path.Combine(TestApp.Folder, Guid.NewGuid().ToString("N"));

@@ -63,13 +63,32 @@ namespace Bueffeln.Tests
             }
             TestApp.GoTo("LernenView");
             TestApp.Tap("Alles lernen");
-            for (int i = 1; i <= 2; i++)
+            // The ad comes up from a background task, shortly after the question turned.
+            Func<bool> next = () =>
+            {
                 TestApp.Web("nextFrage", AccountTests.Frage.obj_id + "_");
-            Assert.DoesNotContain("WerbungOverlay", TestApp.Tree);
-            TestApp.Web("nextFrage", AccountTests.Frage.obj_id + "_");
-            string tree = AccountTests.Until(a => a.Contains("WerbungOverlay"));
+                for (var end = DateTime.UtcNow.AddSeconds(1.5); DateTime.UtcNow < end; Thread.Sleep(50))
+                    if (TestApp.Tree.Contains("WerbungOverlay"))
+                        return true;
+                return false;
+            };
+            Action schliessen = () =>
+            {
+                TestApp.Tap("Controls.CloseButton_onlyblack.png");
+                AccountTests.Until(a => !a.Contains("WerbungOverlay"));
+            };
+            // The count goes on from earlier questions of the topic: up to the next ad, then three more.
+            for (int i = 0; i < 3 && !next(); i++)
+            {
+            }
+            schliessen();
+            Assert.False(next());
+            Assert.False(next());
+            Assert.True(next());
+            string tree = TestApp.Tree;
             Assert.Contains(BueffelnHelper.Translate("Werbung_BuyFullVersion"), tree);
             Assert.Matches("https://www.studyservice.example/shop/(verbandkasten|rettungsdecke)", TestApp.Invoke(() => Bueffeln.Overlays.WerbungOverlay.Link));
+            schliessen();
         }
 
         [Fact]
