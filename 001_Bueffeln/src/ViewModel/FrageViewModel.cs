@@ -417,6 +417,7 @@ namespace Bueffeln.ViewModel
         public ICommand FragenWiederholungTappedCommand { get; set; }
         public ICommand LernstandTappedCommand { get; set; }
         public ICommand ShowLetzteFrageHinweisCommand { get; set; }
+        public ICommand VollbildCommand { get; set; }
 
 
         private void InitCommands()
@@ -444,6 +445,7 @@ namespace Bueffeln.ViewModel
             FragenWiederholungTappedCommand = new Command(FragenWiederholungTappedEvent);
             LernstandTappedCommand = new Command(LernstandTappedEvent);
             ShowLetzteFrageHinweisCommand = new Command(ShowLetzteFrageHinweisEvent);
+            VollbildCommand = new Command(VollbildEvent);
         }
 
         private void FragenNeuTappedEvent(object obj)
