@@ -126,8 +126,7 @@ namespace Bueffeln.Tests
                 TestApp.Service.Start(8765, Path.Combine(TestApp.Folder, "webservice"));
             }
             TestApp.Tap(T("Retry"));
-            Assert.DoesNotContain("\"" + T("Retry") + "\"", TestApp.Tree);
-            Assert.Contains("\"Pilzkunde\"", TestApp.Tree);
+            WaitFor(() => !TestApp.Tree.Contains("\"" + T("Retry") + "\"") && TestApp.Tree.Contains("\"Pilzkunde\""), "topics after retry");
         }
 
         [Fact]
@@ -230,7 +229,9 @@ namespace Bueffeln.Tests
                 Assert.Equal("Womit beginnt jeder Notruf?", Fragentext());
                 Assert.False(await handler.HasUpdateAsync());
 
-                // The check the app runs at its start finds the next change (after the news).
+                // The check the app runs at its start finds the next change (after the news). The
+                // service's dates have whole seconds: the change comes a second after the update.
+                Thread.Sleep(1100);
                 TestApp.Service.SetRow(ErsteHilfe, string.Format(frage, seedText));
                 var settings = BueffelnHelper.GetSettings();
                 settings.LastUpdateCheck = DateTime.Now.AddHours(-3);
