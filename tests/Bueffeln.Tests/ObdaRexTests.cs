@@ -1,0 +1,97 @@
+using System;
+using System.Threading;
+using Xunit;
+
+namespace Bueffeln.Tests
+{
+    /// <summary>
+    /// Job 35: the multi-area container (013), joined by the entries of its Override.xml for the area
+    /// (Gebiet_id) of the configuration thema.
+    /// </summary>
+    public class ObdaRexTests
+    {
+        const string ErsteHilfe = "17f86ce2-063f-4873-a998-f1d22766eb89";
+
+        public ObdaRexTests()
+        {
+            TestApp.Start();
+        }
+
+        static void ConfigurationThema(string themaId) => TestApp.Invoke(() => BueffelnHelper.Config().ChangeConfigurationThema(themaId));
+
+        static bool Shows(string text) => TestApp.Tree.Contains("\"" + text + "\"");
+
+        /// <summary>Waits for what the app does in the background (info box, download, service calls, deleting).</summary>
+        static void WaitFor(Func<bool> done)
+        {
+            for (int i = 0; i < 300 && !done(); i++)
+            {
+                Thread.Sleep(100);
+                TestApp.WaitIdle();
+            }
+            Assert.True(done(), TestApp.Tree);
+        }
+
+        [Fact]
+        public void ObdaRex_AreaOfTheTopicBringsCarouselTopicsByAreaDeleteAndItsConfigAndTexts()
+        {
+            string before = BueffelnHelper.Config().ConfigurationThema?.obj_id;
+            try
+            {
+                // Last worked on: the plain topic, whose area Override.xml does not name.
+                ConfigurationThema("T-ALLGEMEIN");
+                TestApp.Login("obdarex", "geheim123");
+                TestApp.GoTo("ThemenAuswahlView");
+                WaitFor(() => Shows("Erste Hilfe"));
+                Assert.Contains("ThemenAuswahlElement", TestApp.Tree);
+
+                // A topic of the service's area "Freizeit und Natur", downloaded from its info box.
+                string laden = BueffelnHelper.Translate("ThemaView_KostenlosHerunterladen"), lernen = BueffelnHelper.Translate("Lernen");
+                TestApp.Tap("Erste Hilfe");
+                WaitFor(() => Shows(laden) || Shows(lernen));
+                if (Shows(laden))
+                    TestApp.Tap(laden);
+                WaitFor(() => Shows(lernen) && BueffelnHelper.GetService<IThemaAccess>().IsDbDownloaded(ErsteHilfe));
+                TestApp.Tap(lernen);
+
+                // Its area's entries: the values read per thema, the views; forced reads keep the base.
+                Assert.Equal("FREIZEIT2025", BueffelnHelper.Config().GetGutscheincode());
+                Assert.Equal("BUEFFELN2024", BueffelnHelper.Config().GetConfigNodeValue("Gutscheincode"));
+                Assert.Equal("Bueffeln.Views.LernenView", BueffelnHelper.Config().GetPluginViewAttribute("LernenView", ""));
+
+                // The topics grouped by area, once the new topics of the service are taken in.
+                TestApp.GoTo("ThemenAuswahlView");
+                WaitFor(() => Shows(BueffelnHelper.Translate("ThemenAuswahlView_NeueThemenGefunden")));
+                Assert.Contains("AccordionListView", TestApp.Tree);
+                TestApp.Tap(BueffelnHelper.Translate("ja"));
+                WaitFor(() => Shows("Freizeit und Natur"));
+                TestApp.Tap("Freizeit und Natur");
+                Assert.True(Shows("Pilzkunde"));
+
+                // Deleting the downloaded topic's content.
+                TestApp.Tap("Controls.sachgebiet_close.png");
+                TestApp.Tap(BueffelnHelper.Translate("ja"));
+                WaitFor(() => !BueffelnHelper.GetService<IThemaAccess>().IsDbDownloaded(ErsteHilfe) && !Shows("Controls.sachgebiet_close.png"));
+
+                TestApp.GoTo("GutscheinView");
+                Assert.True(Shows("FREIZEIT2025"));
+
+                // The start view: the welcome carousel, ending on the login.
+                TestApp.GoTo("StartView");
+                Assert.Contains("FlipView", TestApp.Tree);
+                Assert.True(Shows(BueffelnHelper.Translate("StartView_Probelernen")));
+                Assert.Contains(BueffelnHelper.Translate("LoginView_User"), TestApp.Tree);
+
+                // The Jagdschein area takes its texts from the Jagdscheine extension, other areas from the app.
+                ConfigurationThema("T-TIERSPUREN");
+                Assert.Equal("Alle ansehen", BueffelnHelper.Translate("FragenListView"));
+                ConfigurationThema("T-ALLGEMEIN");
+                Assert.Equal("Übersicht", BueffelnHelper.Translate("FragenListView"));
+            }
+            finally
+            {
+                ConfigurationThema(before);
+            }
+        }
+    }
+}
