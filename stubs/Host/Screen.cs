@@ -145,6 +145,8 @@ namespace Bueffeln.Host
             if (!(field?.Element is InputView input))
                 return "no field \"" + label + "\"";
             input.Text = match.Groups["value"].Value;
+            // The keyboard's return key ends the input.
+            (input as Entry)?.SendCompleted();
             return null;
         }
 
@@ -193,9 +195,10 @@ namespace Bueffeln.Host
             }
         }
 
-        /// <summary>Elements shown without text: the app's own views and the controls a user works.</summary>
+        /// <summary>Elements shown without text: the app's own views and the controls a user works (a polygon is drawn as an arrow to tap).</summary>
         static bool Shown(Element element) =>
             element is Page || element is Button || element is InputView || element is Switch || element is Xamarin.Forms.CheckBox || element is Picker || element is HybridWebView
+            || element is Xamarin.Forms.Shapes.Polygon
             || (element.GetType().Namespace?.StartsWith("Bueffeln") == true && !(element is ContentViewSelector));
 
         static IEnumerable<Element> Children(Element element)

@@ -60,6 +60,13 @@ namespace Bueffeln.Tests
             Assert.True(done(), TestApp.Tree);
         }
 
+        /// <summary>Taps a message box's button (the box answers after a moment) and waits until the box is closed.</summary>
+        static void Schliessen(string button)
+        {
+            TestApp.Tap(BueffelnHelper.Translate(button));
+            WaitFor(() => !TestApp.Tree.Contains("MessageBoxOverlay"));
+        }
+
         static bool Geografie(string frageId) => string.CompareOrdinal(frageId, "F-ALLG-08") < 0;
 
         /// <summary>
@@ -114,7 +121,7 @@ namespace Bueffeln.Tests
             TestApp.GoTo("PruefungsModusView");
             StartTippen();
             if (Shows(BueffelnHelper.Translate("MsgPruefung_StartenUndAltenStandLoeschen")))
-                TestApp.Tap(BueffelnHelper.Translate("ok"));
+                Schliessen("ok");
             WaitFor(() => TestApp.ViewKey == "PruefungView");
             return Pruefung.GetPruefungsfragen();
         }
@@ -148,7 +155,7 @@ namespace Bueffeln.Tests
                 Beantworten(frage.obj_id, !falsch.Contains(frage.obj_id));
             TestApp.Web("showLetzteFrageHinweis", fragen.Last().obj_id + "_");
             Assert.True(Shows(BueffelnHelper.Translate("MsgPruefungBeenden_AlleFragenBeantwortet")), TestApp.Tree);
-            TestApp.Tap(BueffelnHelper.Translate("ja"));
+            Schliessen("ja");
             SeiteSpeichert(fragen.Last().obj_id);
             WaitFor(() => TestApp.ViewKey == "PruefungsModusView" && Shows(BueffelnHelper.Translate("Pruefungsmodus_BestandenBei")));
         }
@@ -183,7 +190,7 @@ namespace Bueffeln.Tests
                     AktivesThema.PruefungAbLernstand = 50;
                     StartTippen();
                     Assert.True(Shows("Die Prüfung darf erst ab einem Lernstand von 50% gestartet werden."), TestApp.Tree);
-                    TestApp.Tap(BueffelnHelper.Translate("ok"));
+                    Schliessen("ok");
                 }
                 finally
                 {
@@ -216,7 +223,7 @@ namespace Bueffeln.Tests
 
                 // A new exam replaces the result only when confirmed.
                 StartTippen();
-                TestApp.Tap(BueffelnHelper.Translate("abbrechen"));
+                Schliessen("abbrechen");
                 Assert.Equal("PruefungsModusView", TestApp.ViewKey);
                 fragen = Starten();
 
@@ -225,7 +232,7 @@ namespace Bueffeln.Tests
                 TestApp.Back();
                 SeiteSpeichert(fragen[0].obj_id);
                 Assert.True(Shows(BueffelnHelper.Translate("MsgPruefungBeenden_UnbeantworteteFragen")), TestApp.Tree);
-                TestApp.Tap(BueffelnHelper.Translate("ok"));
+                Schliessen("ok");
                 WaitFor(() => TestApp.ViewKey == "PruefungsModusView");
                 Assert.NotEqual(ergebnis.obj_id, Pruefung.LoadLastPruefungAuswertung().obj_id);
                 Assert.False(Pruefung.LoadLastPruefungAuswertung().Bestanden);
@@ -359,7 +366,7 @@ namespace Bueffeln.Tests
                             SeiteSpeichert(fragen[0].obj_id);
                     }
                     Assert.True(Shows(zeitAbgelaufen), TestApp.Tree);
-                    TestApp.Tap(BueffelnHelper.Translate("ok"));
+                    Schliessen("ok");
                     WaitFor(() => TestApp.ViewKey == "PruefungsModusView");
                     Assert.False(Pruefung.IsPruefungRunning);
                     Assert.True(Shows(BueffelnHelper.Translate("PruefungNichtBestanden")));
@@ -387,12 +394,12 @@ namespace Bueffeln.Tests
 
                     // Some seconds after a passed exam: later.
                     WaitFor(() => Shows(titel), 20);
-                    TestApp.Tap(BueffelnHelper.Translate("RA_Button_RemindLater"));
+                    Schliessen("RA_Button_RemindLater");
                     Assert.Equal("RemindLater", properties["RateApp"]);
 
                     // Asked again: no thanks, and then never again.
                     TestApp.Invoke(() => BueffelnHelper.GetService<IGuiRateAppHelper>().RateApp());
-                    TestApp.Tap(BueffelnHelper.Translate("RA_Button_DontRate"));
+                    Schliessen("RA_Button_DontRate");
                     Assert.Equal("No", properties["RateApp"]);
                     TestApp.Invoke(() => BueffelnHelper.GetService<IGuiRateAppHelper>().RateApp());
                     Assert.False(Shows(titel));
@@ -401,7 +408,7 @@ namespace Bueffeln.Tests
                     // Yes opens the store page; asked once.
                     TestApp.Invoke(() => properties.Remove("RateApp"));
                     TestApp.Invoke(() => BueffelnHelper.GetService<IGuiRateAppHelper>().RateApp());
-                    TestApp.Tap(BueffelnHelper.Translate("RA_Button_RateApp"));
+                    Schliessen("RA_Button_RateApp");
                     Assert.Contains(storeSeite, PlatformInit.Events);
                     Assert.Equal("No", properties["RateApp"]);
                 }

@@ -930,7 +930,7 @@ namespace Bueffeln.ViewModel
         private void ResolveEvent(object obj)
         {
             string result = CheckFrageStateIsSynchron(obj);
-            BueffelnHelper.GetService<IFrageStateHandler>().Resolve(Model.FrageState, result, writeToScores: false);
+            BueffelnHelper.GetService<IFrageStateHandler>().Resolve(Model.FrageState, result);
             SetHtml(KarteEbene.Primaer, Model.FrageState);
             if (Model.FrageState.IsCorrect)
             {
