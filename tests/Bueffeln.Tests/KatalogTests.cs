@@ -56,6 +56,9 @@ namespace Bueffeln.Tests
         /// <summary>Opens a view as its menu item does, anew when it is already shown.</summary>
         static void Open(string viewKey)
         {
+            // The plain topic list: a topic of the ObdaRex area, worked on last, would bring that
+            // area's own list.
+            TestApp.Invoke(() => BueffelnHelper.Config().ChangeConfigurationThema("T-ALLGEMEIN"));
             if (TestApp.ViewKey == viewKey)
                 TestApp.GoTo("BedienungshilfeView");
             TestApp.GoTo(viewKey);
