@@ -84,6 +84,8 @@ namespace Bueffeln.Tests
                 TestApp.Invoke(() =>
                 {
                     BueffelnHelper.GetSettings().AktivesThemaId = Thema;
+                    // As the app's own topic switch does (Meine Gebiete): the topic's info shows this topic.
+                    Bueffeln.Connectoren.ThemaViewConnector.ThemaId = Thema;
                     BueffelnHelper.Config().ChangeConfigurationThema(Thema);
                     BueffelnHelper.GetService<IPruefungAuswertungAccess>().DeleteAll();
                     Pruefung.ResetLastPruefungAuswertungCache();
