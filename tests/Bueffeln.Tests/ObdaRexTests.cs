@@ -1,5 +1,6 @@
 using System;
 using System.Threading;
+using SQLite;
 using Xunit;
 
 namespace Bueffeln.Tests
@@ -11,10 +12,15 @@ namespace Bueffeln.Tests
     public class ObdaRexTests
     {
         const string ErsteHilfe = "17f86ce2-063f-4873-a998-f1d22766eb89";
+        const string Pilzkunde = "83258409-9add-495d-b50d-197e70861a60";
 
         public ObdaRexTests()
         {
             TestApp.Start();
+            // The service's topic Pilzkunde is new to this device, as before other tests took it in.
+            BueffelnHelper.GetService<IThemaAccess>().DeleteFragenkatalog(Pilzkunde, true);
+            using (var db = new SQLiteConnection(BueffelnHelper.GetService<ISQLite>().GetLocation()))
+                db.Execute("DELETE FROM Thema WHERE obj_id = ?", Pilzkunde);
         }
 
         static void ConfigurationThema(string themaId) => TestApp.Invoke(() => BueffelnHelper.Config().ChangeConfigurationThema(themaId));
@@ -32,7 +38,7 @@ namespace Bueffeln.Tests
             Assert.True(done(), TestApp.Tree);
         }
 
-        [Fact(Skip = "Depends on the order of the whole suite: after the catalogue and account tests the area list does not show the service topics in time; passes alone")]
+        [Fact]
         public void ObdaRex_AreaOfTheTopicBringsCarouselTopicsByAreaDeleteAndItsConfigAndTexts()
         {
             string before = BueffelnHelper.Config().ConfigurationThema?.obj_id;
