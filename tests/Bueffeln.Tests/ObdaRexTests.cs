@@ -41,7 +41,7 @@ namespace Bueffeln.Tests
         [Fact]
         public void ObdaRex_AreaOfTheTopicBringsCarouselTopicsByAreaDeleteAndItsConfigAndTexts()
         {
-            string before = BueffelnHelper.Config().ConfigurationThema?.obj_id;
+            string before = BueffelnHelper.Config().ConfigurationThema?.obj_id, aktiv = BueffelnHelper.GetSettings().AktivesThemaId;
             try
             {
                 // Last worked on: the plain topic, whose area Override.xml does not name.
@@ -88,6 +88,13 @@ namespace Bueffeln.Tests
                 Assert.True(Shows(BueffelnHelper.Translate("StartView_Probelernen")));
                 Assert.Contains(BueffelnHelper.Translate("LoginView_User"), TestApp.Tree);
 
+                // A topic chosen in the area list is the one learnt.
+                TestApp.GoTo("ThemenAuswahlView");
+                TestApp.Tap("Allgemeinwissen");
+                TestApp.Tap("Flaggen");
+                WaitFor(() => TestApp.ViewKey == "LernenView" && TestApp.Tree.Contains("FL-1."));
+                Assert.Equal("T-FLAGGEN", BueffelnHelper.GetSettings().AktivesThemaId);
+
                 // The Jagdschein area takes its texts from the Jagdscheine extension, other areas from the app.
                 ConfigurationThema("T-TIERSPUREN");
                 Assert.Equal("Alle ansehen", BueffelnHelper.Translate("FragenListView"));
@@ -96,6 +103,7 @@ namespace Bueffeln.Tests
             }
             finally
             {
+                BueffelnHelper.GetSettings().AktivesThemaId = aktiv;
                 ConfigurationThema(before);
             }
         }

@@ -54,13 +54,15 @@ namespace Bueffeln.Menu
         }
 
         /// <summary>
-        /// Order matters: the config and the topic id are set before the navigation event so the
-        /// learning view loads the right topic.
+        /// Order matters: the active topic, its config and daily values and the topic id are set
+        /// before the navigation event so the learning view loads the right topic.
         /// </summary>
         public static void OpenThemaView(string themaId, string bezeichnung)
         {
             // Config auf Thema setzen
+            BueffelnHelper.GetSettings().AktivesThemaId = themaId;
             BueffelnHelper.GetService<IConfigurationHandler>(true).ChangeConfigurationThema(themaId);
+            BueffelnHelper.GetService<IScoreHandler>(true).RecalculateTageswerte();
 
             ThemaViewConnector.ThemaId = themaId;
             CalledFromConnector.SetCalledFrom("LernenView", CalledFrom.Themenuebersicht);
