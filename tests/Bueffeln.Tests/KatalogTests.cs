@@ -39,19 +39,7 @@ namespace Bueffeln.Tests
 
         static string T(string key) => BueffelnHelper.Translate(key);
 
-        static void WaitFor(Func<bool> condition, string what)
-        {
-            var end = DateTime.UtcNow.AddSeconds(30);
-            while (!condition())
-            {
-                if (DateTime.UtcNow > end)
-                    throw new TimeoutException(what + Environment.NewLine + TestApp.Tree);
-                Thread.Sleep(50);
-                TestApp.WaitIdle();
-            }
-        }
-
-        static void WaitForView(string viewKey) => WaitFor(() => TestApp.ViewKey == viewKey, viewKey);
+        static void WaitForView(string viewKey) => TestApp.WaitFor(() => TestApp.ViewKey == viewKey, viewKey);
 
         /// <summary>Opens a view as its menu item does, anew when it is already shown.</summary>
         static void Open(string viewKey)
@@ -86,9 +74,9 @@ namespace Bueffeln.Tests
                 BueffelnHelper.GetService<IThemaAccess>().DeleteFragenkatalog(themaId, false);
             Open("ThemenAuswahlView");
             TestApp.Tap(name);
-            WaitFor(() => TestApp.Tree.Contains(T("ThemaView_KostenlosHerunterladen")), "download button");
+            TestApp.WaitFor(() => TestApp.Tree.Contains(T("ThemaView_KostenlosHerunterladen")), "download button");
             TestApp.Tap(T("ThemaView_KostenlosHerunterladen"));
-            WaitFor(() => BueffelnHelper.GetService<IThemaAccess>().IsDbDownloaded(themaId) && Find<BueffelnProgressBar>()?.PercentProgress == 100, "download of " + name);
+            TestApp.WaitFor(() => BueffelnHelper.GetService<IThemaAccess>().IsDbDownloaded(themaId) && Find<BueffelnProgressBar>()?.PercentProgress == 100, "download of " + name);
         }
 
         /// <summary>Makes the topic the active one, as choosing it in the app does.</summary>
@@ -129,7 +117,7 @@ namespace Bueffeln.Tests
                 TestApp.Service.Start(8765, Path.Combine(TestApp.Folder, "webservice"));
             }
             TestApp.Tap(T("Retry"));
-            WaitFor(() => !TestApp.Tree.Contains("\"" + T("Retry") + "\"") && TestApp.Tree.Contains("\"Pilzkunde\""), "topics after retry");
+            TestApp.WaitFor(() => !TestApp.Tree.Contains("\"" + T("Retry") + "\"") && TestApp.Tree.Contains("\"Pilzkunde\""), "topics after retry");
         }
 
         [Fact]
@@ -144,7 +132,7 @@ namespace Bueffeln.Tests
                 Assert.Equal("Fragenkatalog wird eingespielt", Find<BueffelnProgressBar>().ProgressText);
                 Assert.True(await BueffelnHelper.GetService<IKonsistenzCheckHandler>().IsKonsistentAsync(Pilzkunde));
                 Assert.Empty(Directory.GetFiles(FileHandler.AppDataFolder, Pilzkunde + "*"));
-                WaitFor(() => TestApp.Tree.Contains("\"" + T("ThemaView_Testen") + "\""), "trial button");
+                TestApp.WaitFor(() => TestApp.Tree.Contains("\"" + T("ThemaView_Testen") + "\""), "trial button");
 
                 // The store answers unpaid: the topic stays a trial.
                 TestApp.Tap(string.Format(T("ThemaView_KaufenLabel_Preis"), InAppPurchaseHandler.Price));
@@ -159,7 +147,7 @@ namespace Bueffeln.Tests
                 InAppPurchaseHandler.MarkBought(PilzkundeKey);
                 Open("ThemenAuswahlView");
                 TestApp.Tap("Pilzkunde");
-                WaitFor(() => TestApp.Tree.Contains("\"" + T("ThemaView_Lernen") + "\""), "learn button");
+                TestApp.WaitFor(() => TestApp.Tree.Contains("\"" + T("ThemaView_Lernen") + "\""), "learn button");
                 Assert.DoesNotContain(InAppPurchaseHandler.Price, TestApp.Tree);
                 TestApp.Tap(T("ThemaView_Lernen"));
                 WaitForView("LernenView");
@@ -196,7 +184,7 @@ namespace Bueffeln.Tests
                 // The restore's lock refuses a second tap within a second.
                 Thread.Sleep(1100);
                 TestApp.Tap(T("ThemaView_Kauf_wiederherstellen"));
-                WaitFor(() => TestApp.Tree.Contains(T("ThemaView_KaufenLabel_Gekauft")), "restored purchase");
+                TestApp.WaitFor(() => TestApp.Tree.Contains(T("ThemaView_KaufenLabel_Gekauft")), "restored purchase");
                 Assert.Contains("\"" + T("ThemaView_Lernen") + "\"", TestApp.Tree);
                 Assert.True(BueffelnHelper.GetService<IInAppPurchaseLogicHandler>().IsVollversion(BueffelnHelper.GetService<IThemaAccess>().GetThema(Pilzkunde)));
             }
@@ -228,7 +216,7 @@ namespace Bueffeln.Tests
                 Open("FragenkatalogAktualisierenView");
                 Assert.Contains("1 " + T("Frage"), TestApp.Tree);
                 TestApp.Tap(T("GuiFragenkatalogAktualisierenHandler"));
-                WaitFor(() => TestApp.Tree.Contains(T("MsgFragenkatalogAktualisieren_UpdateErfolgreich")), "update");
+                TestApp.WaitFor(() => TestApp.Tree.Contains(T("MsgFragenkatalogAktualisieren_UpdateErfolgreich")), "update");
                 Assert.Equal("Womit beginnt jeder Notruf?", Fragentext());
                 Assert.False(await handler.HasUpdateAsync());
 
@@ -242,7 +230,7 @@ namespace Bueffeln.Tests
                 settings.LetzteNewsNr = (await BueffelnHelper.GetService<INewsHandler>().GetNewsAsync())?.Nr ?? settings.LetzteNewsNr;
                 Open("LernenView");
                 TestApp.Invoke(App.CheckFragenkatalogUpdate);
-                WaitFor(() => TestApp.Tree.Contains(T("MsgFragenkatalogAktualisieren_UpdateVorhanden")), "update message");
+                TestApp.WaitFor(() => TestApp.Tree.Contains(T("MsgFragenkatalogAktualisieren_UpdateVorhanden")), "update message");
                 TestApp.Tap(T("Ok"));
                 WaitForView("FragenkatalogAktualisierenView");
 
@@ -251,9 +239,9 @@ namespace Bueffeln.Tests
                 TestApp.Tap(T("ja"));
                 WaitForView("ThemenAuswahlView");
                 Assert.False(BueffelnHelper.GetService<IThemaAccess>().IsDbDownloaded(ErsteHilfe));
-                WaitFor(() => TestApp.Tree.Contains(T("ThemaView_KostenlosHerunterladen")), "download offered again");
+                TestApp.WaitFor(() => TestApp.Tree.Contains(T("ThemaView_KostenlosHerunterladen")), "download offered again");
                 TestApp.Tap(T("ThemaView_KostenlosHerunterladen"));
-                WaitFor(() => BueffelnHelper.GetService<IThemaAccess>().IsDbDownloaded(ErsteHilfe), "download after repair");
+                TestApp.WaitFor(() => BueffelnHelper.GetService<IThemaAccess>().IsDbDownloaded(ErsteHilfe), "download after repair");
                 Assert.Equal(seedText, Fragentext());
             }
             finally

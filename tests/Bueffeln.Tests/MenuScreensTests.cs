@@ -19,18 +19,6 @@ namespace Bueffeln.Tests
             TestApp.Start();
         }
 
-        static void WaitFor(Func<bool> condition)
-        {
-            var end = DateTime.UtcNow.AddSeconds(30);
-            while (!condition())
-            {
-                if (DateTime.UtcNow > end)
-                    throw new TimeoutException(TestApp.Tree);
-                Thread.Sleep(50);
-                TestApp.WaitIdle();
-            }
-        }
-
         static string Label(string text) => "\"" + text + "\"";
 
         /// <summary>Whether the topic is listed among the user's areas in "Meine Gebiete" (above "Weitere Themen").</summary>
@@ -59,20 +47,20 @@ namespace Bueffeln.Tests
             if (string.IsNullOrEmpty(BueffelnHelper.GetSettings().WebSyncToken))
                 TestApp.Login("menue" + Guid.NewGuid().ToString("N").Substring(0, 8), "geheim1");
             TestApp.GoTo("MeineGebieteView");
-            WaitFor(() => TestApp.Tree.Contains(Label(thema)));
+            TestApp.WaitFor(() => TestApp.Tree.Contains(Label(thema)));
             if (!InMeinenGebieten(thema))
                 TestApp.Tap(thema);
             TestApp.Tap(thema);
-            WaitFor(() => Regex.IsMatch(TestApp.Tree, "ThemaInfoView\\s+RoundedButton \"(Lernen|Testen)\""));
+            TestApp.WaitFor(() => Regex.IsMatch(TestApp.Tree, "ThemaInfoView\\s+RoundedButton \"(Lernen|Testen)\""));
             TestApp.Tap(Regex.Match(TestApp.Tree, "ThemaInfoView\\s+RoundedButton \"(Lernen|Testen)\"").Groups[1].Value);
-            WaitFor(() => TestApp.ViewKey == "LernenView" && TestApp.Tree.Contains("MenuHeaderView"));
+            TestApp.WaitFor(() => TestApp.ViewKey == "LernenView" && TestApp.Tree.Contains("MenuHeaderView"));
         }
 
         /// <summary>The header's menu button, then the menu entry.</summary>
         static void Menu(string eintrag)
         {
             TestApp.Tap("MenuHeaderView#1");
-            WaitFor(() => TestApp.Tree.Contains("MenuView"));
+            TestApp.WaitFor(() => TestApp.Tree.Contains("MenuView"));
             TestApp.Tap(eintrag);
         }
 
@@ -101,7 +89,7 @@ namespace Bueffeln.Tests
             Assert.Contains(Label("Flaggen"), TestApp.Tree);
 
             Menu("Meine Gebiete");
-            WaitFor(() => TestApp.Tree.Contains(Label("Giftschein")));
+            TestApp.WaitFor(() => TestApp.Tree.Contains(Label("Giftschein")));
             if (InMeinenGebieten("Giftschein"))
                 TapLesezeichen("Giftschein");
             Assert.False(InMeinenGebieten("Giftschein"));
@@ -130,13 +118,13 @@ namespace Bueffeln.Tests
             Assert.Equal(2, Regex.Matches(TestApp.Tree, "ic_shoppingcart.png\"\\s+Label \"Vollversion\"").Count);
 
             TestApp.Tap("Geografie");
-            WaitFor(() => TestApp.Tree.Contains(Label("Vollversion für 4,99 €")));
+            TestApp.WaitFor(() => TestApp.Tree.Contains(Label("Vollversion für 4,99 €")));
             Assert.Contains("ThemaInfoOverlay", TestApp.Tree);
             Assert.Equal("LernenView", TestApp.ViewKey);
             TestApp.Back();
 
             TestApp.Tap("Alles lernen");
-            WaitFor(() => TestApp.ViewKey == "FrageView" && NeueFragen != "");
+            TestApp.WaitFor(() => TestApp.ViewKey == "FrageView" && NeueFragen != "");
             Assert.Contains(Label(BueffelnHelper.Translate("Probelernen")), TestApp.Tree);
             Assert.Equal("7", NeueFragen);
         }
@@ -159,7 +147,7 @@ namespace Bueffeln.Tests
                 Assert.Contains(Label("4 Fragen"), TestApp.Tree);
 
                 TestApp.Tap("Deutschland");
-                WaitFor(() => TestApp.ViewKey == "FrageView" && NeueFragen != "");
+                TestApp.WaitFor(() => TestApp.ViewKey == "FrageView" && NeueFragen != "");
                 Assert.Equal("3", NeueFragen);
                 string frageId = CurrentStateHandler.CurrentState.CurrentFrageId;
                 Assert.Contains(frageId, new[] { "F-ALLG-01", "F-ALLG-02", "F-ALLG-03" });
@@ -167,7 +155,7 @@ namespace Bueffeln.Tests
                 TestApp.Back();
 
                 TestApp.Tap("Gemerkte Fragen");
-                WaitFor(() => TestApp.ViewKey == "FrageView");
+                TestApp.WaitFor(() => TestApp.ViewKey == "FrageView");
                 Assert.Contains(Label(BueffelnHelper.Translate("GemerkteFragenLernenHeader")), TestApp.Tree);
                 Assert.Equal(frageId, CurrentStateHandler.CurrentState.CurrentFrageId);
                 // Taken off the bookmarks, it is no longer learned as a bookmarked question.
@@ -180,7 +168,7 @@ namespace Bueffeln.Tests
 
                 TestApp.Tap("Geografie");
                 TestApp.Tap(BueffelnHelper.Translate("GanzesKapitelLernen"));
-                WaitFor(() => TestApp.ViewKey == "FrageView" && NeueFragen != "");
+                TestApp.WaitFor(() => TestApp.ViewKey == "FrageView" && NeueFragen != "");
                 Assert.Equal("7", NeueFragen);
             }
             finally
@@ -234,7 +222,7 @@ namespace Bueffeln.Tests
             TestApp.Tap(schnell);
             TestApp.Tap("Ja");
             // The scores of the fast mode: none yet for this question.
-            WaitFor(() => score() == 0);
+            TestApp.WaitFor(() => score() == 0);
             Assert.Equal(Lernalgorithmus.Schnell, BueffelnHelper.GetDbSettings().Lernalgorithmus);
             Assert.Equal(0, score());
 
@@ -249,7 +237,7 @@ namespace Bueffeln.Tests
             TestApp.Tap(BueffelnHelper.Translate("Settings_Kategorie_ThemenspezifischeEinstellungen"));
             TestApp.Tap(schnell);
             TestApp.Tap(intensiv);
-            WaitFor(() => score() > 0);
+            TestApp.WaitFor(() => score() > 0);
             Assert.Equal(Lernalgorithmus.Intensiv, BueffelnHelper.GetDbSettings().Lernalgorithmus);
             Assert.True(score() > 0);
         }

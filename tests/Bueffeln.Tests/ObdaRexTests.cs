@@ -27,17 +27,6 @@ namespace Bueffeln.Tests
 
         static bool Shows(string text) => TestApp.Tree.Contains("\"" + text + "\"");
 
-        /// <summary>Waits for what the app does in the background (info box, download, service calls, deleting).</summary>
-        static void WaitFor(Func<bool> done)
-        {
-            for (int i = 0; i < 300 && !done(); i++)
-            {
-                Thread.Sleep(100);
-                TestApp.WaitIdle();
-            }
-            Assert.True(done(), TestApp.Tree);
-        }
-
         [Fact]
         public void ObdaRex_AreaOfTheTopicBringsCarouselTopicsByAreaDeleteAndItsConfigAndTexts()
         {
@@ -48,16 +37,16 @@ namespace Bueffeln.Tests
                 ConfigurationThema("T-ALLGEMEIN");
                 TestApp.Login("obdarex", "geheim123");
                 TestApp.GoTo("ThemenAuswahlView");
-                WaitFor(() => Shows("Erste Hilfe"));
+                TestApp.WaitFor(() => Shows("Erste Hilfe"));
                 Assert.Contains("ThemenAuswahlElement", TestApp.Tree);
 
                 // A topic of the service's area "Freizeit und Natur", downloaded from its info box.
                 string laden = BueffelnHelper.Translate("ThemaView_KostenlosHerunterladen"), lernen = BueffelnHelper.Translate("Lernen");
                 TestApp.Tap("Erste Hilfe");
-                WaitFor(() => Shows(laden) || Shows(lernen));
+                TestApp.WaitFor(() => Shows(laden) || Shows(lernen));
                 if (Shows(laden))
                     TestApp.Tap(laden);
-                WaitFor(() => Shows(lernen) && BueffelnHelper.GetService<IThemaAccess>().IsDbDownloaded(ErsteHilfe));
+                TestApp.WaitFor(() => Shows(lernen) && BueffelnHelper.GetService<IThemaAccess>().IsDbDownloaded(ErsteHilfe));
                 TestApp.Tap(lernen);
 
                 // Its area's entries: the values read per thema, the views; forced reads keep the base.
@@ -67,17 +56,17 @@ namespace Bueffeln.Tests
 
                 // The topics grouped by area, once the new topics of the service are taken in.
                 TestApp.GoTo("ThemenAuswahlView");
-                WaitFor(() => Shows(BueffelnHelper.Translate("ThemenAuswahlView_NeueThemenGefunden")));
+                TestApp.WaitFor(() => Shows(BueffelnHelper.Translate("ThemenAuswahlView_NeueThemenGefunden")));
                 Assert.Contains("AccordionListView", TestApp.Tree);
                 TestApp.Tap(BueffelnHelper.Translate("ja"));
-                WaitFor(() => Shows("Freizeit und Natur"));
+                TestApp.WaitFor(() => Shows("Freizeit und Natur"));
                 TestApp.Tap("Freizeit und Natur");
                 Assert.True(Shows("Pilzkunde"));
 
                 // Deleting the downloaded topic's content.
                 TestApp.Tap("Controls.sachgebiet_close.png");
                 TestApp.Tap(BueffelnHelper.Translate("ja"));
-                WaitFor(() => !BueffelnHelper.GetService<IThemaAccess>().IsDbDownloaded(ErsteHilfe) && !Shows("Controls.sachgebiet_close.png"));
+                TestApp.WaitFor(() => !BueffelnHelper.GetService<IThemaAccess>().IsDbDownloaded(ErsteHilfe) && !Shows("Controls.sachgebiet_close.png"));
 
                 TestApp.GoTo("GutscheinView");
                 Assert.True(Shows("FREIZEIT2025"));
@@ -92,7 +81,7 @@ namespace Bueffeln.Tests
                 TestApp.GoTo("ThemenAuswahlView");
                 TestApp.Tap("Allgemeinwissen");
                 TestApp.Tap("Flaggen");
-                WaitFor(() => TestApp.ViewKey == "LernenView" && TestApp.Tree.Contains("FL-1."));
+                TestApp.WaitFor(() => TestApp.ViewKey == "LernenView" && TestApp.Tree.Contains("FL-1."));
                 Assert.Equal("T-FLAGGEN", BueffelnHelper.GetSettings().AktivesThemaId);
 
                 // The Jagdschein area takes its texts from the Jagdscheine extension, other areas from the app.

@@ -50,23 +50,6 @@ namespace Bueffeln.Tests
 
         static bool Shows(string text) => TestApp.Tree.Contains("\"" + text + "\"");
 
-        static void WaitFor(Func<bool> done, int seconds = 30)
-        {
-            for (int i = 0; i < seconds * 10 && !done(); i++)
-            {
-                Thread.Sleep(100);
-                TestApp.WaitIdle();
-            }
-            Assert.True(done(), TestApp.Tree);
-        }
-
-        /// <summary>Taps a message box's button (the box answers after a moment) and waits until the box is closed.</summary>
-        static void Schliessen(string button)
-        {
-            TestApp.Tap(BueffelnHelper.Translate(button));
-            WaitFor(() => !TestApp.Tree.Contains("MessageBoxOverlay"));
-        }
-
         static bool Geografie(string frageId) => string.CompareOrdinal(frageId, "F-ALLG-08") < 0;
 
         /// <summary>
@@ -123,8 +106,8 @@ namespace Bueffeln.Tests
             TestApp.GoTo("PruefungsModusView");
             StartTippen();
             if (Shows(BueffelnHelper.Translate("MsgPruefung_StartenUndAltenStandLoeschen")))
-                Schliessen("ok");
-            WaitFor(() => TestApp.ViewKey == "PruefungView");
+                TestApp.Schliessen("ok");
+            TestApp.WaitFor(() => TestApp.ViewKey == "PruefungView");
             return Pruefung.GetPruefungsfragen();
         }
 
@@ -157,9 +140,9 @@ namespace Bueffeln.Tests
                 Beantworten(frage.obj_id, !falsch.Contains(frage.obj_id));
             TestApp.Web("showLetzteFrageHinweis", fragen.Last().obj_id + "_");
             Assert.True(Shows(BueffelnHelper.Translate("MsgPruefungBeenden_AlleFragenBeantwortet")), TestApp.Tree);
-            Schliessen("ja");
+            TestApp.Schliessen("ja");
             SeiteSpeichert(fragen.Last().obj_id);
-            WaitFor(() => TestApp.ViewKey == "PruefungsModusView" && Shows(BueffelnHelper.Translate("Pruefungsmodus_BestandenBei")));
+            TestApp.WaitFor(() => TestApp.ViewKey == "PruefungsModusView" && Shows(BueffelnHelper.Translate("Pruefungsmodus_BestandenBei")));
         }
 
         static string[] Natur(List<Frage_Key> fragen, int anzahl) => fragen.Select(a => a.obj_id).Where(a => !Geografie(a)).Take(anzahl).ToArray();
@@ -183,7 +166,7 @@ namespace Bueffeln.Tests
                 var iap = BueffelnHelper.GetService<IInAppPurchaseLogicHandler>();
                 InAppPurchaseHandler.MarkBought(iap.CreateIAPKey(AktivesThema));
                 StartTippen();
-                WaitFor(() => iap.IsVollversion());
+                TestApp.WaitFor(() => iap.IsVollversion());
                 TestApp.Back();
 
                 // A topic may ask for a learning level first.
@@ -192,7 +175,7 @@ namespace Bueffeln.Tests
                     AktivesThema.PruefungAbLernstand = 50;
                     StartTippen();
                     Assert.True(Shows("Die Prüfung darf erst ab einem Lernstand von 50% gestartet werden."), TestApp.Tree);
-                    Schliessen("ok");
+                    TestApp.Schliessen("ok");
                 }
                 finally
                 {
@@ -225,7 +208,7 @@ namespace Bueffeln.Tests
 
                 // A new exam replaces the result only when confirmed.
                 StartTippen();
-                Schliessen("abbrechen");
+                TestApp.Schliessen("abbrechen");
                 Assert.Equal("PruefungsModusView", TestApp.ViewKey);
                 fragen = Starten();
 
@@ -234,8 +217,8 @@ namespace Bueffeln.Tests
                 TestApp.Back();
                 SeiteSpeichert(fragen[0].obj_id);
                 Assert.True(Shows(BueffelnHelper.Translate("MsgPruefungBeenden_UnbeantworteteFragen")), TestApp.Tree);
-                Schliessen("ok");
-                WaitFor(() => TestApp.ViewKey == "PruefungsModusView");
+                TestApp.Schliessen("ok");
+                TestApp.WaitFor(() => TestApp.ViewKey == "PruefungsModusView");
                 Assert.NotEqual(ergebnis.obj_id, Pruefung.LoadLastPruefungAuswertung().obj_id);
                 Assert.False(Pruefung.LoadLastPruefungAuswertung().Bestanden);
             });
@@ -253,7 +236,7 @@ namespace Bueffeln.Tests
 
                 // The questions: the list with a right/wrong mark each, no timer, nothing can be changed.
                 TestApp.Tap(BueffelnHelper.Translate("FragenAnsehen"));
-                WaitFor(() => TestApp.ViewKey == "PruefungView" && TestApp.Tree.Contains("PruefungFragenView"));
+                TestApp.WaitFor(() => TestApp.ViewKey == "PruefungView" && TestApp.Tree.Contains("PruefungFragenView"));
                 Assert.DoesNotMatch("\"00:\\d\\d:\\d\\d\"", TestApp.Tree);
                 var liste = Pruefung.GetPruefungsfragen();
                 Assert.Equal(fragen.Select(a => a.obj_id), liste.Select(a => a.obj_id));
@@ -368,8 +351,8 @@ namespace Bueffeln.Tests
                             SeiteSpeichert(fragen[0].obj_id);
                     }
                     Assert.True(Shows(zeitAbgelaufen), TestApp.Tree);
-                    Schliessen("ok");
-                    WaitFor(() => TestApp.ViewKey == "PruefungsModusView");
+                    TestApp.Schliessen("ok");
+                    TestApp.WaitFor(() => TestApp.ViewKey == "PruefungsModusView");
                     Assert.False(Pruefung.IsPruefungRunning);
                     Assert.True(Shows(BueffelnHelper.Translate("PruefungNichtBestanden")));
                     Assert.Equal(8, Pruefung.LoadLastPruefungAuswertung().AnzahlFragen);
@@ -395,13 +378,13 @@ namespace Bueffeln.Tests
                     Assert.True(Shows(BueffelnHelper.Translate("PruefungBestanden")));
 
                     // Some seconds after a passed exam: later.
-                    WaitFor(() => Shows(titel), 20);
-                    Schliessen("RA_Button_RemindLater");
+                    TestApp.WaitFor(() => Shows(titel), seconds: 20);
+                    TestApp.Schliessen("RA_Button_RemindLater");
                     Assert.Equal("RemindLater", properties["RateApp"]);
 
                     // Asked again: no thanks, and then never again.
                     TestApp.Invoke(() => BueffelnHelper.GetService<IGuiRateAppHelper>().RateApp());
-                    Schliessen("RA_Button_DontRate");
+                    TestApp.Schliessen("RA_Button_DontRate");
                     Assert.Equal("No", properties["RateApp"]);
                     TestApp.Invoke(() => BueffelnHelper.GetService<IGuiRateAppHelper>().RateApp());
                     Assert.False(Shows(titel));
@@ -410,7 +393,7 @@ namespace Bueffeln.Tests
                     // Yes opens the store page; asked once.
                     TestApp.Invoke(() => properties.Remove("RateApp"));
                     TestApp.Invoke(() => BueffelnHelper.GetService<IGuiRateAppHelper>().RateApp());
-                    Schliessen("RA_Button_RateApp");
+                    TestApp.Schliessen("RA_Button_RateApp");
                     Assert.Contains(storeSeite, PlatformInit.Events);
                     Assert.Equal("No", properties["RateApp"]);
                 }

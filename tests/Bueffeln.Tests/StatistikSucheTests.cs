@@ -20,23 +20,6 @@ namespace Bueffeln.Tests
 
         static bool Shows(string text) => TestApp.Tree.Contains("\"" + text + "\"");
 
-        static void WaitFor(Func<bool> done)
-        {
-            for (int i = 0; i < 300 && !done(); i++)
-            {
-                Thread.Sleep(100);
-                TestApp.WaitIdle();
-            }
-            Assert.True(done(), TestApp.Tree);
-        }
-
-        /// <summary>Taps a message box's button (the box answers after a moment) and waits until the box is closed.</summary>
-        static void Schliessen(string button)
-        {
-            TestApp.Tap(BueffelnHelper.Translate(button));
-            WaitFor(() => !TestApp.Tree.Contains("MessageBoxOverlay"));
-        }
-
         static T ViewModel<T>() where T : class => TestApp.Invoke(() => MenuHelper.GetCurrentView()?.BindingContext as T);
 
         static void MitThema(Action test)
@@ -70,7 +53,7 @@ namespace Bueffeln.Tests
         {
             Thread.Sleep(1100);
             TestApp.Enter(BueffelnHelper.Translate("SucheView"), text);
-            WaitFor(() => SucheViewModel.LastSucheModel.HeaderText_Suchergebnisse == $"{BueffelnHelper.Translate("Suchergebnisse")} ({treffer})"
+            TestApp.WaitFor(() => SucheViewModel.LastSucheModel.HeaderText_Suchergebnisse == $"{BueffelnHelper.Translate("Suchergebnisse")} ({treffer})"
                 && !TestApp.Tree.Contains("ProgressOverlay"));
         }
 
@@ -85,7 +68,7 @@ namespace Bueffeln.Tests
                 {
                     Suchen("Deutschland", 4);
                     TestApp.Tap("Welche Stadt ist die Hauptstadt Deutschlands?");
-                    WaitFor(() => TestApp.ViewKey == "FrageView");
+                    TestApp.WaitFor(() => TestApp.ViewKey == "FrageView");
                     foreach (var antwort in antworten)
                         TestApp.Web("resolveAction", antwort);
                     TestApp.Back();
@@ -124,10 +107,10 @@ namespace Bueffeln.Tests
                 TestApp.Tap("Welche Stadt ist die Hauptstadt Deutschlands?");
                 Assert.True(Shows("Statistik zur Frage 1"), TestApp.Tree);
                 Assert.Equal(3, TestApp.Tree.Split(" - richtig").Length - 1);
-                Schliessen("ok");
+                TestApp.Schliessen("ok");
                 TestApp.Tap("Ergänze den Satz.");
                 Assert.Contains(" - falsch", TestApp.Tree);
-                Schliessen("ok");
+                TestApp.Schliessen("ok");
                 TestApp.Back();
                 Assert.Equal("StatistikView", TestApp.ViewKey);
             });
@@ -149,7 +132,7 @@ namespace Bueffeln.Tests
 
                 // Learnt from the result: answered wrong and bookmarked.
                 TestApp.Tap("Ordne jedem Land seine Hauptstadt zu: 1 = Paris, 2 = Rom, 3 = Madrid.");
-                WaitFor(() => TestApp.ViewKey == "FrageView");
+                TestApp.WaitFor(() => TestApp.ViewKey == "FrageView");
                 Assert.True(Shows(BueffelnHelper.Translate("SuchergebnisLernenHeader")));
                 TestApp.Web("resolveAction", "F-ALLG-05_1♠1♠2♦2♠2♠1♦3♠3♠3");
                 TestApp.Web("frageMerkenAction", "F-ALLG-05_");
@@ -168,13 +151,13 @@ namespace Bueffeln.Tests
 
                 // Bookmarks reset after asking.
                 TestApp.Tap(BueffelnHelper.Translate("Zuruecksetzen"));
-                Schliessen("ja");
+                TestApp.Schliessen("ja");
                 Assert.True(Shows($"{BueffelnHelper.Translate("GemerkteFragen")} (0)"));
                 Assert.Empty(BueffelnHelper.GetService<IGemerkteFrageAccess>().GetGemerkteFragen());
 
                 // A developer command instead of a search: the store's products.
                 TestApp.Enter(BueffelnHelper.Translate("SucheView"), "dev_showiaps");
-                WaitFor(() => TestApp.Tree.Contains("bueffeln.allgemeinwissen: nicht gekauft"));
+                TestApp.WaitFor(() => TestApp.Tree.Contains("bueffeln.allgemeinwissen: nicht gekauft"));
                 Assert.Contains("Entry \"[" + BueffelnHelper.Translate("SucheView") + "] \"", TestApp.Tree);
             });
         }

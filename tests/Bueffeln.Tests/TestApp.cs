@@ -6,6 +6,7 @@ using Bueffeln.Host;
 using Bueffeln.Menu;
 using Bueffeln.Platform;
 using Bueffeln.WebService;
+using Xunit;
 
 namespace Bueffeln.Tests
 {
@@ -87,6 +88,24 @@ namespace Bueffeln.Tests
         }
 
         public static void WaitIdle() => Screen.WaitIdle();
+
+        /// <summary>Waits for what the app does in the background; fails with what was awaited and the page shown.</summary>
+        public static void WaitFor(Func<bool> done, string what = "", int seconds = 30)
+        {
+            for (var end = DateTime.UtcNow.AddSeconds(seconds); !done() && DateTime.UtcNow < end;)
+            {
+                Thread.Sleep(50);
+                WaitIdle();
+            }
+            Assert.True(done(), what + Environment.NewLine + Tree);
+        }
+
+        /// <summary>Taps a message box's button (the box answers after a moment) and waits until the box is closed.</summary>
+        public static void Schliessen(string button)
+        {
+            Tap(BueffelnHelper.Translate(button));
+            WaitFor(() => !Tree.Contains("MessageBoxOverlay"));
+        }
 
         /// <summary>Runs app code on the main thread, as the phone's UI thread would.</summary>
         public static void Invoke(Action action) => PlatformInit.Invoke(action);
