@@ -77,21 +77,7 @@ namespace Bueffeln.Controls
         private static void IsExpandedProperty_Changed(BindableObject bindable, object oldValue, object newValue)
         {
             var element = (MeineGebieteElement)bindable;
-
-            if ((bool)newValue)
-            {
-                var infoView = ContentViewSelector.GetPluginViewByKey(nameof(ThemaInfoView));
-                if (infoView.BindingContext is ThemaInfoViewModel viewModel)
-                {
-                    viewModel.CurrentThemaId = (element.BindingContext as ThemenCellContent)?.ThemaId;
-                    viewModel.Init();
-                }
-                element.infoContainer.Content = infoView;
-            }
-            else
-            {
-                element.infoContainer.Content = null;
-            }
+            element.infoContainer.Content = (bool)newValue ? ThemenAuswahlElement.LoadThemaInfoView((element.BindingContext as ThemenCellContent)?.ThemaId) : null;
         }
 
         public string Text

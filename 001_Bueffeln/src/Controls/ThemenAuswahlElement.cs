@@ -83,21 +83,19 @@ namespace Bueffeln.Controls
         private static void IsExpandedProperty_Changed(BindableObject bindable, object oldValue, object newValue)
         {
             var element = (ThemenAuswahlElement)bindable;
+            element.infoContainer.Content = (bool)newValue ? LoadThemaInfoView(element.ThemaId) : null;
+        }
 
-            if ((bool)newValue)
+        /// <summary>The topic's info view (ThemaInfoView), loaded for that topic.</summary>
+        internal static View LoadThemaInfoView(string themaId)
+        {
+            var infoView = ContentViewSelector.GetPluginViewByKey(nameof(ThemaInfoView));
+            if (infoView.BindingContext is ThemaInfoViewModel viewModel)
             {
-                var infoView = ContentViewSelector.GetPluginViewByKey(nameof(ThemaInfoView));
-                if (infoView.BindingContext is ThemaInfoViewModel viewModel)
-                {
-                    viewModel.CurrentThemaId = element.ThemaId;
-                    viewModel.Init();
-                }
-                element.infoContainer.Content = infoView;
+                viewModel.CurrentThemaId = themaId;
+                viewModel.Init();
             }
-            else
-            {
-                element.infoContainer.Content = null;
-            }
+            return infoView;
         }
 
         public string ThemaId
