@@ -129,31 +129,6 @@ namespace Bueffeln.Logic
                 ViewKey = "BedienungshilfeView",
                 MenuItemType = MenuItemType.MenuItemInsideGroup
             });
-            // Highscore and feedback, as GuiMenuHelper lists them, are shown for every topic; the
-            // feedback entry opens the configured page in the browser instead of a view.
-            if (BueffelnHelper.Config().ShowHighscore())
-            {
-                viewsList.Add(new MenuItemModel()
-                {
-                    Name = BueffelnHelper.Translate("HighscoreView"),
-                    UnselectedIcon = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.icn_euro.png"),
-                    SelectedIcon = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.icn_euro_selected.png"),
-                    ViewKey = "HighscoreView",
-                    MenuItemType = MenuItemType.IndependentMenuItem
-                });
-            }
-            if (BueffelnHelper.GetService<IConfigurationHandler>().IsFeedbackEnabled())
-            {
-                viewsList.Add(new MenuItemModel()
-                {
-                    Name = BueffelnHelper.Translate("FeedbackView"),
-                    UnselectedIcon = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.icn_feedback.png"),
-                    SelectedIcon = BueffelnHelper.GetService<IEmbeddedResourceHandler>().LoadImageSourceFromConfig("Menu.icn_feedback.png"),
-                    ViewKey = "FeedbackView",
-                    MenuItemType = MenuItemType.IndependentMenuItem,
-                    AlternativeAction = () => { Device.OpenUri(new System.Uri(BueffelnHelper.GetService<IConfigurationHandler>().GetFeedBackUri())); }
-                });
-            }
 
             return viewsList;
 

@@ -254,15 +254,6 @@ namespace Bueffeln.Tests
         }
 
         [Fact]
-        public void Highscore_OeffnetSich()
-        {
-            LernenMit("Flaggen");
-            Menu(BueffelnHelper.Translate("HighscoreView"));
-            Assert.Equal("HighscoreView", TestApp.ViewKey);
-            Assert.DoesNotContain("MenuView", TestApp.Tree);
-        }
-
-        [Fact]
         public void Rechtliches_ImpressumDatenschutzAgbAusDenLegalZeilen()
         {
             LernenMit("Flaggen");
@@ -296,15 +287,6 @@ namespace Bueffeln.Tests
             Assert.Contains("bietet einen Überblick über alle gekauften oder getesteten Gebiete", TestApp.Tree);
             TestApp.Tap("Statistik");
             Assert.DoesNotContain("bietet einen Überblick", TestApp.Tree);
-        }
-
-        [Fact]
-        public void Feedback_MenueeintragOeffnetFeedbackUri()
-        {
-            LernenMit("Flaggen");
-            Menu(BueffelnHelper.Translate("FeedbackView"));
-            Assert.Equal(BueffelnHelper.GetService<IConfigurationHandler>().GetFeedBackUri(), ZuletztGeoeffnet);
-            Assert.Equal("LernenView", TestApp.ViewKey);
         }
     }
 }
