@@ -1,6 +1,8 @@
 // Stands in for 003 SplashScreen and the MainActivity it starts (not in the sources): Forms' platform,
 // App.Initialize, then new App() shown and started (LoadApplication); the back key and leaving the app.
+// Unhandled exceptions go to the app's UnhandledExceptionHelper, as SplashScreen attaches them.
 using System;
+using System.Threading.Tasks;
 using Bueffeln.Platform;
 using Bueffeln.Shared;
 using Xamarin.Forms;
@@ -14,6 +16,14 @@ namespace Bueffeln.Host
         /// <summary>Starts the app in the given app folder, as the phone does on a tap on its icon.</summary>
         public static App Start(string appFolder)
         {
+            // SplashScreen.OnCreate, before anything else: the process's unhandled exceptions are reported quietly, the main
+            // thread's after asking the user (here on a thread of their own, as the alert is answered on the main thread); then the app ends.
+            AppDomain.CurrentDomain.UnhandledException += (s, e) => UnhandledExceptionHelper.HandleException(e.ExceptionObject);
+            MainThreadDispatcher.UnhandledException += ex => Task.Run(() =>
+            {
+                UnhandledExceptionHelper.ReportUnhandledException(ex);
+                Device.PlatformServices.QuitApplication();
+            });
             PlatformInit.Init(appFolder);
             // MainActivity tells the app what device it runs on.
             DeviceInformationHandler.DeviceInformation = new Bueffeln.Dtos.Gui.DeviceInformation

@@ -43,7 +43,9 @@ namespace Bueffeln.Host
             var parts = (line ?? "").Trim().Split(' ', 2);
             string args = parts.Length > 1 ? parts[1].Trim() : "";
             string error = null;
-            PlatformInit.Invoke(() =>
+            // A touch is work posted to the main thread, as on the phone (what it leaves uncaught is the main thread's unhandled
+            // exception); the empty Invoke behind it returns once it has run.
+            PlatformInit.MainThread.Post(_ =>
             {
                 switch (parts[0])
                 {
@@ -54,7 +56,8 @@ namespace Bueffeln.Host
                     case "show": break;
                     default: error = "commands: tap TEXT | enter LABEL VALUE | web ACTION DATA | back | show | quit"; break;
                 }
-            });
+            }, null);
+            PlatformInit.Invoke(() => { });
             WaitIdle();
             return error;
         }
@@ -177,6 +180,8 @@ namespace Bueffeln.Host
             var nodes = new List<Node>();
             if (Phone.App?.MainPage != null)
                 Walk(Phone.App.MainPage, 0, nodes);
+            if (Renderer.Alert is Page alert)
+                Walk(alert, 0, nodes);
             return nodes;
         }
 

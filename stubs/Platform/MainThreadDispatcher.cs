@@ -24,6 +24,9 @@ namespace Bueffeln.Platform
 
         public bool IsMainThread => Thread.CurrentThread == thread;
 
+        /// <summary>Gets what work on this thread leaves uncaught, as AndroidEnvironment.UnhandledExceptionRaiser does on the phone.</summary>
+        public static event Action<Exception> UnhandledException;
+
         void Loop()
         {
             SetSynchronizationContext(this);
@@ -36,8 +39,11 @@ namespace Bueffeln.Platform
                 }
                 catch (Exception ex)
                 {
-                    // On the phone this would end the app; here it is recorded and the loop goes on.
-                    PlatformInit.Record("unhandled exception on the main thread: " + ex);
+                    // Handed to the UnhandledException handlers; without one it is recorded. The loop goes on.
+                    if (UnhandledException != null)
+                        UnhandledException(ex);
+                    else
+                        PlatformInit.Record("unhandled exception on the main thread: " + ex);
                 }
                 finally
                 {

@@ -1,7 +1,9 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using Bueffeln.Menu;
+using Bueffeln.Platform;
 using Bueffeln.ViewModel;
 using Xunit;
 
@@ -160,6 +162,31 @@ namespace Bueffeln.Tests
                 TestApp.WaitFor(() => TestApp.Tree.Contains("bueffeln.allgemeinwissen: nicht gekauft"));
                 Assert.Contains("Entry \"[" + BueffelnHelper.Translate("SucheView") + "] \"", TestApp.Tree);
             });
+        }
+
+        [Fact]
+        public void Search_TestExceptionAsksThenMailsOrSendsTheReportAndTheAppEnds()
+        {
+            // The search's test command throws on the main thread: the host hands it to UnhandledExceptionHelper, which asks by an alert.
+            bool beendet = false;
+            Action quit = () => beendet = true;
+            PlatformInit.QuitRequested += quit;
+            MitThema(() =>
+            {
+                TestApp.GoTo("SucheView");
+                foreach (var (antwort, ordner) in new[] { ("FehlerberichtSenden", Path.Combine(TestApp.AppFolder, "outbox")), ("Ok", Path.Combine(TestApp.Folder, "webservice", "errors")) })
+                {
+                    Thread.Sleep(1100);
+                    TestApp.Enter(BueffelnHelper.Translate("SucheView"), "dev_throwexception");
+                    TestApp.WaitFor(() => TestApp.Tree.Contains("AlertDialog\n  Label \"" + BueffelnHelper.Translate("Fehler") + "\""));
+                    Assert.Contains("Button \"" + BueffelnHelper.Translate("FehlerberichtSenden") + "\"\n  Button \"" + BueffelnHelper.Translate("Ok") + "\"", TestApp.Tree);
+                    beendet = false;
+                    TestApp.Tap(BueffelnHelper.Translate(antwort));
+                    TestApp.WaitFor(() => beendet && Directory.Exists(ordner) && Directory.GetFiles(ordner, "*", SearchOption.AllDirectories)
+                        .Any(a => File.ReadAllText(a).Contains("ErrorType: System.InvalidOperationException\nErrorMessage: dev_throwtestexception")));
+                }
+            });
+            PlatformInit.QuitRequested -= quit;
         }
     }
 }
