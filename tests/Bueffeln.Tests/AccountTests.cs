@@ -196,11 +196,14 @@ namespace Bueffeln.Tests
             LoginForm(user, "geheim2");
             Until(a => TestApp.ViewKey == "ThemenAuswahlView");
 
+            var gemerkt = BueffelnHelper.GetService<IFrageAccess>().GetFrage("eh-f1");
+            BueffelnHelper.GetService<IGemerkteFrageAccess>().FrageMerken(gemerkt);
             TestApp.GoTo("ProfilView");
             TestApp.Tap(T("Löschen"));
             TestApp.Tap("OK");
             Until(a => TestApp.ViewKey == "StartView");
             Assert.StartsWith("Error: ", BueffelnHelper.GetService<IWebServiceAccess>().IsLoginCorrect(user, "geheim2").Result);
+            Assert.False(BueffelnHelper.GetService<IGemerkteFrageAccess>().IsFrageGemerkt(gemerkt));
             ToastGone();
         }
 
@@ -233,11 +236,12 @@ namespace Bueffeln.Tests
             TestApp.Tap(T("Profil_Synchronisieren"));
             Until(a => a.Contains("Der Lernstand wurde erfolgreich synchronisiert."));
             TestApp.Tap("OK");
-            // The logout wipes this install's progress.
+            // The logout wipes this install's progress and bookmarks.
             TestApp.Tap(T("Profil_Abmelden"));
             Until(a => TestApp.ViewKey == "StartView");
             Assert.Empty(BueffelnHelper.GetService<IScoreAccess>().GetAllScores(beantwortet.obj_id));
             Assert.Empty(BueffelnHelper.GetService<ITheorieScoreAccess>().GetTheorieScores(ErsteHilfe));
+            Assert.False(BueffelnHelper.GetService<IGemerkteFrageAccess>().IsFrageGemerkt(gemerkt));
             ToastGone();
 
             // A second install (its own app folder, the host in its own process) logs in: the subscribed topic comes with the progress.

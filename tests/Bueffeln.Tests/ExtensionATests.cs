@@ -54,7 +54,7 @@ namespace Bueffeln.Tests
             Thema("Tierspuren");
             // The footer switches to order learning after the reset prompt (the extension's own text).
             TestApp.Tap("In Katalogreihenfolge lernen");
-            Assert.Contains("Soll dein Lernstand dabei zurückgesetzt werden?", TestApp.Tree);
+            Assert.Contains("Soll der Lernmodus gewechselt und dein Lernstand dabei zurückgesetzt werden?", TestApp.Tree);
             TestApp.Tap("Ja");
             Assert.Equal(Lernalgorithmus.SQ8_Reihe, BueffelnHelper.GetDbSettings().Lernalgorithmus);
 

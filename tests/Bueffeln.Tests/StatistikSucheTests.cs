@@ -24,6 +24,7 @@ namespace Bueffeln.Tests
 
         static void MitThema(Action test)
         {
+            string vollversionen = BueffelnHelper.GetSettings().Vollversionen;
             TestApp.Invoke(() =>
             {
                 BueffelnHelper.GetSettings().AktivesThemaId = "T-ALLGEMEIN";
@@ -41,6 +42,7 @@ namespace Bueffeln.Tests
                 {
                     BueffelnHelper.GetService<IScoreHandler>().ResetScores();
                     BueffelnHelper.GetService<IGemerkteFrageAccess>().ResetGemerkteFragen();
+                    BueffelnHelper.GetSettings().Vollversionen = vollversionen;
                 });
             }
         }
@@ -113,6 +115,11 @@ namespace Bueffeln.Tests
                 TestApp.Schliessen("ok");
                 TestApp.Back();
                 Assert.Equal("StatistikView", TestApp.ViewKey);
+
+                // With the full version: the ImageSwipe question shows its text, not its JSON.
+                TestApp.Invoke(() => BueffelnHelper.GetSettings().Vollversionen = "T-ALLGEMEIN");
+                TestApp.GoTo("FragenStatistikDetailView");
+                Assert.Contains("Label \"Ziehe jedes Tier in seinen Lebensraum: Wasser oben, Wald unten.\"", TestApp.Tree);
             });
         }
 

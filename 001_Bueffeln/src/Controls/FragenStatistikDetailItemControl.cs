@@ -51,7 +51,7 @@ namespace Bueffeln.Controls
         private void SetControls()
         {
             nrLabel.Text = string.IsNullOrEmpty(OrgId) ? $"{Nr}." : $"{Nr}. ({OrgId})";
-            textLabel.Text = string.IsNullOrEmpty(FragenText) ? string.Empty : BueffelnHelper.GetService<IBbCodeConverter>().ConvertBBCodeToText(FragenText);
+            textLabel.Text = string.IsNullOrEmpty(FragenText) ? string.Empty : BueffelnHelper.GetService<IBbCodeConverter>().ConvertBBCodeToText(new Dtos.Database.Frage_Suchergebnis { Fragentyp = Fragentyp, Fragentext = FragenText }.Fragentext);
 
             var style = BueffelnHelper.GetStyle();
             if (Score < 0)

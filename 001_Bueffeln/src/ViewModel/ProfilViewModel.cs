@@ -165,6 +165,7 @@ namespace Bueffeln.ViewModel
 			Action resetAction = new Action(() =>
 			{
 				BueffelnHelper.GetService<IScoreHandler>().ResetScores();
+				BueffelnHelper.GetService<IGemerkteFrageAccess>().ResetGemerkteFragen();
 				BueffelnHelper.GetService<ITheorieScoreAccess>().ResetScores();
 				BueffelnHelper.GetService<ISettingsHandler>().ResetSettings();
 				BueffelnHelper.GetService<IPruefungAuswertungAccess>().DeleteAll();
@@ -233,6 +234,7 @@ namespace Bueffeln.ViewModel
                         if (await BueffelnHelper.GetService<IWebServiceAccess>().LoeschenUser())
                         {
                             BueffelnHelper.GetService<IScoreHandler>().ResetScores();
+                            BueffelnHelper.GetService<IGemerkteFrageAccess>().ResetGemerkteFragen();
                             BueffelnHelper.GetService<ITheorieScoreAccess>().ResetScores();
                             BueffelnHelper.GetService<ISettingsHandler>().ResetSettings();
                             BueffelnHelper.GetService<IPruefungAuswertungAccess>().DeleteAll();

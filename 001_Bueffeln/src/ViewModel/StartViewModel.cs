@@ -45,7 +45,7 @@ namespace Bueffeln.ViewModel
                     RootPage.ShowToast("Du wurdest erfolgreich abgemeldet", 4);
                     break;
                 case LogoutInfo.DeleteProfile:
-                    RootPage.ShowToast("Dein Account wurde erforderlich gelöscht", 6);
+                    RootPage.ShowToast("Dein Account wurde erfolgreich gelöscht", 6);
                     break;
                 case LogoutInfo.WebServiceAccess:
                     RootPage.ShowToast("Eine neuanmeldung ist erforderlich", 6);
