@@ -82,10 +82,10 @@ namespace Bueffeln.Logic
             for (int i = 0; i != matches.Count; ++i)
             {
                 // A gap is looked up by its index as a string, for example "0" for the first gap;
-                // a gap with no entry is not counted as wrong.
+                // a gap with no entry counts as wrong.
                 var userInput = frageState.GegebeneAntworten.Cast<string[]>().FirstOrDefault(x => x[0] == i.ToString());
                 // The comparison ignores case, so "Haus" matches "haus".
-                if (userInput != null && matches[i].Groups[2].Value.ToLower() != userInput[1].ToLower())
+                if (userInput == null || matches[i].Groups[2].Value.ToLower() != userInput[1].ToLower())
                 {
                     frageState.IsCorrect = false;
                     ResolveFrageState(frageState, writeToScores);
