@@ -76,9 +76,6 @@ namespace Bueffeln
             ThrowShowOverlayCalledEvent("ProgressOverlay");
         }
 
-        /// <summary>
-        /// Every field is assigned except ConfettiBackground, which keeps its last value.
-        /// </summary>
         public static void ShowMessagebox(Dtos.Enums.MessageBoxType messageBoxType, string title, string message,
             Action yesAction = null, Action cancelAction = null, Action thirdAction = null, bool hidestatusBar = false, bool hideMenuHeader = false)
         {
@@ -94,6 +91,7 @@ namespace Bueffeln
             Bueffeln.Overlays.MessageBoxOverlay.HideOverlayAfterButtonClick = true;
             Bueffeln.Overlays.MessageBoxOverlay.ShowMsgView100PercentHeight = false;
             Bueffeln.Overlays.MessageBoxOverlay.Bueffel = false;
+            Bueffeln.Overlays.MessageBoxOverlay.ConfettiBackground = false;
             OverlayHelper.ThrowShowOverlayCalledEvent("MessageBoxOverlay");
         }
 
@@ -133,6 +131,7 @@ namespace Bueffeln
             Bueffeln.Overlays.MessageBoxOverlay.HideOverlayAfterButtonClick = true;
             Bueffeln.Overlays.MessageBoxOverlay.Bueffel = false;
             Bueffeln.Overlays.MessageBoxOverlay.ShowMsgView100PercentHeight = showMsgView100PercentHeight;
+            Bueffeln.Overlays.MessageBoxOverlay.ConfettiBackground = false;
             OverlayHelper.ThrowShowOverlayCalledEvent("MessageBoxOverlay");
         }
 
@@ -163,6 +162,7 @@ namespace Bueffeln
             Bueffeln.Overlays.MessageBoxOverlay.HideOverlayAfterButtonClick = true;
             Bueffeln.Overlays.MessageBoxOverlay.ShowMsgView100PercentHeight = false;
             Bueffeln.Overlays.MessageBoxOverlay.Bueffel = false;
+            Bueffeln.Overlays.MessageBoxOverlay.ConfettiBackground = false;
             Bueffeln.OverlayHelper.ThrowShowOverlayCalledEvent("MessageBoxOverlay");
         }
 

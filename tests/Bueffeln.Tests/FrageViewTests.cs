@@ -150,6 +150,10 @@ namespace Bueffeln.Tests
                 Assert.Contains("Es geht los", TestApp.Tree);
                 Assert.Equal(20.0, BueffelnHelper.GetService<IThemaAccess>().GetThema().BereitsMotiviert);
                 TestApp.Tap("OK");
+                // Later boxes come without the milestone's confetti.
+                TestApp.Web("fehlerMeldenAction", Aktuell.Frage.obj_id + "_");
+                Assert.DoesNotContain("bueffelnconfetti", TestApp.Tree);
+                TestApp.Schliessen("abbrechen");
             }
         }
 
