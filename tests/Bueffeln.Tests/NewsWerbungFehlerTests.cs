@@ -62,6 +62,9 @@ namespace Bueffeln.Tests
                 TestApp.Tap("OK");
             }
             TestApp.GoTo("LernenView");
+            // The free topic's sub-chapters carry no cart either.
+            TestApp.Tap("Wunden");
+            Assert.DoesNotContain("ic_shoppingcart", TestApp.Tree);
             TestApp.Tap("Alles lernen");
             // The ad comes up from a background task, shortly after the question turned.
             Func<bool> next = () =>

@@ -323,7 +323,7 @@ namespace Bueffeln.ViewModel
                     Unterkapitel = unterkapitel,
                     Percent = percent,
                     AnzahlFragenAnzeige = BueffelnHelper.GetService<IFrageAccess>().GetAnzahlFragen(unterkapitel).ToString() + " " + BueffelnHelper.Translate("Fragen"),
-                    ShowEinkaufswagen = !vollversion && !unterkapitel.IsProbekapitel && !kapitel.IsProbekapitel
+                    ShowEinkaufswagen = !vollversion && !unterkapitel.IsProbekapitel && !kapitel.IsProbekapitel && !BueffelnHelper.GetService<IThemaAccess>().ThemaKostenlos()
                 });
             }
 
