@@ -67,6 +67,9 @@ namespace Bueffeln.Tests
             return tree.Substring(start, tree.IndexOf("\"" + naechstes + "\"") - start);
         }
 
+        /// <summary>The topic info's download button is shown and takes a tap: its lock is cleared off the main thread after its text is set.</summary>
+        static bool DownloadButton() => TestApp.Invoke(() => Descendants(Phone.App.MainPage).OfType<RoundedButton>().Any(a => a.Text == T("ThemaView_KostenlosHerunterladen") && !a.IsLocked));
+
         /// <summary>Downloads the topic from its entry in the topic catalogue (ThemaInfoView).</summary>
         static void Herunterladen(string themaId, string name)
         {
@@ -74,7 +77,7 @@ namespace Bueffeln.Tests
                 BueffelnHelper.GetService<IThemaAccess>().DeleteFragenkatalog(themaId, false);
             Open("ThemenAuswahlView");
             TestApp.Tap(name);
-            TestApp.WaitFor(() => TestApp.Tree.Contains(T("ThemaView_KostenlosHerunterladen")), "download button");
+            TestApp.WaitFor(DownloadButton, "download button");
             TestApp.Tap(T("ThemaView_KostenlosHerunterladen"));
             TestApp.WaitFor(() => BueffelnHelper.GetService<IThemaAccess>().IsDbDownloaded(themaId) && Find<BueffelnProgressBar>()?.PercentProgress == 100, "download of " + name);
         }
@@ -239,7 +242,7 @@ namespace Bueffeln.Tests
                 TestApp.Tap(T("ja"));
                 WaitForView("ThemenAuswahlView");
                 Assert.False(BueffelnHelper.GetService<IThemaAccess>().IsDbDownloaded(ErsteHilfe));
-                TestApp.WaitFor(() => TestApp.Tree.Contains(T("ThemaView_KostenlosHerunterladen")), "download offered again");
+                TestApp.WaitFor(DownloadButton, "download offered again");
                 TestApp.Tap(T("ThemaView_KostenlosHerunterladen"));
                 TestApp.WaitFor(() => BueffelnHelper.GetService<IThemaAccess>().IsDbDownloaded(ErsteHilfe), "download after repair");
                 Assert.Equal(seedText, Fragentext());
