@@ -54,10 +54,7 @@ namespace Bueffeln.Tests
 
         /// <summary>The shown element of that type that was added last.</summary>
         static TElement Find<TElement>() where TElement : Element =>
-            TestApp.Invoke(() => Descendants(Phone.App.MainPage).OfType<TElement>().LastOrDefault());
-
-        static IEnumerable<Element> Descendants(Element element) =>
-            new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(Descendants));
+            TestApp.Invoke(() => TestApp.Descendants(Phone.App.MainPage).OfType<TElement>().LastOrDefault());
 
         /// <summary>The lines of the shown chapter list from the chapter's name up to the next chapter.</summary>
         static string Kapitelzeile(string kapitel, string naechstes)
@@ -67,9 +64,6 @@ namespace Bueffeln.Tests
             return tree.Substring(start, tree.IndexOf("\"" + naechstes + "\"") - start);
         }
 
-        /// <summary>The topic info's download button is shown and takes a tap: its lock is cleared off the main thread after its text is set.</summary>
-        static bool DownloadButton() => TestApp.Invoke(() => Descendants(Phone.App.MainPage).OfType<RoundedButton>().Any(a => a.Text == T("ThemaView_KostenlosHerunterladen") && !a.IsLocked));
-
         /// <summary>Downloads the topic from its entry in the topic catalogue (ThemaInfoView).</summary>
         static void Herunterladen(string themaId, string name)
         {
@@ -77,7 +71,7 @@ namespace Bueffeln.Tests
                 BueffelnHelper.GetService<IThemaAccess>().DeleteFragenkatalog(themaId, false);
             Open("ThemenAuswahlView");
             TestApp.Tap(name);
-            TestApp.WaitFor(DownloadButton, "download button");
+            TestApp.WaitFor(() => TestApp.Unlocked(T("ThemaView_KostenlosHerunterladen")), "download button");
             TestApp.Tap(T("ThemaView_KostenlosHerunterladen"));
             TestApp.WaitFor(() => BueffelnHelper.GetService<IThemaAccess>().IsDbDownloaded(themaId) && Find<BueffelnProgressBar>()?.PercentProgress == 100, "download of " + name);
         }
@@ -135,7 +129,7 @@ namespace Bueffeln.Tests
                 Assert.Equal("Fragenkatalog wird eingespielt", Find<BueffelnProgressBar>().ProgressText);
                 Assert.True(await BueffelnHelper.GetService<IKonsistenzCheckHandler>().IsKonsistentAsync(Pilzkunde));
                 Assert.Empty(Directory.GetFiles(FileHandler.AppDataFolder, Pilzkunde + "*"));
-                TestApp.WaitFor(() => TestApp.Tree.Contains("\"" + T("ThemaView_Testen") + "\""), "trial button");
+                TestApp.WaitFor(() => TestApp.Unlocked(T("ThemaView_Testen")), "trial button");
 
                 // The store answers unpaid: the topic stays a trial.
                 TestApp.Tap(string.Format(T("ThemaView_KaufenLabel_Preis"), InAppPurchaseHandler.Price));
@@ -150,7 +144,7 @@ namespace Bueffeln.Tests
                 InAppPurchaseHandler.MarkBought(PilzkundeKey);
                 Open("ThemenAuswahlView");
                 TestApp.Tap("Pilzkunde");
-                TestApp.WaitFor(() => TestApp.Tree.Contains("\"" + T("ThemaView_Lernen") + "\""), "learn button");
+                TestApp.WaitFor(() => TestApp.Unlocked(T("ThemaView_Lernen")), "learn button");
                 Assert.DoesNotContain(InAppPurchaseHandler.Price, TestApp.Tree);
                 TestApp.Tap(T("ThemaView_Lernen"));
                 WaitForView("LernenView");
@@ -242,7 +236,7 @@ namespace Bueffeln.Tests
                 TestApp.Tap(T("ja"));
                 WaitForView("ThemenAuswahlView");
                 Assert.False(BueffelnHelper.GetService<IThemaAccess>().IsDbDownloaded(ErsteHilfe));
-                TestApp.WaitFor(DownloadButton, "download offered again");
+                TestApp.WaitFor(() => TestApp.Unlocked(T("ThemaView_KostenlosHerunterladen")), "download offered again");
                 TestApp.Tap(T("ThemaView_KostenlosHerunterladen"));
                 TestApp.WaitFor(() => BueffelnHelper.GetService<IThemaAccess>().IsDbDownloaded(ErsteHilfe), "download after repair");
                 Assert.Equal(seedText, Fragentext());

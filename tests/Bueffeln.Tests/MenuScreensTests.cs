@@ -51,8 +51,8 @@ namespace Bueffeln.Tests
             if (!InMeinenGebieten(thema))
                 TestApp.Tap(thema);
             TestApp.Tap(thema);
-            TestApp.WaitFor(() => Regex.IsMatch(TestApp.Tree, "ThemaInfoView\\s+RoundedButton \"(Lernen|Testen)\""));
-            TestApp.Tap(Regex.Match(TestApp.Tree, "ThemaInfoView\\s+RoundedButton \"(Lernen|Testen)\"").Groups[1].Value);
+            TestApp.WaitFor(() => TestApp.Unlocked("Lernen") || TestApp.Unlocked("Testen"));
+            TestApp.Tap(TestApp.Unlocked("Lernen") ? "Lernen" : "Testen");
             TestApp.WaitFor(() => TestApp.ViewKey == "LernenView" && TestApp.Tree.Contains("MenuHeaderView"));
         }
 

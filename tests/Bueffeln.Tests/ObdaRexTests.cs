@@ -43,10 +43,10 @@ namespace Bueffeln.Tests
                 // A topic of the service's area "Freizeit und Natur", downloaded from its info box.
                 string laden = BueffelnHelper.Translate("ThemaView_KostenlosHerunterladen"), lernen = BueffelnHelper.Translate("Lernen");
                 TestApp.Tap("Erste Hilfe");
-                TestApp.WaitFor(() => Shows(laden) || Shows(lernen));
+                TestApp.WaitFor(() => TestApp.Unlocked(laden) || TestApp.Unlocked(lernen));
                 if (Shows(laden))
                     TestApp.Tap(laden);
-                TestApp.WaitFor(() => Shows(lernen) && BueffelnHelper.GetService<IThemaAccess>().IsDbDownloaded(ErsteHilfe));
+                TestApp.WaitFor(() => TestApp.Unlocked(lernen) && BueffelnHelper.GetService<IThemaAccess>().IsDbDownloaded(ErsteHilfe));
                 TestApp.Tap(lernen);
 
                 // Its area's entries: the values read per thema, the views; forced reads keep the base.

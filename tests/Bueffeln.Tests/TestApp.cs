@@ -1,11 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Threading;
+using Bueffeln.Controls;
 using Bueffeln.Host;
 using Bueffeln.Menu;
 using Bueffeln.Platform;
 using Bueffeln.WebService;
+using Xamarin.Forms;
 using Xunit;
 
 namespace Bueffeln.Tests
@@ -106,6 +110,12 @@ namespace Bueffeln.Tests
             Tap(BueffelnHelper.Translate(button));
             WaitFor(() => !Tree.Contains("MessageBoxOverlay"));
         }
+
+        /// <summary>A button showing the text takes a tap: the app clears a button's lock off the main thread after its text is set.</summary>
+        public static bool Unlocked(string text) => Invoke(() => Descendants(Phone.App.MainPage).OfType<RoundedButton>().Any(a => a.Text == text && !a.IsLocked));
+
+        public static IEnumerable<Element> Descendants(Element element) =>
+            new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(Descendants));
 
         /// <summary>Runs app code on the main thread, as the phone's UI thread would.</summary>
         public static void Invoke(Action action) => PlatformInit.Invoke(action);
