@@ -51,7 +51,7 @@ namespace Bueffeln
             catch { }
 
             var subjectText = "ObdaRex - XamApp - Fehlerbericht Absturz - V" + version + " - " + store.ToString();
-            var messageText = "InfoMessage: " + infoMessage + System.Environment.NewLine + GetMessageText(ex, false);
+            var messageText = "InfoMessage: " + infoMessage + System.Environment.NewLine + GetMessageText(ex, isUnhandledException);
 
             var emailMessenger = BueffelnHelper.GetService<IMailHandler>(false);
             var recipient = new EmailMessage(null, null, null);

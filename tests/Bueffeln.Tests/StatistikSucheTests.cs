@@ -190,7 +190,7 @@ namespace Bueffeln.Tests
                     beendet = false;
                     TestApp.Tap(BueffelnHelper.Translate(antwort));
                     TestApp.WaitFor(() => beendet && Directory.Exists(ordner) && Directory.GetFiles(ordner, "*", SearchOption.AllDirectories)
-                        .Any(a => File.ReadAllText(a).Contains("ErrorType: System.InvalidOperationException\nErrorMessage: dev_throwtestexception")));
+                        .Any(a => File.ReadAllText(a).Contains("IsUnhandledException: True\n\nErrorInformation: \nErrorType: System.InvalidOperationException\nErrorMessage: dev_throwtestexception")));
                 }
             });
             PlatformInit.QuitRequested -= quit;
