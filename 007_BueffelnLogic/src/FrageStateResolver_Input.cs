@@ -104,10 +104,10 @@ namespace Bueffeln.Logic
         /// <see cref="IFrageStateResolverBase.AutoSetAnswerAndResolve(FrageState, bool)"/>
         public void AutoSetAnswerAndResolve(FrageState frageState, bool correct)
         {
-            // Gaps are read from Fragentext here, while Resolve reads them from the Antworttext of
-            // the Antwort.
+            // Gaps are read from the Antworttext of the Antwort, as Resolve reads them.
             int startPoint = 0;
-            var text = frageState.Frage.Fragentext;
+            int index = 0;
+            var text = frageState.Antworten[0].Antworttext;
             // A tag at position 0 returns 0 and stops the loop, so a gap at the very start of the
             // text is never filled.
             while (text.IndexOf("[inp]", startPoint) > 0 && text.IndexOf("[/inp]", startPoint) > 0)
@@ -118,9 +118,8 @@ namespace Bueffeln.Logic
                 var inp = text.Substring(startPoint, endPos - startPoint);
                 if (correct)
                 {
-                    // Field 0 holds the gap text and not an index, so Resolve finds no entry for
-                    // the gaps.
-                    frageState.GegebeneAntworten.Add(new string[] { inp, inp });
+                    // Field 0 holds the gap's index, under which Resolve looks the gap up.
+                    frageState.GegebeneAntworten.Add(new string[] { (index++).ToString(), inp });
                 }
                 else
                 {
