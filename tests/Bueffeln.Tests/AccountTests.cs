@@ -220,7 +220,9 @@ namespace Bueffeln.Tests
 
             TestApp.GoTo("LernenView");
             TestApp.Tap("Alles lernen");
-            // Answers the first question right and goes on, then bookmarks the next question with theory and reads its theory.
+            // Answers the first question that has no gap (its right answers' ids fill none) right and goes on, then bookmarks the next question with theory and reads its theory.
+            while (Frage.Fragentyp == FragenTyp.Input)
+                TestApp.Web("nextFrage", Frage.obj_id + "_");
             var beantwortet = Frage;
             string antworten = string.Concat(TestApp.Invoke(() => Bueffeln.Model.FrageModel.CurrentFrageModel.FrageState.Antworten).Where(a => a.IsKorrekt).Select(a => a.obj_id + ";"));
             TestApp.Web("saveUserInputAction", beantwortet.obj_id + "_" + antworten);
