@@ -31,6 +31,9 @@ namespace Bueffeln.Controls
             if(oldValue != null)
                 ((ObservableCollection<BarDiagramData>)oldValue).CollectionChanged -= barDiagramView.BarDiagramView_CollectionChanged;
 
+            if (newValue == null)
+                return;
+
             ((BarDiagramView)bindable).Draw();
 
             ((ObservableCollection<BarDiagramData>)newValue).CollectionChanged += barDiagramView.BarDiagramView_CollectionChanged;
