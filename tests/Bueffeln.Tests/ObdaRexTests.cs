@@ -1,3 +1,4 @@
+using System.Linq;
 using SQLite;
 using Xunit;
 
@@ -72,6 +73,11 @@ namespace Bueffeln.Tests
                 // The start view: the welcome carousel, ending on the login.
                 TestApp.GoTo("StartView");
                 Assert.Contains("FlipView", TestApp.Tree);
+                // A short drag that is let go: the pages go back to their places.
+                var flip = TestApp.Invoke(() => TestApp.Descendants(Bueffeln.Host.Phone.App.MainPage).OfType<Bueffeln.Controls.FlipView>().Single());
+                var pan = (Xamarin.Forms.IPanGestureController)flip.GestureRecognizers.OfType<Xamarin.Forms.PanGestureRecognizer>().Single();
+                TestApp.Invoke(() => { pan.SendPanStarted(flip, 1); pan.SendPan(flip, -30, 0, 1); pan.SendPanCompleted(flip, 1); });
+                TestApp.WaitFor(() => TestApp.Invoke(() => flip.Views[0].TranslationX) == 0, "first page back in place", 5);
                 Assert.True(Shows(BueffelnHelper.Translate("StartView_Probelernen")));
                 Assert.Contains(BueffelnHelper.Translate("LoginView_User"), TestApp.Tree);
 

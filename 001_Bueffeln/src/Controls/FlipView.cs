@@ -225,6 +225,18 @@ namespace Bueffeln.Controls
         {
             // Only the first new item of a change is added and counted, so pages are added one at
             // a time.
+            if (e.OldItems != null)
+            {
+                foreach (View oldView in e.OldItems)
+                {
+                    this.Children.Remove(oldView);
+                    indicator.ViewsCount--;
+                }
+            }
+
+            if (e.NewItems == null || e.NewItems.Count == 0)
+                return;
+
             var newView = e.NewItems[0] as View;
 
             this.Children.Add(newView);
@@ -282,6 +294,10 @@ namespace Bueffeln.Controls
                     {
                         ViewIndex = new FlipViewIndex(ViewIndex.Value + 1, true);
                     }
+                }
+                else
+                {
+                    SetTranslationDeltaX(-this.Views[ViewIndex.Value].TranslationX, true);
                 }
             }
         }
