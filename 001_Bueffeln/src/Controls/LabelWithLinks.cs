@@ -115,7 +115,7 @@ namespace Bueffeln.Controls
             string text = this.Text ?? "";
             // Turns every "\n" into '\r' so a single check below ends the line for either
             // character.
-            text = text.Replace("\n", '\r'.ToString());
+            text = text.Replace("\r\n", "\n").Replace("\n", '\r'.ToString());
             bool linkActive = false;
             foreach (char c in text)
             {
