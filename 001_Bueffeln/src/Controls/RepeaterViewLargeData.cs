@@ -22,6 +22,7 @@ namespace Bueffeln.Controls
         private double currentY;
         private int lastItemIndex;
         private double newScrollY;
+        private readonly string instanceId = Guid.NewGuid().ToString();
 
         public RepeaterViewLargeData()
         {
@@ -160,7 +161,7 @@ namespace Bueffeln.Controls
             // The margin's right and bottom are zeroed because the margin now only encodes the
             // item's position.
             templateContent.Margin = new Thickness(currentX + templateContent.Margin.Left, currentY + templateContent.Margin.Top, 0, 0);
-            this.layout.Children.Insert(this.layout.Children.Count - 1, templateContent);
+            this.layout.Children.Add(templateContent);
 
             this.currentX += totalWidth;
             if (this.currentX + totalWidth > this.Width)
@@ -181,9 +182,9 @@ namespace Bueffeln.Controls
 
         private async void FillView()
         {
-            var lockKey = "RepeaterViewLargeData_FillView";
-            // The key is a constant, so all instances share it and only one fill loop runs at a
-            // time. Scroll events that arrive during a running loop are dropped.
+            var lockKey = "RepeaterViewLargeData_FillView_" + this.instanceId;
+            // The key is unique per instance, so only one fill loop runs at a time for each
+            // view. Scroll events that arrive during a running loop are dropped.
             if (BueffelnHelper.GetService<ILockHandler>(true).GetLock(lockKey))
             {
                 try
@@ -194,7 +195,7 @@ namespace Bueffeln.Controls
                         // less than two viewport heights remain below the visible area. For
                         // example, HeightRequest 2000, ScrollY 500 and Height 600 leave 900, which
                         // is less than 1200.
-                        while (this.lastItemIndex + 1 < this.ItemsSource.Cast<object>().Count() && (this.lastItemIndex < 10 || this.layout.HeightRequest - (this.scrollView.ScrollY + this.scrollView.Height) < 2 * this.scrollView.Height))
+                        while (this.ItemsSource != null && this.lastItemIndex + 1 < this.ItemsSource.Cast<object>().Count() && (this.lastItemIndex < 10 || this.layout.HeightRequest - (this.scrollView.ScrollY + this.scrollView.Height) < 2 * this.scrollView.Height))
                         {
                             this.lastItemIndex++;
                             var dataItem = this.ItemsSource.Cast<object>().ElementAt(this.lastItemIndex);
