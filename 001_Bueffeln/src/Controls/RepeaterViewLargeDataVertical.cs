@@ -158,24 +158,25 @@ namespace Bueffeln.Controls
                 return;
             }
 
+            var source = this.ItemsSource;
             try
             {
                 this.running = true;
                 // Counted once per run. Items added to the source during a run are picked up by
                 // the next FillView.
-                var itemCount = this.ItemsSource.Cast<object>().Count();
+                var itemCount = source?.Cast<object>().Count() ?? 0;
                 if (this.Width > 0)
                 {
 
                     // Same rule as the tile view, but it uses layout.Height. That value only
                     // changes after a layout pass, which the 25 ms delay gives time to happen.
-                    while (this.lastItemIndex + 1 < itemCount && (this.lastItemIndex < 10 || this.layout.Height - (this.scrollView.ScrollY + this.scrollView.Height) < 2 * this.scrollView.Height))
+                    while (source == this.ItemsSource && this.lastItemIndex + 1 < itemCount && (this.lastItemIndex < 10 || this.layout.Height - (this.scrollView.ScrollY + this.scrollView.Height) < 2 * this.scrollView.Height))
                     {
                         this.lastItemIndex++;
                         // Runs with the index before the element is read, so the command can
                         // prepare that entry first.
                         this.LoadItemForIndex?.Execute(this.lastItemIndex);
-                        var dataItem = this.ItemsSource.Cast<object>().ElementAt(this.lastItemIndex);
+                        var dataItem = source.Cast<object>().ElementAt(this.lastItemIndex);
                         Device.BeginInvokeOnMainThread(() => { this.AddItem(dataItem); });
                         
                         await Task.Delay(25);
@@ -185,6 +186,11 @@ namespace Bueffeln.Controls
             finally
             {
                 this.running = false;
+            }
+
+            if (source != this.ItemsSource)
+            {
+                this.FillView();
             }
         }
         
