@@ -257,7 +257,7 @@ namespace Bueffeln.Menu
                 ((MenuHeaderContent)newValue).PropertyChanged += ((MenuHeaderView)bindable).HeaderContent_PropertyChanged;
             }
 
-            if (bindable is MenuHeaderView)
+            if (bindable is MenuHeaderView && newValue is MenuHeaderContent)
             {
                 ((MenuHeaderView)bindable).SetMenuButtonImage();
             }
