@@ -148,6 +148,10 @@ namespace Bueffeln.Tests
                     TestApp.Web("nextFrage", Aktuell.Frage.obj_id + "_");
                 }
                 Assert.Contains("Es geht los", TestApp.Tree);
+                // The box's text row has the room the box was sized for: its text is not cut.
+                var box = TestApp.Invoke(() => TestApp.Descendants(Bueffeln.Host.Phone.App.MainPage).OfType<Bueffeln.Overlays.MessageBoxOverlay>().Single());
+                var textView = TestApp.Invoke(() => TestApp.Descendants(box).OfType<Xamarin.Forms.ScrollView>().Single());
+                Assert.True(textView.Height >= ((Xamarin.Forms.View)textView.Content).Height, textView.Height + " < " + ((Xamarin.Forms.View)textView.Content).Height);
                 Assert.Equal(20.0, BueffelnHelper.GetService<IThemaAccess>().GetThema().BereitsMotiviert);
                 TestApp.Tap("OK");
                 // Later boxes come without the milestone's confetti.

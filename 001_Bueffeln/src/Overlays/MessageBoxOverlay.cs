@@ -147,7 +147,7 @@ namespace Bueffeln.Overlays
                 bueffelnImage.HeightRequest = 196;
                 bueffelnImage.VerticalOptions = LayoutOptions.End;
                 bueffelnImage.HorizontalOptions = LayoutOptions.End;
-                messageBoxContent.AddChild(bueffelnImage, 0, 0, 4, 2);
+                messageBoxContent.AddChild(bueffelnImage, 0, 0, messageBoxContent.RowDefinitions.Count, 2);
             }
             Label title = new Label
             {
@@ -375,7 +375,7 @@ namespace Bueffeln.Overlays
         /// </summary>
         private void MessageBoxOverlay_SizeChanged(object sender, EventArgs e)
         {
-            if (MsgView != null)
+            if (text == null && MsgView != null)
             {
                 if (ShowMsgView100PercentHeight)
                 {
