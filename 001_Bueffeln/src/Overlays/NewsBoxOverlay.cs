@@ -19,8 +19,8 @@ namespace Bueffeln.Overlays
         public static string Title { get; set; }
         public static string Text { get; set; }
         /// <summary>
-        /// Runs once per press of OK; RunOkAction clears it afterwards so it is not repeated on a
-        /// later box.
+        /// Runs once per press of OK; RunOkAction clears it before running it so it is not repeated
+        /// on a later box.
         /// </summary>
         public static Action OkAction { get; set; }
         /// <summary>
@@ -293,8 +293,9 @@ namespace Bueffeln.Overlays
 
         private void RunOkAction()
         {
-            OkAction?.Invoke();
+            var okAction = OkAction;
             OkAction = null;
+            okAction?.Invoke();
         }
         #endregion Events
     }
