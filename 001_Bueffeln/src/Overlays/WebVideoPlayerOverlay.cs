@@ -52,8 +52,7 @@ namespace Bueffeln.Overlays
 
         public WebVideoPlayerOverlay() : base()
         {
-            // Returns early with no fields set. Dispose then dereferences playLineBlueContainer,
-            // which is still null on this path.
+            // Returns early with no fields set. playLineBlueContainer stays null on this path.
             if (VideoToShow == null)
             {
                 OverlayHelper.ShowMessagebox(MessageBoxType.Warning, BueffelnHelper.Translate("Video"), BueffelnHelper.Translate("MsgVideoNotFound"));
@@ -364,7 +363,10 @@ namespace Bueffeln.Overlays
 
         public override void Dispose()
         {
-            playLineBlueContainer.IsDisposed = true;
+            if (playLineBlueContainer != null)
+            {
+                playLineBlueContainer.IsDisposed = true;
+            }
             // Stops the polling loop after its current delay. The task itself is not awaited.
             this.posTaskRunning = false;
             BueffelnHelper.GetService<IOrientationHandler>().Free();
