@@ -376,7 +376,7 @@ namespace Bueffeln
                 {
                     if (DeviceInformationHandler.DeviceInformation.CanAnimateMenu)
                     {
-                        await this.content.TranslateTo(this.Width, 0, 0);
+                        await this.menu.TranslateTo(0, 0, 0);
                     }
                 }
                 else
