@@ -162,6 +162,30 @@ namespace Bueffeln.Tests
         }
 
         [Fact]
+        public void Reminder_AgreedSchedulesTheNotificationForTheNextRepetitionInMinutes()
+        {
+            var settings = BueffelnHelper.GetService<ISettingsHandler>();
+            int vorher = settings.GetAppPropertyValue("RequestPushNotification", 0);
+            settings.SetAppPropertyValue("RequestPushNotification", 0);
+            using (new Rueckgabe(() => settings.SetAppPropertyValue("RequestPushNotification", vorher)))
+            using (Lernen(Lernalgorithmus.BueffelnAlgorithmus))
+            {
+                // Every question answered right: no new nor repeat question is left.
+                for (int i = 0; i < 30 && !TestApp.Tree.Contains("Erinnern ans weiterlernen"); i++)
+                {
+                    FragenTypenTests.Beantworten(true);
+                    TestApp.Web("nextFrage", Aktuell.Frage.obj_id + "_");
+                }
+                int minuten = TestApp.Invoke(() => (int)BueffelnHelper.GetService<IFrageReihenfolgeHandler>().GetNextFollowUpDate().Subtract(DateTime.Now).TotalMinutes);
+                TestApp.Tap("Ja");
+                // The whole time until then (a day ahead), not only its minutes part.
+                TestApp.WaitFor(() => PlatformInit.Events.Any(a => a.StartsWith($"notification in {minuten} min") || a.StartsWith($"notification in {minuten + 1} min")), minuten.ToString());
+                while (TestApp.Tree.Contains("MessageBoxOverlay"))
+                    TestApp.Back();
+            }
+        }
+
+        [Fact]
         public void ReportAnError_TextAndScreenshotGoToTheMailWithTheQuestion()
         {
             using (Lernen(Lernalgorithmus.Reihenfolge))

@@ -289,18 +289,17 @@ namespace Bueffeln.ViewModel
                                                 pushSetting = 1;
                                                 BueffelnHelper.GetService<ISettingsHandler>().SetAppPropertyValue("RequestPushNotification", pushSetting);
                                                 //Permission holen, falls nötig.
-                                                bool bPermission = false;
+                                                bool bPermission = true;
                                                 if (Xamarin.Forms.Device.RuntimePlatform == Xamarin.Forms.Device.Android)
                                                 {
                                                     bPermission = await BueffelnHelper.GetService<IPermissionHandler>().CheckExternalStoragePermissionAsync();
-                                                    bPermission = !bPermission;
                                                 }
                                                 if (bPermission)
                                                 {
-                                                    // Minutes takes only the minutes part of the
-                                                    // TimeSpan, without hours or days. Example: 2 h 15
-                                                    // min ahead gives 15.
-                                                    BueffelnHelper.GetService<ILocalPushNotification>().SendNotification(string.Format(BueffelnHelper.Translate("Lernen_Hinweis_keineWiederholungsfragen_PushHeader")), string.Format(BueffelnHelper.Translate("Lernen_Hinweis_keineWiederholungsfragen_PushMessage")), nextFollowUpDate.Subtract(DateTime.Now).Minutes);
+                                                    // TotalMinutes takes the whole TimeSpan in
+                                                    // minutes, with hours and days. Example: 2 h 15
+                                                    // min ahead gives 135.
+                                                    BueffelnHelper.GetService<ILocalPushNotification>().SendNotification(string.Format(BueffelnHelper.Translate("Lernen_Hinweis_keineWiederholungsfragen_PushHeader")), string.Format(BueffelnHelper.Translate("Lernen_Hinweis_keineWiederholungsfragen_PushMessage")), (int)nextFollowUpDate.Subtract(DateTime.Now).TotalMinutes);
                                                 }
                                             }, cancelAction: () => {
                                                 //User hat Notification abgelehnt
@@ -310,15 +309,14 @@ namespace Bueffeln.ViewModel
                                         }
                                         else if (pushSetting == 1)
                                         {
-                                            bool bPermission = false;
+                                            bool bPermission = true;
                                             if (Xamarin.Forms.Device.RuntimePlatform == Xamarin.Forms.Device.Android)
                                             {
                                                 bPermission = await BueffelnHelper.GetService<IPermissionHandler>().CheckExternalStoragePermissionAsync();
-                                                bPermission = !bPermission;
                                             }
                                             if (bPermission)
                                             {
-                                                BueffelnHelper.GetService<ILocalPushNotification>().SendNotification(string.Format(BueffelnHelper.Translate("Lernen_Hinweis_keineWiederholungsfragen_PushHeader")), string.Format(BueffelnHelper.Translate("Lernen_Hinweis_keineWiederholungsfragen_PushMessage")), nextFollowUpDate.Subtract(DateTime.Now).Minutes);
+                                                BueffelnHelper.GetService<ILocalPushNotification>().SendNotification(string.Format(BueffelnHelper.Translate("Lernen_Hinweis_keineWiederholungsfragen_PushHeader")), string.Format(BueffelnHelper.Translate("Lernen_Hinweis_keineWiederholungsfragen_PushMessage")), (int)nextFollowUpDate.Subtract(DateTime.Now).TotalMinutes);
                                             }
                                         }
                                         //else: pushSetting == -1 => User hat abgelehnt.
