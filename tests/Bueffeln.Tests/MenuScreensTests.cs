@@ -142,6 +142,7 @@ namespace Bueffeln.Tests
 
                 TestApp.Tap("Geografie");
                 Assert.Contains(Label(BueffelnHelper.Translate("GanzesKapitelLernen")), TestApp.Tree);
+                Assert.Contains(Label("Natur"), TestApp.Tree);
                 Assert.Matches("Label \"Deutschland\"\\s+LernstandDiagramView\\s+CircleDiagramView\\s+Label \"\\d+%\"\\s+Label \"3 Fragen\"", TestApp.Tree);
                 Assert.Contains(Label("4 Fragen"), TestApp.Tree);
 

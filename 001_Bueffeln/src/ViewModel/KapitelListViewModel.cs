@@ -168,7 +168,7 @@ namespace Bueffeln.ViewModel
                                 kapitelCell.BackgroundColor = BueffelnHelper.GetStyle().DefaultBackgroundColor;
                                 kapitelCell.TextColor = BueffelnHelper.GetStyle().DefaultTextColor;
                             }
-                            else if (kapitelCell.IsVisible == true)
+                            else if (kapitelCell.IsVisible == true && (kapitelCell.Unterkapitel != null || kapitelCell.IsGanzesKapitelLernen))
                             {
                                 kapitelCell.IsVisible = false;
                             }
