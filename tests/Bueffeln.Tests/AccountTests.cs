@@ -208,6 +208,27 @@ namespace Bueffeln.Tests
         }
 
         [Fact]
+        public void PasswordChange_ForgotPasswordOffline_ShowsTheSendErrorToast()
+        {
+            string user = LoginErsteHilfe();
+            TestApp.GoTo("ProfilView");
+            Until(a => a.Contains(user + "@example.org"));
+            TestApp.Tap("RoundedButton#1");   // the password's "Ändern"
+            TestApp.Service.Stop();
+            try
+            {
+                // The e-mail cached by the profile is due again, so it is asked for offline.
+                BueffelnHelper.GetService<ISettingsHandler>().SetAppPropertyValue("email_refreshInterval", DateTime.MinValue);
+                TestApp.Tap(T("PasswortAendernView_PasswortVergessen"));
+                Assert.Equal("Fehler beim Senden der E-Mail!", Toast());
+            }
+            finally
+            {
+                TestApp.Service.Start(8765, Path.Combine(TestApp.Folder, "webservice"));
+            }
+        }
+
+        [Fact]
         public void WebSync_ProgressOfOneInstallReachesAFreshInstallOfTheSameUser()
         {
             string user = LoginErsteHilfe();

@@ -70,6 +70,10 @@ namespace Bueffeln.ViewModel
                         }
                     }
                 }
+                catch (Exception)
+                {
+                    RootPage.ShowToast("Fehler beim Senden der E-Mail!", 4);
+                }
                 finally
                 {
                     BueffelnHelper.GetService<ILockHandler>(true).ReleaseLock(lockKey);
