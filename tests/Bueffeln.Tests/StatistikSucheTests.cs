@@ -100,6 +100,8 @@ namespace Bueffeln.Tests
                 Assert.False(statistik.BarRightButtonVisible);
                 TestApp.Tap("Polygon#1");
                 Assert.Equal(DateTime.Today.AddDays(-4).ToString("dd.MM."), statistik.XAxisValues.Last().Label2);
+                // The days after it carry its score.
+                Assert.Equal(0.1, statistik.XAxisValues.Last().Score);
                 Assert.Equal((5, 2), statistik.XAxisValues.Where(a => a.Label2 == DateTime.Today.AddDays(-10).ToString("dd.MM.")).Select(a => (a.Correct, a.Incorrect)).Single());
                 Assert.Equal((false, true), (statistik.BarLeftButtonVisible, statistik.BarRightButtonVisible));
                 TestApp.Tap("Polygon#1");

@@ -61,8 +61,8 @@ namespace Bueffeln.ViewModel
             var tageswerte = BueffelnHelper.GetService<ITageswertAccess>(true).GetTageswerte(currentBarPosition.Value.AddDays(-7), currentBarPosition.Value);
 
             // Fill the seven days ending at currentBarPosition; a missing day repeats the most
-            // recent score seen, walking backwards from the newest day.
-            for (int i = 0; i < 7; i++)
+            // recent score seen, walking forwards from the oldest day.
+            for (int i = 6; i >= 0; i--)
             {
                 // Matching uses exact DateTime equality, so saved timestamps must fall on midnight
                 // to be found.
