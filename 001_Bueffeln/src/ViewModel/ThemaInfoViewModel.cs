@@ -391,11 +391,18 @@ namespace Bueffeln.ViewModel
 
                         // BuyAsync is started on the main thread. The TaskCompletionSource lets
                         // the background overlay task wait for its result. If BuyAsync throws,
-                        // SetResult is never called and the await does not finish.
+                        // the exception is passed on to the awaiting task.
                         Device.BeginInvokeOnMainThread(async () =>
                         {
-                            result = await iap.BuyAsync(iapKey);
-                            tcsResult.SetResult(true);
+                            try
+                            {
+                                result = await iap.BuyAsync(iapKey);
+                                tcsResult.SetResult(true);
+                            }
+                            catch (Exception ex)
+                            {
+                                tcsResult.SetException(ex);
+                            }
                         });
                         await tcsResult.Task;
 
@@ -686,8 +693,8 @@ namespace Bueffeln.ViewModel
                 finally
                 {
                     BueffelnHelper.GetService<ILockHandler>().ReleaseLock(lockKey);
-                    // The timer returns true, so it repeats every second for the lifetime of this
-                    // view model. It changes the button text only while the progress bar is
+                    // The timer returns false, so it runs once, one second after the download
+                    // ends. It changes the button text only while the progress bar is
                     // visible.
                     Device.StartTimer(TimeSpan.FromSeconds(1), () =>
                     {
@@ -702,7 +709,7 @@ namespace Bueffeln.ViewModel
                                 this.Model.ButtonText = BueffelnHelper.Translate("ThemaView_Lernen");
                             }
                         }
-                        return true;
+                        return false;
                     });
                     this.Model.ButtonLock = false;
                     dbDownloadRunning = false;
