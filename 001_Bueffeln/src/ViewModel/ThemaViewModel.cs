@@ -689,6 +689,7 @@ namespace Bueffeln.ViewModel
                 () =>
                 {
                     BueffelnHelper.GetService<IThemaAccess>().DeleteFragenkatalog(CurrentThema.obj_id, false);
+                    dbDownloaded = false;
                     StartEvent(null);
                 });
                 return false;
