@@ -193,7 +193,7 @@ namespace Bueffeln.Views
                 FontSize = 10,
                 TextColor = BueffelnHelper.GetStyle().LightGray,
                 Text = "Version: " + BueffelnHelper.Config().GetAppVersion()
-            }, 10, 0, 1, 2);
+            }, 9, 0, 1, 2);
 
             return result;
         }
