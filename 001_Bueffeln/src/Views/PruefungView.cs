@@ -93,6 +93,7 @@ namespace Bueffeln.Views
         {
             pruefungFragenView.TranslationX = Width;
             pruefungFragenView.IsVisible = false;
+            pruefungView.TranslationX = 0;
 
             if (!isPruefungRunning)
                 TranslateToMenu();
