@@ -98,6 +98,7 @@ namespace Bueffeln.Views
             // not yet known, so the layout is recalculated on size change.
             if (CalledFromConnector.GetCalledFrom("MessageBoxSupportView") == CalledFrom.ProfileView)
             {
+                datenschutzButton.IsExpanded = true;
                 datenschutzButton_Clicked(true);
                 CalledFromConnector.SetCalledFrom("MessageBoxSupportView", CalledFrom.Unknown);
             }
