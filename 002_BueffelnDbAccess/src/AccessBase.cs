@@ -323,6 +323,7 @@ namespace Bueffeln.DbAccess
         /// </summary>
         protected void CloseConnection()
         {
+            lock (DatabaseLock)
             lock (GetLock)
             {
                 if (database != null)
