@@ -212,9 +212,9 @@ namespace Bueffeln.DbAccess
 
             string sql = $"SELECT f.obj_id AS obj_id, {SELECT_ORGID}, f.Fragentext AS Fragentext, f.Fragentyp AS Fragentyp FROM ({subSelect}) f";
             sql += $" INNER JOIN Kapitel k ON f.kapitel_id = k.obj_id";
-            // Questions are matched by chapter only, not by sub-chapter, so every question in the
-            // parent chapter of the sub-chapter can be drawn.
-            sql += $" INNER JOIN Unterkapitel uk ON uk.kapitel_id = k.obj_id";
+            // Questions are matched by their own sub-chapter, so only questions of the requested
+            // sub-chapter can be drawn.
+            sql += $" INNER JOIN Unterkapitel uk ON f.unterkapitel_id = uk.obj_id";
             sql += $" WHERE uk.obj_id = ? AND f.Fragentyp <> 2 ORDER BY RANDOM() LIMIT {anzahlFragen}";
 
             return DbQuery<Frage_Suchergebnis>(sql, unterkapitelId).ToList();
