@@ -29,7 +29,7 @@ namespace Bueffeln.DbAccess
       {
         var items = DbQuery<PruefungAuswertungItem>("SELECT * FROM PruefungAuswertungItem WHERE pruefungauswertung_id = ?", erg.obj_id);
         // The inner join drops answers whose question no longer exists.
-        var antworten = DbQuery<PruefungAuswertungAntwort>("SELECT * FROM PruefungAuswertungAntwort p INNER JOIN Frage f ON p.frage_id = f.obj_id WHERE pruefungauswertung_id = ?", erg.obj_id);
+        var antworten = DbQuery<PruefungAuswertungAntwort>("SELECT p.* FROM PruefungAuswertungAntwort p INNER JOIN Frage f ON p.frage_id = f.obj_id WHERE p.pruefungauswertung_id = ?", erg.obj_id);
 
         erg.Auswertung.AddRange(items);
         erg.Antworten.AddRange(antworten);

@@ -265,6 +265,7 @@ namespace Bueffeln.Tests
                 // stored answers count as nothing learnt.
                 double lernstand = BueffelnHelper.GetService<IQueryAccess>().GetScore().Score;
                 Pruefung.ResetLastPruefungAuswertungCache();
+                TestApp.GoTo("LernenView");
                 TestApp.GoTo("PruefungsModusView");
                 Assert.True(Shows(BueffelnHelper.Translate("PruefungNichtBestanden")));
                 Assert.Equal(fragen.Select(a => (a.obj_id, a.Nr)), Pruefung.GetPruefungsfragen().Select(a => (a.obj_id, a.Nr)));
