@@ -38,6 +38,7 @@ namespace Bueffeln.Droid
             Control.Typeface = font;
             Control.SetIncludeFontPadding(false);
             // Padding on all sides equals the content layout spacing, truncated to whole pixels.
+            if (e.NewElement != null)
             Control.SetPadding((int) e.NewElement.ContentLayout.Spacing,
                 (int) e.NewElement.ContentLayout.Spacing,
                 (int) e.NewElement.ContentLayout.Spacing,
