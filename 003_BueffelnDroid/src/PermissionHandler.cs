@@ -77,7 +77,7 @@ namespace Bueffeln.Droid
 
             // When a request is made, the outcome arrives later through
             // OnRequestPermissionsResult, which must be forwarded from the activity.
-            if (ContextCompat.CheckSelfPermission(CurrentActivity, Manifest.Permission.WriteExternalStorage) != Permission.Granted)
+            if ((int)Android.OS.Build.VERSION.SdkInt < 33 && ContextCompat.CheckSelfPermission(CurrentActivity, Manifest.Permission.WriteExternalStorage) != Permission.Granted)
             {
                 if (CurrentActivity is FormsAppCompatActivity)
                 {
@@ -103,6 +103,12 @@ namespace Bueffeln.Droid
 
         public async Task<bool> CheckPushNotificationPermissionAsync()
         {
+            // Below API 33 this permission does not exist and notifications need no runtime grant.
+            if ((int)Android.OS.Build.VERSION.SdkInt < 33)
+            {
+                return true;
+            }
+
             // Passed as a string so it compiles against SDKs without the constant; the request
             // code is 2.
             return await CheckPermissionAsync("android.permission.POST_NOTIFICATIONS", 2, CurrentActivity);
