@@ -32,6 +32,7 @@ namespace Bueffeln.Droid
                 // The same cache file name is used every time, so each sound overwrites the one
                 // before.
                 string file = BueffelnHelper.GetService<IFileHandler>().WriteFileToCache("audio.mp3", soundData);
+                player?.Release();
                 player = new MediaPlayer();
 
                 player.Prepared +=
@@ -39,6 +40,7 @@ namespace Bueffeln.Droid
                 player.Completion +=
                     (sender, args) =>
                     {
+                        (sender as MediaPlayer)?.Release();
                         playing = false;
                         afterFinished?.Invoke();
                     };
