@@ -30,7 +30,8 @@ namespace Bueffeln.Droid
             // it.
             audioManager = (AudioManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.AudioService);
             speaker = new Android.Speech.Tts.TextToSpeech(Android.App.Application.Context, this);
-            // listener is never assigned here, so no progress listener is registered.
+            // The progress listener releases audio focus when an utterance finishes.
+            listener = new ProgressListener(this);
             speaker.SetOnUtteranceProgressListener(listener);
             frequestClass = new AudioFocusRequestClass.Builder(AudioFocus.GainTransientMayDuck)
                .SetAudioAttributes(new AudioAttributes.Builder().SetLegacyStreamType(Stream.Music).Build())
@@ -115,6 +116,30 @@ namespace Bueffeln.Droid
                     break;
                 case AudioFocus.LossTransientCanDuck:
                     break;
+            }
+        }
+
+        private class ProgressListener : UtteranceProgressListener
+        {
+            private readonly TextToSpeechEn owner;
+
+            public ProgressListener(TextToSpeechEn owner)
+            {
+                this.owner = owner;
+            }
+
+            public override void OnStart(string utteranceId)
+            {
+            }
+
+            public override void OnDone(string utteranceId)
+            {
+                owner.OnUtteranceCompleted(utteranceId);
+            }
+
+            public override void OnError(string utteranceId)
+            {
+                owner.OnUtteranceCompleted(utteranceId);
             }
         }
     }
