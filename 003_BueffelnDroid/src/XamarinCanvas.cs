@@ -76,10 +76,10 @@ namespace Bueffeln.Droid
                         case CanvasDrawMode.DrawBorder:
                             var thickness = Resize(element.StrokeThickness);
                             // Insets by half the stroke so the stroke stays inside the area. Right
-                            // and bottom take the width and height without adding X and Y, unlike
-                            // the fill case.
+                            // and bottom add X and Y to the width and height, as in the fill
+                            // case.
                             rect = new RectF(thickness / 2f + Resize(drawingArea.X), thickness / 2f + Resize(drawingArea.Y),
-                                Resize(drawingArea.Width) - thickness / 2f, Resize(drawingArea.Height) - thickness / 2f);
+                                Resize(drawingArea.Width + drawingArea.X) - thickness / 2f, Resize(drawingArea.Height + drawingArea.Y) - thickness / 2f);
                             paint = new Paint(PaintFlags.AntiAlias);
                             paint.SetStyle(Paint.Style.Stroke);
                             paint.StrokeWidth = thickness;
