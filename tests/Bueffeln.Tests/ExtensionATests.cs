@@ -52,11 +52,16 @@ namespace Bueffeln.Tests
         public void Jagdscheine_LernmodusListeDetailTonUndHinweis()
         {
             Thema("Tierspuren");
+            BueffelnHelper.GetDbSettings().Lernalgorithmus = Lernalgorithmus.Schnell;
             // The footer switches to order learning after the reset prompt (the extension's own text).
             TestApp.Tap("In Katalogreihenfolge lernen");
             Assert.Contains("Soll der Lernmodus gewechselt und dein Lernstand dabei zurückgesetzt werden?", TestApp.Tree);
             TestApp.Tap("Ja");
             Assert.Equal(Lernalgorithmus.SQ8_Reihe, BueffelnHelper.GetDbSettings().Lernalgorithmus);
+            // Back to the learning system: the mode chosen before comes back.
+            TestApp.Tap("Mit dem Büffeln-Lernsystem lernen");
+            TestApp.Tap("Ja");
+            Assert.Equal(Lernalgorithmus.Schnell, BueffelnHelper.GetDbSettings().Lernalgorithmus);
 
             // The tiles list the answers without their picture markers; a free tile opens the detail view.
             TestApp.Tap("Alle Tierspuren ansehen");

@@ -78,7 +78,7 @@ namespace Bueffeln.Extensions.Jagdscheine.UI.ViewModel
                 var lernalgorithmus = BueffelnHelper.GetService<IDbSettingsHandler>().GetDbSettingsValue(thema, "LernalgorithmusOrg", Lernalgorithmus.DorraviaPerfekt);
                 // The setting is changed before the dialog is shown, so the recalculation or reset
                 // in either branch runs against the new algorithm.
-                if (settings.Lernalgorithmus == Lernalgorithmus.SQ8_Reihe)
+                if (string.Equals(lernalgorithmus, Lernalgorithmus.SQ8_Reihe.ToString(), StringComparison.OrdinalIgnoreCase))
                     settings.Lernalgorithmus = Lernalgorithmus.DorraviaPerfekt;
                 else
                     settings.Lernalgorithmus = (Lernalgorithmus)Enum.Parse(typeof(Lernalgorithmus), lernalgorithmus, true);
