@@ -15,7 +15,7 @@ namespace Bueffeln.Extensions.Jagdscheine.UI.Views {
 			string dynamischeFont = BueffelnHelper.GetService<IFontHandler>().GetHtmlStyleForCustomFont();
 			// The config style and the custom font style are combined into one style block.
 			string style = "<style>" + htmlStyle + dynamischeFont + "</style>";
-			string htmltext = "<html><head><style>" + style + "</style></head><body style=\"background-color: #F8F7F4;\"><div style=\"padding: 15px;\">";
+			string htmltext = "<html><head>" + style + "</head><body style=\"background-color: #F8F7F4;\"><div style=\"padding: 15px;\">";
 			htmltext += hinweis;
 			htmltext += "<div style=\"text-align:right;\"><p style=\"font-family: Verdana, Arial, Helvetica; font-color:#3333333 ; \"><b>&copy Lernkiste</b></p></div></div></body></html>";
 
