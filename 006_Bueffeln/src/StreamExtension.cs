@@ -30,9 +30,12 @@ namespace Bueffeln
         {
             if (stream != null)
             {
-                // The same stream instance is handed out on every call, so a second read starts
-                // where the first left off.
-                return ImageSource.FromStream(() => stream);
+                // The content is copied once, from the current position, and each call gets
+                // its own stream over that copy.
+                var memoryStream = new MemoryStream();
+                stream.CopyTo(memoryStream);
+                var bytes = memoryStream.ToArray();
+                return ImageSource.FromStream(() => new MemoryStream(bytes));
             } 
 
             return null;
