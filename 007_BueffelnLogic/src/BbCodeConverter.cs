@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Text.RegularExpressions;
 using Bueffeln.Dtos.Database;
 using Bueffeln.Interfaces;
@@ -63,7 +64,7 @@ namespace Bueffeln.Logic
                                 case "list":
                                     result += "<ul " + match.Groups["optionalAttributes"].Value + ">";
 
-                                    result += Regex.Replace(match.Groups["value"].Value, "(?<alles>\\[\\s\\*\\s\\](?<text>.*?)$)",
+                                    result += Regex.Replace(match.Groups["value"].Value, "(?<alles>\\\\?\\[\\s*\\*\\s*\\](?<text>.*?)(?=\\\\?\\[\\s*\\*\\s*\\]|$))",
                                         y => { return "<li>" + y.Groups["text"].Value + "</li>"; });
                                     result += "</ul>";
 
@@ -90,7 +91,7 @@ namespace Bueffeln.Logic
                                 case "phon":
                                     result = $"{result}{match.Groups["value"].Value}" +
                                              "<a href='#' " +
-                                             "onclick='javascript:invokeCSCode(\"textToSpeechAction\",\"" + match.Groups["value"].Value + "\");return false;'" +
+                                             "onclick='javascript:invokeCSCode(\"textToSpeechAction\",\"" + EscapeForJsAttribute(match.Groups["value"].Value) + "\");return false;'" +
                                              "/>" +
                                              $"<i>{match.Groups["bbCodeAtributes"].Value}</i>&nbsp;&nbsp;" +
                                              "<img style='width:20px;height:20px;' alt='play' src='data:image/png;base64," + Convert.ToBase64String(
@@ -102,7 +103,7 @@ namespace Bueffeln.Logic
                                 case "read":
                                     result = $"{result}{match.Groups["value"].Value}" +
                                              "<a href='#' " +
-                                             "onclick='javascript:invokeCSCode(\"textToSpeechAction\",\"" + match.Groups["value"].Value + "\");return false;'" +
+                                             "onclick='javascript:invokeCSCode(\"textToSpeechAction\",\"" + EscapeForJsAttribute(match.Groups["value"].Value) + "\");return false;'" +
                                              "/>" +
                                              "<img style='width:20px;height:20px;' alt='play' src='data:image/png;base64," + Convert.ToBase64String(
                                                  BueffelnHelper.GetService<IEmbeddedResourceHandler>(true)
@@ -129,7 +130,7 @@ namespace Bueffeln.Logic
 
                                     var isLoop = (match.Groups["value"].Value.StartsWith("$")
                                                   || match.Groups["bbCodeAtributes"].Value.Contains("loop"));
-                                    var bbCodeValue = isLoop
+                                    var bbCodeValue = match.Groups["value"].Value.StartsWith("$")
                                         ? match.Groups["value"].Value.Substring(1)
                                         : match.Groups["value"].Value;
 
@@ -161,8 +162,8 @@ namespace Bueffeln.Logic
                                     else
                                         result += "<video " + (isLoop ? "loop " : "") +
                                                   "style='max-width:400px;width:100%' " +
-                                                  "poster='data:" + vorschauBild.ContentType + ";base64," +
-                                                  Convert.ToBase64String(vorschauBild.Daten) + "' " + "controls " +
+                                                  (vorschauBild != null ? "poster='data:" + vorschauBild.ContentType + ";base64," +
+                                                  Convert.ToBase64String(vorschauBild.Daten) + "' " : "") + "controls " +
                                                   "autoplay " +
                                                   "playsinline>" +
                                                   "<source " +
@@ -176,7 +177,7 @@ namespace Bueffeln.Logic
 
                                     var isLLoop = (match.Groups["value"].Value.StartsWith("$")
                                                    || match.Groups["bbCodeAtributes"].Value.Contains("loop"));
-                                    var myLValue = isLLoop
+                                    var myLValue = match.Groups["value"].Value.StartsWith("$")
                                         ? match.Groups["value"].Value.Substring(1)
                                         : match.Groups["value"].Value;
 
@@ -209,8 +210,8 @@ namespace Bueffeln.Logic
                                     else
                                         result += "<video " + (isLLoop ? "loop " : "") +
                                                   "style='max-width:400px;width:100%' " +
-                                                  "poster='data:" + lVorschauBild.ContentType + ";base64," +
-                                                  Convert.ToBase64String(lVorschauBild.Daten) + "' " + "controls " +
+                                                  (lVorschauBild != null ? "poster='data:" + lVorschauBild.ContentType + ";base64," +
+                                                  Convert.ToBase64String(lVorschauBild.Daten) + "' " : "") + "controls " +
                                                   "autoplay " +
                                                   "playsinline>" +
                                                   "<source " +
@@ -409,7 +410,7 @@ namespace Bueffeln.Logic
                             switch (match.Groups["bbCode"].Value)
                             {
                                 case "list":
-                                    result += Regex.Replace(match.Groups["value"].Value, @"(?<alles>\[\*\](?<text>.*?)$)", y => "- " + y.Groups["text"].Value);
+                                    result += Regex.Replace(match.Groups["value"].Value, @"(?<alles>\\?\[\s*\*\s*\](?<text>.*?)(?=\\?\[\s*\*\s*\]|$))", y => "- " + y.Groups["text"].Value, RegexOptions.Multiline);
                                     break;
                                 case "phon":
                                     result = $"{result}{match.Groups["value"].Value} [{match.Groups["bbCodeAtributes"].Value}]";
@@ -518,7 +519,7 @@ namespace Bueffeln.Logic
                 return string.Empty;
             return
                 "<img class='vorlesen-img noAction' " +
-                "onclick='javascript:invokeCSCode(\"textToSpeechAction\",\"" + ConvertBBCodeToText(textToSpeech).Replace("\r", "").Replace("\n", "").Replace("\"", "") + "\");return false;' " +
+                "onclick='javascript:invokeCSCode(\"textToSpeechAction\",\"" + EscapeForJsAttribute(ConvertBBCodeToText(textToSpeech).Replace("\r", "").Replace("\n", "").Replace("\"", "")) + "\");return false;' " +
                 "alt='play' " +
                 "src='data:image/png;base64," + Convert.ToBase64String(BueffelnHelper.GetService<IEmbeddedResourceHandler>(true).LoadImageFromConfig(@"Frage.icn_play_sound.png").ToByteArray()) + "'>" +
                 "</img>";
@@ -530,6 +531,12 @@ namespace Bueffeln.Logic
             text = text.Replace("[i]", "").Replace("[/i]", "");
             text = text.Replace("[u]", "").Replace("[/u]", "");
             return text;
+        }
+
+        private static string EscapeForJsAttribute(string value)
+        {
+            return WebUtility.HtmlEncode((value ?? string.Empty).Replace("\\", "\\\\").Replace("\"", "\\\"")
+                .Replace("\r", "\\r").Replace("\n", "\\n"));
         }
 
         #region Regex
