@@ -44,11 +44,11 @@ namespace Bueffeln.Logic
                                 bool correct = match.Groups["value"].Value.ToLower() == savedAntwort[1].ToLower();
                                 // The field type is number when the expected value is an integer,
                                 // so the keyboard fits the answer.
-                                return "<input disabled type='"+ (match.Groups["value"].Value.IsInt() ? "number": "text") + "' class='inputField "+(correct ? "true" : "false")+"' fieldid='"+ matchIndex.ToString() + "' value='"+ savedAntwort[1] + "'>"+(correct? string.Empty : "<span style='color: var(--green)'>&nbsp;("+match.Groups["value"].Value+")</span>") ;
+                                return "<input disabled type='"+ (match.Groups["value"].Value.IsInt() ? "number": "text") + "' class='inputField "+(correct ? "true" : "false")+"' fieldid='"+ matchIndex.ToString() + "' value='"+ System.Net.WebUtility.HtmlEncode(savedAntwort[1]) + "'>"+(correct? string.Empty : "<span style='color: var(--green)'>&nbsp;("+match.Groups["value"].Value+")</span>") ;
                             }
                             else
                             {
-                                return "<input type='" + (match.Groups["value"].Value.IsInt() ? "number" : "text") + "' class='inputField noAnswer' fieldid='" + matchIndex.ToString() + "' value='" + savedAntwort[1] + "'/>";
+                                return "<input type='" + (match.Groups["value"].Value.IsInt() ? "number" : "text") + "' class='inputField noAnswer' fieldid='" + matchIndex.ToString() + "' value='" + System.Net.WebUtility.HtmlEncode(savedAntwort[1]) + "'/>";
                             }
                         }
 
