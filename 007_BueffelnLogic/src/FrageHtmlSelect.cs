@@ -59,15 +59,14 @@ namespace Bueffeln.Logic
                                     if (string.IsNullOrEmpty(anzuzeigenderWert))
                                     {
                                         // wenn ein select ohne eingabe gelassen wurde dann wird einfach die richtige Antwort angezeigt.
-                                        return "<div class='dropdown-solution trueBorder'>" + antwortAuswahlen.FirstOrDefault(x => x.Nr.ToString() == selectInfo[1])?.Text + "</div>";
+                                        return "<div class='dropdown-solution trueBorder'>" + antwortAuswahlen.FirstOrDefault(x => selectInfo[1].Split('♣').Contains(x.Nr.ToString()))?.Text + "</div>";
                                     }
                                     else
                                     {
-                                        // The expected text is looked up by comparing Nr with the
-                                        // whole expected string, so with several alternatives it
-                                        // may find nothing.
+                                        // The expected text is looked up by matching Nr against
+                                        // the '♣' alternatives of the expected string.
                                         return "<div class='dropdown-resolveBox " + (correct ? "true" : "false") + "'>" + (string.IsNullOrEmpty(anzuzeigenderWert) ? BueffelnHelper.Translate("AntwortAuswaehlen") : anzuzeigenderWert) + "</div>" +
-                                               (correct ? string.Empty : "<div class='dropdown-rightSolution'>(" + antwortAuswahlen.FirstOrDefault(x => x.Nr.ToString() == selectInfo[1])?.Text + ")</div>");
+                                               (correct ? string.Empty : "<div class='dropdown-rightSolution'>(" + antwortAuswahlen.FirstOrDefault(x => selectInfo[1].Split('♣').Contains(x.Nr.ToString()))?.Text + ")</div>");
                                     }
                                 }
                             );
