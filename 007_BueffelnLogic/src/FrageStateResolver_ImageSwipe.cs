@@ -134,13 +134,13 @@ namespace Bueffeln.Logic
         {
             if (correct)
             {
-                // These are plain Antwort objects, not the object[] entries that Resolve casts to.
-                frageState.GegebeneAntworten.AddRange(frageState.Antworten.Where(a => a.IsKorrekt));
+                // Entries use the object[] shape that Resolve casts to, with matching position and color.
+                frageState.GegebeneAntworten.AddRange(frageState.Antworten.Where(a => a.IsKorrekt).Select(a => new object[] { a, 1, 1 }));
             }
             else
             {
-                // FirstOrDefault adds null when every answer is correct.
-                frageState.GegebeneAntworten.Add(frageState.Antworten.Where(a => !a.IsKorrekt).FirstOrDefault());
+                // FirstOrDefault gives a null Antwort when every answer is correct.
+                frageState.GegebeneAntworten.Add(new object[] { frageState.Antworten.Where(a => !a.IsKorrekt).FirstOrDefault(), 1, 0 });
             }
 
             // It would not be nice if we do not resolve in this case
