@@ -2,6 +2,7 @@ using Bueffeln.Dtos.Database;
 using Bueffeln.Dtos.Gui;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 namespace Bueffeln.Logic
 {
@@ -102,25 +103,14 @@ namespace Bueffeln.Logic
             // The options come from the first Antwort only; First throws when there are none.
             List<AntwortAuswahl> correctAnswers = BueffelnHelper.GetService<IAntwortAuswahlAccess>(true).GetAntwortAuswahl(frageState.Antworten.First().obj_id);
 
-            if (correct)
+            // Gaps are read from the Antworttext of the Antwort as "set;nr", and each entry is
+            // "set♠nr♠chosen Nr" as the page sends it: the right Nr, or another option of the set.
+            foreach (Match gap in Regex.Matches(frageState.Antworten.First().Antworttext, @"\[select\](.*?);(.*?)\[/select\]"))
             {
-                // This builds entries with only two fields, so indexing field 2 in
-                // SaveUserInputToFrageState throws.
-                answer = string.Join(separatorAntworten.ToString(),
-                    correctAnswers.Select(a => a.Text + separatorAntwort + a.Text));
-            }
-            else
-            {
-                List<string> tmp = correctAnswers.Select(a => a.Text).ToList();
-                List<string> tmp2 = new List<string>();
-                for (int i = 0; i < tmp.Count; ++i)
-                {
-                    // The options are paired with themselves in reverse order; the middle item of
-                    // an odd count still gets its own text.
-                    tmp2.Add(tmp[tmp.Count - i - 1] + separatorAntwort + tmp[i]);
-                }
-
-                answer = string.Join(separatorAntworten.ToString(), tmp2);
+                string set = gap.Groups[1].Value, nr = gap.Groups[2].Value;
+                string chosen = correct ? nr.Split(separatorRichtigeAntworten)[0]
+                    : correctAnswers.FirstOrDefault(a => a.AntwortSet.ToString() == set && !nr.Split(separatorRichtigeAntworten).Contains(a.Nr.ToString()))?.Nr.ToString() ?? "undefined";
+                answer += set + separatorAntwort + nr + separatorAntwort + chosen + separatorAntworten;
             }
 
             // It would not be nice if we do not resolve in this case
