@@ -82,13 +82,13 @@ namespace Bueffeln.Logic
             int seperatorCharPos = frageState.Antworten[0].Antworttext.IndexOf("//");
 
             // if no correct separator found the whole string seems to be correct
-            string correctAnswer = seperatorCharPos != -1 ? frageState.Antworten[0].Antworttext.Substring(0, seperatorCharPos) : frageState.Antworten[0].Antworttext;
+            string[] correctAnswers = seperatorCharPos != -1 ? frageState.Antworten[0].Antworttext.Split(new[] { "//" }, StringSplitOptions.None) : new[] { frageState.Antworten[0].Antworttext };
             // The letters are joined in input order; any entry that is not a char makes Cast throw
             // InvalidCastException.
             string userAnswer = new string(frageState.GegebeneAntworten.Cast<char>().ToArray());
 
             // The comparison ignores case with invariant rules.
-            if (correctAnswer.ToUpperInvariant() == userAnswer.ToUpperInvariant())
+            if (correctAnswers.Any(c => c.Trim().ToUpperInvariant() == userAnswer.Trim().ToUpperInvariant()))
             {
                 frageState.IsCorrect = true;
             }
@@ -110,12 +110,15 @@ namespace Bueffeln.Logic
         {
             if (correct)
             {
-                // These are Antwort objects, so Cast<char> in Resolve throws InvalidCastException.
-                frageState.GegebeneAntworten.AddRange(frageState.Antworten.Where(a => a.IsKorrekt));
+                // Add the letters of the first correct alternative one by one.
+                foreach (char letter in frageState.Antworten[0].Antworttext.Split(new[] { "//" }, StringSplitOptions.None)[0].Trim())
+                {
+                    frageState.GegebeneAntworten.Add(letter);
+                }
             }
             else
             {
-                frageState.GegebeneAntworten.Add(frageState.Antworten.Where(a => !a.IsKorrekt).FirstOrDefault());
+                frageState.GegebeneAntworten.Add('#');
             }
 
             // It would not be nice if we do not resolve in this case
