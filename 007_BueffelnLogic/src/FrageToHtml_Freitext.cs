@@ -116,7 +116,7 @@ namespace Bueffeln.Logic
             string answerToDisplay = (string)frageState.GegebeneAntworten.FirstOrDefault();
             if (String.IsNullOrEmpty(answerToDisplay))
                 answerToDisplay = "---";
-            answerToDisplay = answerToDisplay.Replace("\r", "");
+            answerToDisplay = System.Net.WebUtility.HtmlEncode(answerToDisplay).Replace("\r", "");
             answerToDisplay = answerToDisplay.Replace("\n", "<br />");
             html += "<div>" + BueffelnHelper.Translate("FreitextFrage_EigeneAntwort") + "</div>";
             html += "<div class='AntwortUserAusgabe'>" + answerToDisplay + "</div>";
