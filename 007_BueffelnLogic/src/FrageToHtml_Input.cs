@@ -91,18 +91,24 @@ namespace Bueffeln.Logic
                 string antwortText = BueffelnHelper.GetService<IBbCodeConverter>().ToHtml(item.Antworttext, frageState.Frage.obj_id, item.obj_id);
                 // Assumes each saved answer is a pair of [typed text, accept value] and that the
                 // inputs appear in the same order as the saved answers.
+                int searchFrom = 0;
                 foreach (string[] gegebeneAntwort in frageState.GegebeneAntworten)
                 {
-                    // Looks up the first remaining "<input", then cuts it off at its "/>". After
-                    // the replace the new tag still starts with "<input", so when one answer has
-                    // several inputs, the later passes can find the tag written earlier.
-                    string input = antwortText.Substring(antwortText.IndexOf("<input"));
+                    // Looks up the next "<input" after the tag written last, then cuts it off at
+                    // its "/>", so each pass fills the following field.
+                    int inputIndex = antwortText.IndexOf("<input", searchFrom);
+                    if (inputIndex < 0)
+                    {
+                        break;
+                    }
+                    string input = antwortText.Substring(inputIndex);
                     input = input.Substring(0, input.IndexOf("/>") + 2);
                     string input_replace = "<input class='TextInput' type='text' value='"
                         + WebUtility.HtmlEncode(gegebeneAntwort[0]) + "' accept='" + WebUtility.HtmlEncode(gegebeneAntwort[1]) + "' />";
-                    // Replace swaps every identical copy of the tag, so two matching inputs would
-                    // both take this answer.
-                    antwortText = antwortText.Replace(input, input_replace);
+                    // Remove and Insert at the index change only this occurrence of the tag.
+                    antwortText = antwortText.Remove(inputIndex, input.Length);
+                    antwortText = antwortText.Insert(inputIndex, input_replace);
+                    searchFrom = inputIndex + input_replace.Length;
 
                     string antwortValue;
                     if (string.IsNullOrEmpty(gegebeneAntwort[0]))
@@ -162,6 +168,10 @@ namespace Bueffeln.Logic
                     // Since the replacement has no "<input", the next pass finds the following
                     // field.
                     int inputIndex = antwortText.IndexOf("<input");
+                    if (inputIndex < 0)
+                    {
+                        break;
+                    }
                     antwortInput = antwortText.Substring(inputIndex);
                     antwortInput = antwortInput.Substring(0, antwortInput.IndexOf("/>") + 2);
                     string[] antwortGegeben = gegebeneAntwort;
