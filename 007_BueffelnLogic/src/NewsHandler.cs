@@ -16,8 +16,10 @@ namespace Bueffeln.Logic
             var thema = BueffelnHelper.GetService<IThemaAccess>().GetThema();
             var store = BueffelnHelper.GetService<IConfigurationHandler>().GetStoreName();
             var webserviceNews = await BueffelnHelper.GetService<IWebServiceAccess>().GetProfilAsync(store, thema.obj_id);
-            // Max throws on an empty sequence, so an empty result from the web service raises
-            // instead of returning null.
+            // Max throws on an empty sequence, so an empty result from the web service returns
+            // null before Max is reached.
+            if (!webserviceNews.Any())
+                return null;
             var maxNr = webserviceNews.Max(x => x.Nr);
             return webserviceNews
                 .Where(x => x.Nr == maxNr)
