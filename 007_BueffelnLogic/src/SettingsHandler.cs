@@ -83,7 +83,7 @@ namespace Bueffeln.Logic
             // key. Renaming a Settings property therefore changes its stored key, and values saved
             // under the old name are lost.
             System.Reflection.PropertyInfo topic = typeof(Settings).GetRuntimeProperty(e.PropertyName);
-            Application.Current.Properties[e.PropertyName] = topic.GetValue(settings);
+            Application.Current.Properties[e.PropertyName] = topic.GetValue(sender);
             SaveProperties();
         }
 
