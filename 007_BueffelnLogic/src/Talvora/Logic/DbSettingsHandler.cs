@@ -126,7 +126,7 @@ namespace Bueffeln.Logic
 
             PropertyInfo prop = typeof(DbSettings).GetRuntimeProperty(e.PropertyName);
             string key = prop.Name;
-            object value = prop.GetValue(settings);
+            object value = prop.GetValue(sender);
 
             // Changes are stored per thema only, with gebiet_id null, so they never change the
             // Gebiet or global entries. A null thema throws here.
