@@ -155,8 +155,8 @@ namespace Bueffeln.Logic
 		}
 
 		/// <summary>
-		/// Builds the method element with one child per parameter. Keys and values are inserted as
-		/// is, without XML escaping.
+		/// Builds the method element with one child per parameter. Keys are inserted as is, values
+		/// are XML-escaped.
 		/// </summary>
 		private string GetXmlBody(string wsMethod, params KeyValuePair<string, string>[] parameter)
 		{
@@ -164,7 +164,7 @@ namespace Bueffeln.Logic
 
 			foreach (var kvp in parameter)
 			{
-				body += string.Format("<{0}>{1}</{0}> ", kvp.Key, kvp.Value);
+				body += string.Format("<{0}>{1}</{0}> ", kvp.Key, System.Security.SecurityElement.Escape(kvp.Value));
 			}
 
 			body += string.Format("</{0}>", wsMethod);
@@ -227,21 +227,34 @@ namespace Bueffeln.Logic
 
 					HttpClient httpClient = BueffelnHelper.GetService<IHttpClientHandler>().GetClient();
 					long existingLength = streamTarget.Length;
-					if (existingLength > 0)
+					using (var request = new HttpRequestMessage(HttpMethod.Get, url))
 					{
-						// This is set on the shared client's default headers, so the Range stays
-						// active for later requests made through the same client. For example, 400
-						// bytes present of 1000 gives a range of 400-999.
-						httpClient.DefaultRequestHeaders.Range = new System.Net.Http.Headers.RangeHeaderValue(existingLength, expectedFileSize - 1);
-					}
-					
-					using (System.IO.Stream streamSource = await httpClient.GetStreamAsync(url))
-					{
-						long lastLength = streamTarget.Length;
-						await ReadFromStreamAsync(streamSource, streamTarget, expectedFileSize, progressAction);
-						if (streamTarget.Length > lastLength)
+						if (existingLength > 0)
 						{
-							retryCounter = 0;
+							// This is set on this request only. For example, 400 bytes present of
+							// 1000 gives a range of 400-999.
+							request.Headers.Range = new System.Net.Http.Headers.RangeHeaderValue(existingLength, expectedFileSize - 1);
+						}
+
+						using (HttpResponseMessage response = await httpClient.SendAsync(request, HttpCompletionOption.ResponseHeadersRead))
+						{
+							response.EnsureSuccessStatusCode();
+							if (existingLength > 0 && response.StatusCode != System.Net.HttpStatusCode.PartialContent)
+							{
+								// The server sent the whole file, so the part on disk is replaced.
+								streamTarget.SetLength(0);
+								streamTarget.Position = 0;
+							}
+
+							using (System.IO.Stream streamSource = await response.Content.ReadAsStreamAsync())
+							{
+								long lastLength = streamTarget.Length;
+								await ReadFromStreamAsync(streamSource, streamTarget, expectedFileSize, progressAction);
+								if (streamTarget.Length > lastLength)
+								{
+									retryCounter = 0;
+								}
+							}
 						}
 					}
 
