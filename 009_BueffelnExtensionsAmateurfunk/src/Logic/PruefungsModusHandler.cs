@@ -30,7 +30,7 @@ namespace Bueffeln.Extensions.Amateurfunk.Logic
                     if (handler is AmateurfunkE.Logic.PruefungsModusHandler == false)
                         handler = new AmateurfunkE.Logic.PruefungsModusHandler();
                 }
-                else if (handler == null)
+                else if (handler == null || handler.GetType() != typeof(Bueffeln.Logic.PruefungsModusHandler))
                 {
                     handler = new Bueffeln.Logic.PruefungsModusHandler();
                 }
