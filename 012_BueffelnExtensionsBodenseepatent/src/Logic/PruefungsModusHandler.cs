@@ -14,9 +14,9 @@ namespace Bueffeln.Extensions.Bodenseepatent.Logic {
                 var segelschein = BueffelnHelper.GetService<ISettingsHandler>(true).GetAppPropertyValue("SegelscheinLernen", true);
                 var motorbootschein = BueffelnHelper.GetService<ISettingsHandler>(true).GetAppPropertyValue("MotorscheinLernen", false);
                 var hochrhein = BueffelnHelper.GetService<ISettingsHandler>(true).GetAppPropertyValue("HochrheinLernen", true);
-                // Motorbootschein 60, else Segelschein 80, plus 15 for Hochrhein; for example
+                // Segelschein 80, else Motorbootschein 60, plus 15 for Hochrhein; for example
                 // Segelschein with Hochrhein gives 95, Hochrhein alone gives 15.
-                return (motorbootschein ? 60 : segelschein ? 80 : 0) + (hochrhein ? 15 : 0);
+                return (segelschein ? 80 : motorbootschein ? 60 : 0) + (hochrhein ? 15 : 0);
             } else {
                 return base.GetPruefungsdauer();
             }
