@@ -40,6 +40,8 @@ namespace Bueffeln.Tests
             Assert.Equal("= 20", Rechne(vm, "( )", "2", "+", "3", "( )", "×", "4"));
             Assert.Equal("= 19", Rechne(vm, "1", "+", "2", "×", "3", "x^y", "2"));
             Assert.Equal("= 5", Rechne(vm, "9", "-", "8", "÷", "2"));
+            Assert.Equal("= 5", Rechne(vm, "1", "0", "-", "2", "×", "3", "+", "1"));
+            Assert.Equal("= 13", Rechne(vm, "1", "+", "2", "x^y", "2", "×", "3"));
             // a number before a bracket multiplies it; an open bracket is closed by "="
             Assert.Equal("= 10", Rechne(vm, "2", "( )", "3", "+", "2"));
             Assert.Equal("2×(3+2)", vm.Model.Eingabe);

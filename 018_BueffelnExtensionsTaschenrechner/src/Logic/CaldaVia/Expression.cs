@@ -371,12 +371,16 @@ namespace Bueffeln.Extensions.Taschenrechner.Logic.CaldaVia {
                     else {
 						double nextNummber;
                         // When an operand has a higher priority than the item before it, steps
-                        // back and evaluates the rest as a nested run, so in "2+3×4" the "3×4" is
+                        // back and evaluates the items up to the next operator of no higher priority
+                        // than the one before it as a nested run, so in "2+3×4" the "3×4" is
                         // computed before adding, giving 14.
                         if (lastPriority.HasValue && item.Priority > lastPriority.GetValueOrDefault())
                         {
 							reader.Back();
-							nextNummber = Evaluate(reader);
+							var run = new List<IExpressionItem>();
+							while (reader.HasItems && !(reader.GetCurrentItem() is Operator && reader.GetCurrentItem().Priority <= operator_.Priority))
+								run.Add(reader.GetNextItem());
+							nextNummber = Evaluate(new ItemReader(run));
 						}else
                         {
 							nextNummber = item.Evaluate();
