@@ -420,13 +420,19 @@ namespace Bueffeln.ViewModel
 
                         Dtos.Logic.InAppPurchaseResult result = null;
                         // The purchase runs on the main thread and only signals completion; result
-                        // is read after the await, so it is set before use unless BuyAsync throws,
-                        // in which case the source is never completed and this await does not
-                        // return.
+                        // is read after the await. If BuyAsync throws, the exception is passed on
+                        // to this await.
                         Device.BeginInvokeOnMainThread(async () =>
                         {
-                            result = await iap.BuyAsync(iapKey);
-                            tcsResult.SetResult(true);
+                            try
+                            {
+                                result = await iap.BuyAsync(iapKey);
+                                tcsResult.SetResult(true);
+                            }
+                            catch (Exception ex)
+                            {
+                                tcsResult.SetException(ex);
+                            }
                         });
                         await tcsResult.Task;
 
