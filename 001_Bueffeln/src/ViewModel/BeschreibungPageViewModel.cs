@@ -11,7 +11,7 @@ namespace Bueffeln.ViewModel
         public BeschreibungPageViewModel()
         {
             var styles = "<style>" + BueffelnHelper.GetService<IEmbeddedResourceHandler>(true).LoadFrageStyleFromConfig() + BueffelnHelper.GetService<IFontHandler>(true).GetHtmlStyleForCustomFont() + "</style>";
-            var html = "<html><head><style>" + styles + "</style></head><body style=\"background-color: #F8F7F4;\"><div style=\"padding: 15px;\">";
+            var html = "<html><head>" + styles + "</head><body style=\"background-color: #F8F7F4;\"><div style=\"padding: 15px;\">";
             var beschreibungPageModel = new BeschreibungPageModel();
             this.Model = beschreibungPageModel;
 

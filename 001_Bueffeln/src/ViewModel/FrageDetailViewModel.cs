@@ -20,7 +20,7 @@ namespace Bueffeln.ViewModel
             var frageId = FrageDetailViewConnector.FrageId;
             var queryResult = BueffelnHelper.GetService<IQueryAccess>(true).GetFrageDetailItem(frageId);
             var styles = "<style>" + BueffelnHelper.GetService<IEmbeddedResourceHandler>(true).LoadFrageStyleFromConfig() + BueffelnHelper.GetService<IFontHandler>(true).GetHtmlStyleForCustomFont() + "</style>";
-            var html = "<html><head><style>" + styles + "</style></head><body style=\"background-color: #F8F7F4;\"><div style=\"padding: 15px;\">";
+            var html = "<html><head>" + styles + "</head><body style=\"background-color: #F8F7F4;\"><div style=\"padding: 15px;\">";
 
             // Image markers are swapped for inline images before BBCode conversion, so the
             // converter gets the inserted HTML too.
