@@ -472,8 +472,6 @@ namespace Bueffeln.Overlays
                     hightlightGrid.IsVisible = true;
                 }));
                 await Task.Delay(200);
-                // A quick second tap within the delay runs the handler a second time, so the
-                // action can run twice before it is cleared.
                 clickHandler(s, e);
             };
             innerGrid.GestureRecognizers.Add(gr);
@@ -507,16 +505,16 @@ namespace Bueffeln.Overlays
         }
 
         /// <summary>
-        /// Runs the no action once, then clears all three actions so they cannot fire from a later
-        /// box. An action that assigns new callbacks while it runs has them cleared straight away
-        /// as well.
+        /// Clears all three actions so they cannot fire from a later box, then runs the no action
+        /// once; callbacks that it assigns for a follow-up box stay.
         /// </summary>
         private void RunNoAction()
         {
-            MessageBoxResult_NoAction?.Invoke();
+            var noAction = MessageBoxResult_NoAction;
             MessageBoxResult_NoAction = null;
             MessageBoxResult_YesAction = null;
             MessageBoxResult_ThirdAction = null;
+            noAction?.Invoke();
         }
 
         private void JaButton_Clicked(object sender, EventArgs e)
@@ -533,14 +531,15 @@ namespace Bueffeln.Overlays
         }
 
         /// <summary>
-        /// Same rule as RunNoAction: the yes action runs first, then all three actions are cleared.
+        /// Same rule as RunNoAction: all three actions are cleared, then the yes action runs.
         /// </summary>
         private void RunYesAction()
         {
-            MessageBoxResult_YesAction?.Invoke();
+            var yesAction = MessageBoxResult_YesAction;
             MessageBoxResult_YesAction = null;
             MessageBoxResult_NoAction = null;
             MessageBoxResult_ThirdAction = null;
+            yesAction?.Invoke();
         }
 
         private void ThirdButton_Clicked(object sender, EventArgs e)
@@ -557,15 +556,16 @@ namespace Bueffeln.Overlays
         }
 
         /// <summary>
-        /// Same rule: the third action runs first, then all three actions are cleared. Only RateApp
-        /// wires a button to it.
+        /// Same rule: all three actions are cleared, then the third action runs. Only RateApp wires
+        /// a button to it.
         /// </summary>
         private void RunThirdAction()
         {
-            MessageBoxResult_ThirdAction?.Invoke();
+            var thirdAction = MessageBoxResult_ThirdAction;
             MessageBoxResult_ThirdAction = null;
             MessageBoxResult_YesAction = null;
             MessageBoxResult_NoAction = null;
+            thirdAction?.Invoke();
         }
     }
 }
