@@ -61,7 +61,7 @@ namespace Bueffeln.Logic
             var antwortText = string.Empty;
             if (saved)
             {
-                antwortText = (frageState.GegebeneAntworten as List<object>).FirstOrDefault()?.ToString();
+                antwortText = System.Net.WebUtility.HtmlEncode((frageState.GegebeneAntworten as List<object>).FirstOrDefault()?.ToString());
             }
             else
             {
