@@ -8,7 +8,7 @@ using Xunit;
 namespace Bueffeln.Tests
 {
     /// <summary>
-    /// Jobs 2-6: login, register, forgot password, profile and web sync, worked through the start
+    /// Login, register, forgot password, profile and web sync, worked through the start
     /// view, the profile and the sync view against the study service (TestApp.Service).
     /// </summary>
     public class AccountTests

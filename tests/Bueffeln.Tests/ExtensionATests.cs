@@ -10,8 +10,8 @@ using Landeshundegesetz = Bueffeln.Extensions.Landeshundegesetz;
 namespace Bueffeln.Tests
 {
     /// <summary>
-    /// Jobs 32 (Jagdscheine), 38 (Landeshundegesetz), 39 (ZenvaLor Fahrtbereiche) and 40
-    /// (Taschenrechner): the topic is chosen in "Meine Gebiete", then its views are used.
+    /// Jagdscheine, Landeshundegesetz, ZenvaLor Fahrtbereiche and Taschenrechner: the topic is chosen
+    /// in "Meine Gebiete", then its views are used.
     /// </summary>
     public class ExtensionATests : System.IDisposable
     {

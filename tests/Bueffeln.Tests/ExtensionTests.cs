@@ -7,7 +7,7 @@ using Fuehrerschein = Bueffeln.Extensions.Fuehrerscheine;
 namespace Bueffeln.Tests
 {
     /// <summary>
-    /// Jobs 33, 34, 36, 37: the extensions of the topic groups, joined through Services.xml /
+    /// The extensions of the topic groups, joined through Services.xml /
     /// PluginViews.xml, driven in the running app.
     /// </summary>
     public class ExtensionTests
@@ -87,7 +87,7 @@ namespace Bueffeln.Tests
         }
 
         [Fact]
-        public void Job33_Amateurfunk_KapitelfilterUndPruefungsbereich()
+        public void Amateurfunk_KapitelfilterUndPruefungsbereich()
         {
             ThemaWaehlen("Amateurfunk Klasse A", "T-AFU-A");
             // Class A: the extension of the E licence only, chosen in the options ...
@@ -121,7 +121,7 @@ namespace Bueffeln.Tests
         }
 
         [Fact]
-        public void Job34_Bodenseepatent_KapitelauswahlPruefungszeitUndThemen()
+        public void Bodenseepatent_KapitelauswahlPruefungszeitUndThemen()
         {
             ThemaWaehlen("Bodenseeschifferpatent", "T-BODENSEE");
             // Motorbootschein instead of Segelschein; Hochrhein stays chosen.
@@ -139,7 +139,7 @@ namespace Bueffeln.Tests
         }
 
         [Fact]
-        public void Job36_Fuehrerschein_PunkteKopfzeileUndPruefungstyp()
+        public void Fuehrerschein_PunkteKopfzeileUndPruefungstyp()
         {
             ThemaWaehlen("Führerschein Klasse B", "T-KLASSE-B");
             TestApp.GoTo("PruefungsModusView");
@@ -211,7 +211,7 @@ namespace Bueffeln.Tests
         }
 
         [Fact]
-        public void Job37_Giftschein_SachkundePruefungszeitUndThemen()
+        public void Giftschein_SachkundePruefungszeitUndThemen()
         {
             ThemaWaehlen("Giftschein", "T-GIFTSCHEIN");
             KapitelauswahlInOptionen("Eingeschränkte Sachkunde");

@@ -12,7 +12,7 @@ using Xunit;
 namespace Bueffeln.Tests
 {
     /// <summary>
-    /// Job 12 (answering questions) and job 14 (report an error on a question): the question page
+    /// Answering questions and reporting an error on a question: the question page
     /// of the plain topic, opened from the learning overview and worked like the page's script
     /// and a finger do.
     /// </summary>

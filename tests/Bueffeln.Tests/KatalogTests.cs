@@ -14,7 +14,7 @@ using Xunit;
 namespace Bueffeln.Tests
 {
     /// <summary>
-    /// Jobs 7, 8, 9, 20 and 23: the topic catalogue of the study service, a topic's download and
+    /// The topic catalogue of the study service, a topic's download and
     /// purchase, the topic page, the catalogue update and repair, and the chapter purchase. The
     /// service's topics: "Erste Hilfe" (free) and "Pilzkunde" (paid, chapter "Heilpilze" sold on
     /// its own); the store stand-in answers unpaid.

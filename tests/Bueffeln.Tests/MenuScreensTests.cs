@@ -7,7 +7,7 @@ using Xunit;
 namespace Bueffeln.Tests
 {
     /// <summary>
-    /// Jobs 10, 11, 19 and 24-28: the menu's offline screens, reached as a user does: a topic of the
+    /// The menu's offline screens, reached as a user does: a topic of the
     /// shipped catalogue made active in "Meine Gebiete", its learning view, the header's menu button
     /// and the menu entries.
     /// </summary>

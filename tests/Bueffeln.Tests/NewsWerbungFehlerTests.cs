@@ -7,7 +7,7 @@ using Xunit;
 namespace Bueffeln.Tests
 {
     /// <summary>
-    /// Jobs 21 (news box), 22 (ads) and 29 (crash reports) against the study service.
+    /// The news box, ads and crash reports against the study service.
     /// </summary>
     public class NewsWerbungFehlerTests
     {

@@ -10,7 +10,7 @@ using Xunit;
 namespace Bueffeln.Tests
 {
     /// <summary>
-    /// Job 15 (exam), job 16 (exam review and results), job 30 (rate prompt after a passed exam) and
+    /// The exam, its review and results, the rate prompt after a passed exam and
     /// the exam's pass rule and time limit, on the plain topic: its exam draws 4 questions of each
     /// chapter and is passed with 3 right in each chapter (Fragenkatalog.sql).
     /// </summary>

@@ -11,7 +11,7 @@ using Xunit;
 namespace Bueffeln.Tests
 {
     /// <summary>
-    /// Job 1 (start) and job 31 (back button). A start in a fresh app folder runs the host program
+    /// The start and the back button. A start in a fresh app folder runs the host program
     /// (stubs/Host) in its own process, as the phone starts the app.
     /// </summary>
     public class StartTests

@@ -10,7 +10,7 @@ using Xunit;
 namespace Bueffeln.Tests
 {
     /// <summary>
-    /// Job 17 (statistics) and job 18 (search and lists) on the plain topic's trial part (its
+    /// Statistics, search and lists on the plain topic's trial part (its
     /// first 7 questions, chapter Geografie), starting without learnt answers and bookmarks.
     /// </summary>
     public class StatistikSucheTests
