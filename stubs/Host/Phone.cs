@@ -1,4 +1,4 @@
-// Stands in for 003 SplashScreen and the MainActivity it starts (not in the sources): Forms' platform,
+// Stands in for Bueffeln.Droid's SplashScreen and the MainActivity it starts (not in the sources): Forms' platform,
 // App.Initialize, then new App() shown and started (LoadApplication); the back key and leaving the app.
 // Unhandled exceptions go to the app's UnhandledExceptionHelper, as SplashScreen attaches them.
 using System;

@@ -1,4 +1,4 @@
-// Stands in for the phone (003 SplashScreen, its MainActivity and the screen): starts the app in an app
+// Stands in for the phone (Bueffeln.Droid's SplashScreen, its MainActivity and the screen): starts the app in an app
 // folder (argument, else BUEFFELN_APPDATA, else the user's local application data) and works it by
 // commands from standard input, printing the page after each: tap TEXT (or TYPE#N, the n-th element
 // of that type) | enter LABEL VALUE | web ACTION DATA | back | show | quit.

@@ -1,4 +1,4 @@
-// Stands in for the phone's application control (no class in 003): closing ends the host's session;
+// Stands in for the phone's application control (no class in Bueffeln.Droid): closing ends the host's session;
 // no older app was ever installed on this machine, so it left no sync data.
 using Bueffeln.Dtos.Logic;
 using Xamarin.Forms;

@@ -1,4 +1,4 @@
-// Stands in for the phone's image scaling (no class in 003), done here with SkiaSharp.
+// Stands in for the phone's image scaling (no class in Bueffeln.Droid), done here with SkiaSharp.
 using SkiaSharp;
 
 namespace Bueffeln.Platform

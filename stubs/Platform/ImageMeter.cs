@@ -1,4 +1,4 @@
-// Stands in for the phone's image measuring (no class in 003): the size is read from the image's header with SkiaSharp.
+// Stands in for the phone's image measuring (no class in Bueffeln.Droid): the size is read from the image's header with SkiaSharp.
 using SkiaSharp;
 using Xamarin.Forms;
 

@@ -1,4 +1,4 @@
-// Stands in for the phone's store (in-app billing; no class in 003). Nothing is ever paid here: no product
+// Stands in for the phone's store (in-app billing; no class in Bueffeln.Droid). Nothing is ever paid here: no product
 // is owned and a purchase does not go through. Only a test's own call to MarkBought may mark a product bought.
 using System.Collections.Generic;
 using System.Linq;

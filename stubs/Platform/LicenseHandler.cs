@@ -1,4 +1,4 @@
-// Stands in for the phone store's licence check (no class in 003): this machine holds no licence,
+// Stands in for the phone store's licence check (no class in Bueffeln.Droid): this machine holds no licence,
 // so the check always refuses and the app is closed, as an unlicensed install is on the phone.
 using Xamarin.Forms;
 

@@ -1,4 +1,4 @@
-// Stands in for the phone's local notifications (no class in 003): each notification is recorded.
+// Stands in for the phone's local notifications (no class in Bueffeln.Droid): each notification is recorded.
 namespace Bueffeln.Platform
 {
     public class LocalPushNotification : ILocalPushNotification

@@ -1,4 +1,4 @@
-// Stands in for 003's MailHandler (hands the mail to the phone's mail app): each mail is written to
+// Stands in for Bueffeln.Droid's MailHandler (hands the mail to the phone's mail app): each mail is written to
 // a folder of its own under <app folder>/outbox: mail.txt (to, cc, bcc, subject, body) and the attachments.
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-// Stands in for 003's OrientationHandler (requested orientation of the activity): the orientation is
+// Stands in for Bueffeln.Droid's OrientationHandler (requested orientation of the activity): the orientation is
 // recorded and set on Device.Info, as a turned phone would report it.
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;

@@ -1,4 +1,4 @@
-// Stands in for 003's PermissionHandler: this machine asks no user, every permission is granted.
+// Stands in for Bueffeln.Droid's PermissionHandler: this machine asks no user, every permission is granted.
 using System.Threading.Tasks;
 
 namespace Bueffeln.Platform

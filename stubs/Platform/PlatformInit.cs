@@ -1,4 +1,4 @@
-// Stands in for the phone's start-up (003 SplashScreen: Xamarin.Forms.Forms.Init before App.Initialize):
+// Stands in for the phone's start-up (Bueffeln.Droid's SplashScreen: Xamarin.Forms.Forms.Init before App.Initialize):
 // Xamarin.Forms' platform services for a console or test process, and every phone service stand-in
 // registered with Xamarin's DependencyService, the fallback of BueffelnDependencyService.Get.
 using System;

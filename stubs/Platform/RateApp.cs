@@ -1,4 +1,4 @@
-// Stands in for 003's RateApp, which opens the app's page in the phone's store: the request is recorded.
+// Stands in for Bueffeln.Droid's RateApp, which opens the app's page in the phone's store: the request is recorded.
 namespace Bueffeln.Platform
 {
     public class RateApp : IRateApp

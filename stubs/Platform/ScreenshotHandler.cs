@@ -1,4 +1,4 @@
-// Stands in for 003's ScreenshotHandler (draws the activity window into a JPEG): nothing is drawn on a
+// Stands in for Bueffeln.Droid's ScreenshotHandler (draws the activity window into a JPEG): nothing is drawn on a
 // screen here, so the picture is the view's area in its background colour, as JPEG.
 using System.IO;
 using SkiaSharp;

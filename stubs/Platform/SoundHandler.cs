@@ -1,4 +1,4 @@
-// Stands in for 003's SoundHandler (MediaPlayer): there is no speaker here, so each sound is recorded
+// Stands in for Bueffeln.Droid's SoundHandler (MediaPlayer): there is no speaker here, so each sound is recorded
 // and its playback ends on the next turn of the main thread.
 using System;
 using Xamarin.Forms;

@@ -1,4 +1,4 @@
-// Stands in for 003's SQLite (SqLite.cs): the database files lie in the app folder given to PlatformInit.Init
+// Stands in for Bueffeln.Droid's SQLite (SqLite.cs): the database files lie in the app folder given to PlatformInit.Init
 // (the phone's personal folder); the first catalogue is copied from the embedded Fragenkatalog.sqlite.
 using SQLite;
 using System;

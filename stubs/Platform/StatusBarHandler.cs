@@ -1,4 +1,4 @@
-// Stands in for the phone's status bar (no class in 003): whether it is shown is kept here.
+// Stands in for the phone's status bar (no class in Bueffeln.Droid): whether it is shown is kept here.
 namespace Bueffeln.Platform
 {
     public class StatusBarHandler : IStatusBarHandler

@@ -1,4 +1,4 @@
-// Stands in for 003's TextMeter, which measures with the app font on an Android TextView:
+// Stands in for Bueffeln.Droid's TextMeter, which measures with the app font on an Android TextView:
 // here a text's size is estimated from its font size and length.
 using System;
 using Xamarin.Forms;

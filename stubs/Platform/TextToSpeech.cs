@@ -1,4 +1,4 @@
-// Stands in for 003's TextToSpeech (German and English speech engines): this machine has no speaker,
+// Stands in for Bueffeln.Droid's TextToSpeech (German and English speech engines): this machine has no speaker,
 // so what would be said is recorded.
 using Bueffeln.Dtos.Enums;
 using Bueffeln.Dtos.Exceptions;

@@ -1,4 +1,4 @@
-// Stands in for 003's VibrationHandler: the half-second vibration is recorded.
+// Stands in for Bueffeln.Droid's VibrationHandler: the half-second vibration is recorded.
 namespace Bueffeln.Platform
 {
     public class VibrationHandler : IVibrationHandler

@@ -1,5 +1,5 @@
 // Stands in for the study service the app talks SOAP 1.1 to (config key WebserviceDomain, here
-// http://127.0.0.1:8765/StudyService.asmx): the actions WebserviceAccess (007) calls, answered in the
+// http://127.0.0.1:8765/StudyService.asmx): the actions WebserviceAccess (Bueffeln.Logic) calls, answered in the
 // layouts its parsers read, from the store in StudyStore, and the catalogue files by HTTP GET.
 // Start: dotnet run --project stubs/WebService -- [port] [dataFolder]
 using System;

@@ -5,7 +5,7 @@ using Xunit;
 namespace Bueffeln.Tests
 {
     /// <summary>
-    /// The multi-area container (013), joined by the entries of its Override.xml for the area
+    /// The multi-area container ObdaRex, joined by the entries of its Override.xml for the area
     /// (Gebiet_id) of the configuration thema.
     /// </summary>
     public class ObdaRexTests
