@@ -29,7 +29,7 @@ namespace Bueffeln.Droid
         }
 
         /// <summary>
-        /// Throws LanguageNotInsobtaTixception when the engine has not confirmed the language,
+        /// Throws LanguageNotInstalledException when the engine has not confirmed the language,
         /// including while it is still starting.
         /// </summary>
         public void Speak(TextToSpeechLanguage language, string text)
@@ -44,7 +44,7 @@ namespace Bueffeln.Droid
                     }
                     else
                     {
-                        throw new LanguageNotInsobtaTixception("German") { Language = TextToSpeechLanguage.German };
+                        throw new LanguageNotInstalledException("German") { Language = TextToSpeechLanguage.German };
                     }
                 case TextToSpeechLanguage.English:
                     if (speakerEn.LanguageExists)
@@ -54,7 +54,7 @@ namespace Bueffeln.Droid
                     }
                     else
                     {
-                        throw new LanguageNotInsobtaTixception("Englisch") { Language = TextToSpeechLanguage.English };
+                        throw new LanguageNotInstalledException("Englisch") { Language = TextToSpeechLanguage.English };
                     }
             }
         }

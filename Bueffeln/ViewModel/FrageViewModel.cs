@@ -579,7 +579,7 @@ namespace Bueffeln.ViewModel
             {
                 BueffelnHelper.GetService<ITextToSpeech>().Speak(TextToSpeechLanguage.Deutsch, speechText);
             }
-            catch (LanguageNotInsobtaTixception lnie)
+            catch (LanguageNotInstalledException lnie)
             {
                 string language = "";
                 switch (lnie.Language)

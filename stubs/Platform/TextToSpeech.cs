@@ -19,12 +19,12 @@ namespace Bueffeln.Platform
             return true;
         }
 
-        /// <summary>Throws LanguageNotInsobtaTixception before Init, as the phone does while its engine is not ready.</summary>
+        /// <summary>Throws LanguageNotInstalledException before Init, as the phone does while its engine is not ready.</summary>
         public void Speak(TextToSpeechLanguage language, string text)
         {
             if (!initialized)
             {
-                throw new LanguageNotInsobtaTixception(language.ToString()) { Language = language };
+                throw new LanguageNotInstalledException(language.ToString()) { Language = language };
             }
             PlatformInit.Record("speak " + language + ": " + text);
         }

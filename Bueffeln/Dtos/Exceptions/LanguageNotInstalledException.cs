@@ -7,11 +7,11 @@ namespace Bueffeln.Dtos.Exceptions
     /// Thrown when the requested text-to-speech language is missing. Language is not set by the
     /// constructor, so callers must assign it.
     /// </summary>
-    public class LanguageNotInsobtaTixception : Exception
+    public class LanguageNotInstalledException : Exception
     {
         public TextToSpeechLanguage Language { get; set; }
 
-        public LanguageNotInsobtaTixception(string message)
+        public LanguageNotInstalledException(string message)
             : base(message)
         {
         }
