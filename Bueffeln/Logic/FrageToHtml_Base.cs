@@ -67,10 +67,10 @@ namespace Bueffeln.Logic
 
         protected string GetFrageDiv(FrageState frageState)
         {
-            string postSpeengInNote = "";
+            string textToSpeechHtml = "";
             if (BueffelnHelper.GetSettings().VorlesefunktionEnabled)
             {
-                postSpeengInNote = "<div style='padding-top:8px;padding-left:6px;max-height:35px;'>" + BueffelnHelper.GetService<IBbCodeConverter>().ToTextToSpeech(frageState.Frage.Fragentext) + "</div>";
+                textToSpeechHtml = "<div style='padding-top:8px;padding-left:6px;max-height:35px;'>" + BueffelnHelper.GetService<IBbCodeConverter>().ToTextToSpeech(frageState.Frage.Fragentext) + "</div>";
             }
 
             // Questions that contain an image or audio element are centred; plain text keeps the
@@ -81,7 +81,7 @@ namespace Bueffeln.Logic
             if (questionHtml.Contains("<img ") || questionHtml.Contains("<audio "))
                 divPlatformspecific = " style=\"text-align:center;\"";
 
-            return postSpeengInNote + "<div class=\"Frage\"" + divPlatformspecific + ">" + questionHtml + "</div>";
+            return textToSpeechHtml + "<div class=\"Frage\"" + divPlatformspecific + ">" + questionHtml + "</div>";
         }
 
         protected string GetResolveButton(FrageState frageState)

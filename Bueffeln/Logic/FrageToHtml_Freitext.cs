@@ -130,13 +130,13 @@ namespace Bueffeln.Logic
             {
                 string answerText = frageState.Antworten[0].Antworttext;
 
-                string postSpeengInNote = "";
+                string textToSpeechHtml = "";
                 if (BueffelnHelper.GetSettings().VorlesefunktionEnabled)
                 {
-                    postSpeengInNote = "<div>" + BueffelnHelper.GetService<IBbCodeConverter>().ToTextToSpeech(answerText) + "</div>";
+                    textToSpeechHtml = "<div>" + BueffelnHelper.GetService<IBbCodeConverter>().ToTextToSpeech(answerText) + "</div>";
                 }
 
-                html+= postSpeengInNote+ BueffelnHelper.GetService<IBbCodeConverter>().ToHtml(answerText, frageState.Frage.obj_id, frageState.Antworten[0].obj_id, false, true);
+                html+= textToSpeechHtml+ BueffelnHelper.GetService<IBbCodeConverter>().ToHtml(answerText, frageState.Frage.obj_id, frageState.Antworten[0].obj_id, false, true);
             }
             else
             {
