@@ -222,12 +222,12 @@ namespace Bueffeln.DbAccess
 
         public void InsertFromWebService(object obj)
         {
-            if (obj is Frage answer)
+            if (obj is Frage frage)
             {
                 // Stamps the row with the start time of the update run, not the time of the
                 // insert, so every row in one run shares the same value.
-                answer.FrageAktualisiertAm = this.fragenkatalogAktualisierenStartDate.ToUnixTimestamp();
-                DbInsertOrReplace<Frage>(answer);
+                frage.FrageAktualisiertAm = this.fragenkatalogAktualisierenStartDate.ToUnixTimestamp();
+                DbInsertOrReplace<Frage>(frage);
             }
             else
             {
@@ -237,23 +237,22 @@ namespace Bueffeln.DbAccess
 
         public void UpdateFromWebService<T>(T obj)
         {
-            if (obj is Frage answer)
+            if (obj is Frage updFrage)
             {
                 try
                 {
                     // Loads the stored row and merges the web service object into it, so columns
                     // the merger leaves untouched keep their local values.
-                    var vDbAnswer = DbGet<Frage>(answer.obj_id);
-                    var wsObjTypeConverter = BueffelnHelper.GetService<IWebServiceObjectMerger>();
-                    wsObjTypeConverter.UpdateDbObjectFromWsObject(vDbAnswer, answer);
-                    vDbAnswer.FrageAktualisiertAm = this.fragenkatalogAktualisierenStartDate.ToUnixTimestamp();
-                    DbUpdate<Frage>(vDbAnswer);
+                    var existingFrage = DbGet<Frage>(updFrage.obj_id);
+                    BueffelnHelper.GetService<IWebServiceObjectMerger>().UpdateDbObjectFromWsObject(existingFrage, updFrage);
+                    existingFrage.FrageAktualisiertAm = this.fragenkatalogAktualisierenStartDate.ToUnixTimestamp();
+                    DbUpdate<Frage>(existingFrage);
                 }
                 catch (Exception ex)
                 {
                     // Errors are reported but not rethrown, so one bad question does not stop the
                     // rest of the update.
-                    ExceptionHandler.ReportBackgroundException(ex, false, "FrageAccess.UpdateFromWebService Fehler", "Frage -> ID:" + answer.obj_id);
+                    ExceptionHandler.ReportBackgroundException(ex, false, "FrageAccess.UpdateFromWebService Fehler", "Frage -> ID:" + updFrage.obj_id);
                 }
             }
             else

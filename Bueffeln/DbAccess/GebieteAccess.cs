@@ -20,9 +20,9 @@ namespace Bueffeln.DbAccess
 
         public void InsertFromWebService(object obj)
         {
-            if (obj is Gebiet answer)
+            if (obj is Gebiet gebiet)
             {
-                DbInsertOrReplace<Gebiet>(answer);
+                DbInsertOrReplace<Gebiet>(gebiet);
             }
             else
             {
@@ -32,20 +32,19 @@ namespace Bueffeln.DbAccess
 
         public void UpdateFromWebService<T>(T obj)
         {
-            if (obj is Gebiet answer)
+            if (obj is Gebiet updGebiet)
             {
                 try
                 {
                     // If no row exists for this obj_id, the error is caught and reported below,
                     // and the update for this Gebiet is skipped.
-                    var vDbAnswer = DbGet<Gebiet>(answer.obj_id);
-                    var wsObjTypeConverter = BueffelnHelper.GetService<IWebServiceObjectMerger>();
-                    wsObjTypeConverter.UpdateDbObjectFromWsObject(vDbAnswer, answer);
-                    DbUpdate<Gebiet>(vDbAnswer);
+                    var existingGebiet = DbGet<Gebiet>(updGebiet.obj_id);
+                    BueffelnHelper.GetService<IWebServiceObjectMerger>().UpdateDbObjectFromWsObject(existingGebiet, updGebiet);
+                    DbUpdate<Gebiet>(existingGebiet);
                 }
                 catch (Exception ex)
                 {
-                    ExceptionHandler.ReportBackgroundException(ex, false, "GebieteAccess.UpdateFromWebService Fehler", "Gebiet -> ID:" + answer.obj_id);
+                    ExceptionHandler.ReportBackgroundException(ex, false, "GebieteAccess.UpdateFromWebService Fehler", "Gebiet -> ID:" + updGebiet.obj_id);
                 }
             }
             else
