@@ -77,12 +77,12 @@ namespace Bueffeln.Logic
             {
                 BueffelnHelper.GetService<IDatabaseAccess>().RunInTransaction(() =>
                 {
-                    var test = BueffelnHelper.GetService<ITageswertAccess>();
+                    var tageswertAccess = BueffelnHelper.GetService<ITageswertAccess>();
                     // Existing day values are cleared first so that the saved rows that follow
                     // never duplicate old ones.
-                    test.ClearTageswerte();
+                    tageswertAccess.ClearTageswerte();
 
-                    var tages = test.GetBlankTageswerte();
+                    var tages = tageswertAccess.GetBlankTageswerte();
 
                     foreach (var t in tages)
                     {
@@ -90,7 +90,7 @@ namespace Bueffeln.Logic
                         // The rounded day score is divided by 100.0 before saving. A day score of
                         // 73 is stored as 0.73, so it keeps only whole-percent precision.
                         var tw = new Tageswert() { Savetime = t.Savetime, Correct = t.Correct, False = t.False, Score = CalculateTagesScore(now) / 100.0 };
-                        test.SaveTageswert(tw);
+                        tageswertAccess.SaveTageswert(tw);
                     }
                 });
             }
