@@ -111,49 +111,49 @@ namespace Bueffeln.ViewModel
         /// </summary>
         private void SendDebugInfos(Exception ex, Dtos.Database.Frage_Suchergebnis frage)
         {
-            string test = "";
+            string debugInfo = "";
             try
             {
-                test += "obj_id: " + frage.obj_id;
+                debugInfo += "obj_id: " + frage.obj_id;
             }
             catch
             {
-                test += "obj_id: fehler";
+                debugInfo += "obj_id: fehler";
             }
             try
             {
-                test += " OrgId: " + frage.OrgId;
+                debugInfo += " OrgId: " + frage.OrgId;
             }
             catch
             {
-                test += " OrgId: fehler";
+                debugInfo += " OrgId: fehler";
             }
             try
             {
-                test += " Fragentext:" + frage.Fragentext;
+                debugInfo += " Fragentext:" + frage.Fragentext;
             }
             catch
             {
-                test += " Fragentext:fehler";
+                debugInfo += " Fragentext:fehler";
             }
             try
             {
-                test += " AusgabeText:" + frage.AusgabeText;
+                debugInfo += " AusgabeText:" + frage.AusgabeText;
             }
             catch
             {
-                test += " AusgabeText:fehler";
+                debugInfo += " AusgabeText:fehler";
             }
             try
             {
-                test += " IsLastItem:" + frage.IsLastItem.ToString();
+                debugInfo += " IsLastItem:" + frage.IsLastItem.ToString();
             }
             catch
             {
-                test += " obj_id:fehler";
+                debugInfo += " obj_id:fehler";
             }
 
-            ExceptionHandler.ReportBackgroundException(ex, "FragenLernenLisViewModel->GetFrageText. Frage:" + test);
+            ExceptionHandler.ReportBackgroundException(ex, "FragenLernenLisViewModel->GetFrageText. Frage:" + debugInfo);
         }
         private string GetFrageText(Dtos.Database.Frage_Suchergebnis frage)
         {
