@@ -82,8 +82,8 @@ namespace Bueffeln.Logic
             // The event's property name is used both as the reflection lookup and as the storage
             // key. Renaming a Settings property therefore changes its stored key, and values saved
             // under the old name are lost.
-            System.Reflection.PropertyInfo topic = typeof(Settings).GetRuntimeProperty(e.PropertyName);
-            Application.Current.Properties[e.PropertyName] = topic.GetValue(sender);
+            System.Reflection.PropertyInfo property = typeof(Settings).GetRuntimeProperty(e.PropertyName);
+            Application.Current.Properties[e.PropertyName] = property.GetValue(sender);
             SaveProperties();
         }
 
