@@ -369,11 +369,11 @@ namespace Bueffeln.Controls
 
 
 
-                bool lowHeight = width < height;
+                bool isPortrait = width < height;
 
                 // In portrait the image is scaled until it fills the height (700 / 225, about
                 // 3.1). Otherwise it is made Count times as large.
-                this.backgImage.Scale = lowHeight ? height / wContent : this.Views.Count;
+                this.backgImage.Scale = isPortrait ? height / wContent : this.Views.Count;
 
                 var imageWidth = this.backgImage.Width * this.backgImage.Scale;
 
