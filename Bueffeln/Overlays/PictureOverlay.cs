@@ -130,9 +130,9 @@ namespace Bueffeln.Overlays
                     // Limits keep the scaled content's edges from moving inside the overlay; for
                     // example, content 600 wide scaled 2x in a 600 wide overlay gives a range of
                     // -300 to 300.
-                    var maxX = -(xMax - Width) / 2;
-                    var minX = (xMax - Width) / 2;
-                    x = Clamp(x, maxX, minX);
+                    var minX = -(xMax - Width) / 2;
+                    var maxX = (xMax - Width) / 2;
+                    x = Clamp(x, minX, maxX);
 
                     Content.TranslationX = x;
                 }
@@ -141,9 +141,9 @@ namespace Bueffeln.Overlays
                 if (yMax > Height)
                 {
                     var y = yStart + (e.TotalY * Content.Scale);
-                    var maxY = -(yMax - Height) / 2;
-                    var minY = (yMax - Height) / 2;
-                    y = Clamp(y, maxY, minY);
+                    var minY = -(yMax - Height) / 2;
+                    var maxY = (yMax - Height) / 2;
+                    y = Clamp(y, minY, maxY);
 
                     Content.TranslationY = y;
                 }
