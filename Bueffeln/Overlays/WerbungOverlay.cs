@@ -202,14 +202,13 @@ namespace Bueffeln.Overlays
         /// </summary>
         private void WerbungOverlay_SizeChanged(object sender, EventArgs e)
         {
-            bool isLandscape = true;
+            bool isStacked = true;
             // Breite ohne horizontalen Border
             double widthAvilable = Width - (horizontalBorderSize + horizontalBorderSize);
             // Höhe ohne vertikalen Border und ohne Text+Button   
             double heigthAvailable = Height - (verticalBorderSizeTop + WerbungHeight + 100 + horizontalBorderSize);
             // Stacked layout (banner above text and button) whenever the height is greater than
-            // the width or at least 40 px are left over vertically. The flag named isLandscape is
-            // true for this stacked case.
+            // the width or at least 40 px are left over vertically.
             if ((Height > Width) || heigthAvailable >= 40)
             {
                 if (WerbungWidth < 200)
@@ -219,7 +218,7 @@ namespace Bueffeln.Overlays
             }
             else
             {
-                isLandscape = false;
+                isStacked = false;
                 // Side-by-side layout: the text and button column takes 200 px next to the banner,
                 // and at least 100 px of height is reserved.
                 if (WerbungHeight < 100)
@@ -241,7 +240,7 @@ namespace Bueffeln.Overlays
             // right margins are 40 each.
             pageLayout.Margin = new Thickness(widthAvilable / 2, heigthAvailable / 2);
 
-            if (isLandscape)
+            if (isStacked)
             {
                 // Calling AddChild again on every resize moves the same views; the stacked layout
                 // spans them over both star columns.
