@@ -204,7 +204,7 @@ namespace Bueffeln
                 }
                 else
                 {
-                    double headerHeight = BueffelnHelper.GetStyle().HeaderView;
+                    double headerHeight = BueffelnHelper.GetStyle().HeaderHeight;
                     toast.Margin = new Thickness(0, headerHeight, 0, 0);
                 }
             });

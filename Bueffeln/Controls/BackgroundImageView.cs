@@ -49,7 +49,7 @@ namespace Bueffeln.Controls
 
             if (ohneHeader)
             {
-                height -= BueffelnHelper.GetStyle().HeaderView;
+                height -= BueffelnHelper.GetStyle().HeaderHeight;
             }
             if (ohneRundung)
             {

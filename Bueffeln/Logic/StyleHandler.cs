@@ -66,7 +66,7 @@ namespace Bueffeln.Logic
             Style.RedText = red;
 
             // These are numeric sizes in Xamarin.Forms device-independent units.
-            Style.HeaderView = 50;
+            Style.HeaderHeight = 50;
 
             // Font sizes step up from tiny through small and default to title and header.
             Style.TinyFontSize = 11;

@@ -215,7 +215,7 @@ namespace Bueffeln.Views
 
         private void SetAbsoluteLayout()
         {
-            double headerViewHeight = BueffelnHelper.GetStyle().HeaderView;
+            double headerViewHeight = BueffelnHelper.GetStyle().HeaderHeight;
             double impressumViewHeight = impressumButton.Height + agbButton.Height + datenschutzButton.Height;
             // Header heights are read from rendered Height, not HeightRequest, so before first
             // layout they are -1 each and the web view height comes out too large; OnSizeChanged

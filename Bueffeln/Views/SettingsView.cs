@@ -571,7 +571,7 @@ namespace Bueffeln.Views
 
         private void SetAbsoluteLayout()
         {
-            double headerheight = BueffelnHelper.GetStyle().HeaderView;
+            double headerheight = BueffelnHelper.GetStyle().HeaderHeight;
 
             // The chapter header counts only while visible. It starts hidden and becomes visible
             // only when the current topic has a chapter selection.

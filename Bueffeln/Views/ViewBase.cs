@@ -117,7 +117,7 @@ namespace Bueffeln.Views
             {
                 return content;
             }
-            menuHeaderHeight = BueffelnHelper.GetStyle().HeaderView;
+            menuHeaderHeight = BueffelnHelper.GetStyle().HeaderHeight;
             if (DeviceInformationHandler.DeviceInformation.HasNotch)
             {
                 headerMarginRow = new RowDefinition() { Height = 30 };

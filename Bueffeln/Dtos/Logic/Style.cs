@@ -67,10 +67,10 @@ namespace Bueffeln.Dtos.Logic
         public Color RedText { get; set; }
 
         /// <summary>
-        /// Declared among the font sizes, but the name does not say it is one; check where it is
-        /// read before treating it as a font size.
+        /// Height of the menu header in device-independent units; declared among the font sizes,
+        /// but it is not a font size.
         /// </summary>
-        public double HeaderView { get; set; }
+        public double HeaderHeight { get; set; }
         public double TinyFontSize { get; set; }
 
         public double SmallFontSize { get; set; }
