@@ -156,7 +156,7 @@ namespace Bueffeln.Logic
         {
             var pruefungAuswertung = new PruefungAuswertung();
             var fragenStates = BueffelnHelper.GetService<IFrageReihenfolgeHandler>().GetFragen();
-            var kapitelFehler = new Dictionary<string, int>();
+            var richtigProKapitel = new Dictionary<string, int>();
 
             foreach (var state in fragenStates)
             {
@@ -164,23 +164,21 @@ namespace Bueffeln.Logic
                 // Questions without a chapter are grouped under their topic id, so the dictionary
                 // key is never an empty string.
                 var key = string.IsNullOrEmpty(state.Frage.kapitel_id) ? state.Frage.thema_id : state.Frage.kapitel_id;
-                if (!kapitelFehler.ContainsKey(key))
+                if (!richtigProKapitel.ContainsKey(key))
                 {
-                    kapitelFehler.Add(key, 0);
+                    richtigProKapitel.Add(key, 0);
                 }
 
                 if (state.IsCorrect)
                 {
-                    // Despite the dictionary name, it counts correct answers per chapter or topic,
-                    // not errors.
-                    kapitelFehler[key]++;
+                    richtigProKapitel[key]++;
                 }
             }
 
             var thema = BueffelnHelper.GetService<IThemaAccess>().GetThema();
 
             pruefungAuswertung.AnzahlFragen = fragenStates.Count;
-            pruefungAuswertung.AnzahlFragenRichtig = kapitelFehler.Select(a => a.Value).Sum();
+            pruefungAuswertung.AnzahlFragenRichtig = richtigProKapitel.Select(a => a.Value).Sum();
             // Starts at zero because the chapter branch sums per-chapter thresholds into it.
             pruefungAuswertung.BestandenBei = 0;
             pruefungAuswertung.Fragen = fragenStates;
@@ -191,7 +189,7 @@ namespace Bueffeln.Logic
             {
                 pruefungAuswertung.BestandenBei = themaBestandenBei;
 
-                var richtigBeantwortetGesamt = kapitelFehler.Select(a => a.Value).Sum();
+                var richtigBeantwortetGesamt = richtigProKapitel.Select(a => a.Value).Sum();
 
                 var auswertungItem = new PruefungAuswertungItem()
                 {
@@ -212,7 +210,7 @@ namespace Bueffeln.Logic
                 var kapitelList = BueffelnHelper.GetService<IKapitelAccess>().GetKapitelList();
                 var kapitelBestandenBei = GetKapitelBestandenBei();
 
-                foreach (var kapitelId in kapitelFehler.Keys)
+                foreach (var kapitelId in richtigProKapitel.Keys)
                 {
                     var kapitel = kapitelList.Where(a => a.obj_id == kapitelId).FirstOrDefault();
 
@@ -227,8 +225,8 @@ namespace Bueffeln.Logic
                         BestandenBei = kapitelBestandenBeiValue,
                         Name = kapitel?.Bezeichnung ?? "",
                         KapitelNr = kapitel?.Nr ?? 0,
-                        RichtigBeantwortet = kapitelFehler[kapitelId],
-                        Bestanden = kapitelBestandenBeiValue <= kapitelFehler[kapitelId]
+                        RichtigBeantwortet = richtigProKapitel[kapitelId],
+                        Bestanden = kapitelBestandenBeiValue <= richtigProKapitel[kapitelId]
                     };
 
                     SetHeaderColor(auswertungItem);
