@@ -336,7 +336,7 @@ namespace Bueffeln.Extensions.Taschenrechner.UI
 
             // The angle mode is a static string on the evaluator, so it applies to every
             // expression evaluated afterwards, not just this page's.
-            CaldaVia.Expression.Function.isRad = "deg";
+            CaldaVia.Expression.Function.angleMode = "deg";
             Model.DegColor = ButtonBorderColor;
             Model.RadColor = Color.White;
 
@@ -355,7 +355,7 @@ namespace Bueffeln.Extensions.Taschenrechner.UI
                 return;
             }
 
-            CaldaVia.Expression.Function.isRad = "rad";
+            CaldaVia.Expression.Function.angleMode = "rad";
             Model.DegColor = Color.White;
             Model.RadColor = ButtonBorderColor;
 

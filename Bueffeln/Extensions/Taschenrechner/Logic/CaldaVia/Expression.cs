@@ -142,7 +142,7 @@ namespace Bueffeln.Extensions.Taschenrechner.Logic.CaldaVia {
         internal class Function : IExpressionItem
         {
 
-            public static string isRad;
+            public static string angleMode;
 
             public Function(string name, IExpressionItem parameter, int priority)
             {
@@ -181,7 +181,7 @@ namespace Bueffeln.Extensions.Taschenrechner.Logic.CaldaVia {
                 var value = Parameter.Evaluate();
                 // Any value other than exactly "rad", including null, is treated as degrees and
                 // scaled by π/180, e.g. 180 becomes π.
-                if ( isRad == "rad" )
+                if ( angleMode == "rad" )
                 {
                     return value;
                 }
