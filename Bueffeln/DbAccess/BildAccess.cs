@@ -90,10 +90,10 @@ namespace Bueffeln.DbAccess
         /// Prefers the image's own question, then the question of its answer, then of its video;
         /// theory images give null.
         /// </summary>
-        string GetFrageId(string antwort_id)
+        string GetFrageId(string bild_id)
         {
             return DbExecuteScalar<string>(
-                "SELECT COALESCE(b.frage_id, a.frage_id, v.frage_id) FROM Bild b LEFT JOIN Antwort a ON a.obj_id = b.antwort_id LEFT JOIN Video v ON v.obj_id = b.video_id WHERE b.obj_id = ?", antwort_id);
+                "SELECT COALESCE(b.frage_id, a.frage_id, v.frage_id) FROM Bild b LEFT JOIN Antwort a ON a.obj_id = b.antwort_id LEFT JOIN Video v ON v.obj_id = b.video_id WHERE b.obj_id = ?", bild_id);
         }
 
         /// <summary>

@@ -74,10 +74,10 @@ namespace Bueffeln.DbAccess
         /// <summary>
         /// Theory-only files are filtered out and give null, so no question is marked for them.
         /// </summary>
-        string GetFrageId(string antwort_id)
+        string GetFrageId(string datei_id)
         {
             return DbExecuteScalar<string>(
-                "SELECT COALESCE(d.frage_id, a.frage_id) FROM Datei d LEFT JOIN Antwort a ON a.obj_id = d.antwort_id WHERE (d.frage_id IS NOT NULL OR d.antwort_id IS NOT NULL) AND d.obj_id = ?", antwort_id);
+                "SELECT COALESCE(d.frage_id, a.frage_id) FROM Datei d LEFT JOIN Antwort a ON a.obj_id = d.antwort_id WHERE (d.frage_id IS NOT NULL OR d.antwort_id IS NOT NULL) AND d.obj_id = ?", datei_id);
         }
 
         /// <summary>

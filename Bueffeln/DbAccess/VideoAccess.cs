@@ -70,14 +70,12 @@ namespace Bueffeln.DbAccess
             DbDelete<Video>(objId);
         }
 
-        private string GetFrageId(string antwort_id)
+        private string GetFrageId(string video_id)
         {
             // Prefers the video's own question and falls back to the question of its answer.
             string query = "SELECT COALESCE(v.frage_id, a.frage_id) FROM Video v LEFT JOIN Antwort a ON a.obj_id = v.antwort_id WHERE v.obj_id = ?";
 
-            var x = DbExecuteScalar<string>(query, antwort_id);
-
-            return x;
+            return DbExecuteScalar<string>(query, video_id);
         }
 
 
