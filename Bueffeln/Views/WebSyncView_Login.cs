@@ -96,7 +96,7 @@ namespace Bueffeln.Views
 			logo.SetBinding(Image.SourceProperty, "Model.BueffelImage");
 			grid.Children.Add(logo, 0, 0);
 
-			var default2 = new BoxView
+			var background = new BoxView
 			{
 				VerticalOptions = LayoutOptions.FillAndExpand,
 				HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -105,7 +105,7 @@ namespace Bueffeln.Views
 			// AddChild takes row, column, row span and column span. Starting at row 1 and spanning
 			// Count - 1 rows (11 - 1 = 10) covers rows 1 to 10 beneath the logo. It is added
 			// before the separators and entries, so it is drawn behind them.
-			grid.AddChild(default2, 1, 0, grid.RowDefinitions.Count - 1, 1);
+			grid.AddChild(background, 1, 0, grid.RowDefinitions.Count - 1, 1);
 
 			var separator1 = new BoxView
 			{

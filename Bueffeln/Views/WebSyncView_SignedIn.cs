@@ -77,7 +77,7 @@ namespace Bueffeln.Views
 			logo.SetBinding(Image.SourceProperty, "Model.BueffelImage");
 			grid.Children.Add(logo, 0, 0);
 
-			var default2 = new BoxView
+			var background = new BoxView
 			{
 				VerticalOptions = LayoutOptions.FillAndExpand,
 				HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -85,7 +85,7 @@ namespace Bueffeln.Views
 			};
 			// Eight rows, so the span is 7: rows 1 to 7 get the background and the logo row does
 			// not.
-			grid.AddChild(default2, 1, 0, grid.RowDefinitions.Count - 1, 1);
+			grid.AddChild(background, 1, 0, grid.RowDefinitions.Count - 1, 1);
 
 			var separator = new BoxView
 			{

@@ -228,14 +228,14 @@ namespace Bueffeln.Extensions.ObdaRex.Controls
             // DeleteContent controls whether the icon is shown. Its default of false keeps it
             // hidden.
             DeleteImage.SetBinding(Image.IsVisibleProperty, new Binding("DeleteContent", BindingMode.Default, null, null, null, this));
-            TapGestureRecognizer widget38 = new TapGestureRecognizer();
+            TapGestureRecognizer deleteTapGesture = new TapGestureRecognizer();
             // The handler reads DeleteContentCommand when the tap happens, so a command bound
             // after construction is still used. If no command is set, the tap does nothing.
-            widget38.Tapped += delegate (object s, EventArgs e)
+            deleteTapGesture.Tapped += delegate (object s, EventArgs e)
             {
                 DeleteContentCommand?.Execute(BindingContext);
             };
-            DeleteImage.GestureRecognizers.Add(widget38);
+            DeleteImage.GestureRecognizers.Add(deleteTapGesture);
             contains.Children.Add(DeleteImage, 3, 0);
             // The line is drawn at the top of the bottom row. It spans columns 1 to 3 and leaves
             // the picture column free.
@@ -306,15 +306,15 @@ namespace Bueffeln.Extensions.ObdaRex.Controls
                 Content = grid,
                 BorderColor = Color.Black
             };
-            TapGestureRecognizer widget43 = new TapGestureRecognizer();
+            TapGestureRecognizer cellTapGesture = new TapGestureRecognizer();
             // The handler reads TapCommand at tap time and passes the current BindingContext as
             // the parameter. If no command is set, the tap does nothing.
-            widget43.Tapped += delegate (object s, EventArgs e)
+            cellTapGesture.Tapped += delegate (object s, EventArgs e)
             {
                 TapCommand?.Execute(BindingContext);
             };
             // The recognizer sits on the Frame, so a tap anywhere on the cell runs TapCommand.
-            base.View.GestureRecognizers.Add(widget43);
+            base.View.GestureRecognizers.Add(cellTapGesture);
         }
 
         /// <summary>

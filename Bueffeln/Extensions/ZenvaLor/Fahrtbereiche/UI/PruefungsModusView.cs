@@ -26,25 +26,25 @@ namespace Bueffeln.Extensions.ZenvaLor.Fahrtbereiche.UI;
 			// affects the label of the other.
 			if (aktivesThemaId == Constants.FB1)
 			{
-				bool appPropertyValue = BueffelnHelper.GetService<ISettingsHandler>().GetAppPropertyValue<bool>("ModulSegelnFB1");
-				bool appPropertyValue2 = BueffelnHelper.GetService<ISettingsHandler>().GetAppPropertyValue<bool>("ModulMotorFB1");
+				bool modulSegeln = BueffelnHelper.GetService<ISettingsHandler>().GetAppPropertyValue<bool>("ModulSegelnFB1");
+				bool modulMotor = BueffelnHelper.GetService<ISettingsHandler>().GetAppPropertyValue<bool>("ModulMotorFB1");
 				// Same four-way outcome as the FB2 branch: both flags give "Segeln + Motor", one
 				// gives that module, neither gives the bare area name.
-				text = ((appPropertyValue & appPropertyValue2) ? "Fahrtbereich 1 mit Modul Segeln + Motor" : ((!appPropertyValue) ? ((!appPropertyValue2) ? "Fahrtbereich 1" : "Fahrtbereich 1 mit Modul Motor") : "Fahrtbereich 1 mit Modul Segeln"));
+				text = ((modulSegeln & modulMotor) ? "Fahrtbereich 1 mit Modul Segeln + Motor" : ((!modulSegeln) ? ((!modulMotor) ? "Fahrtbereich 1" : "Fahrtbereich 1 mit Modul Motor") : "Fahrtbereich 1 mit Modul Segeln"));
 			}
 			else
 			{
-				bool appPropertyValue3 = BueffelnHelper.GetService<ISettingsHandler>().GetAppPropertyValue<bool>("ModulSegelnFB2");
-				bool appPropertyValue4 = BueffelnHelper.GetService<ISettingsHandler>().GetAppPropertyValue<bool>("ModulMotorFB2");
-				if (appPropertyValue3 && appPropertyValue4)
+				bool modulSegeln = BueffelnHelper.GetService<ISettingsHandler>().GetAppPropertyValue<bool>("ModulSegelnFB2");
+				bool modulMotor = BueffelnHelper.GetService<ISettingsHandler>().GetAppPropertyValue<bool>("ModulMotorFB2");
+				if (modulSegeln && modulMotor)
 				{
 					text = "Fahrtbereich 2 mit Modul Segeln + Motor";
 				}
-				else if (appPropertyValue3)
+				else if (modulSegeln)
 				{
 					text = "Fahrtbereich 2 mit Modul Segeln";
 				}
-				else if (appPropertyValue4)
+				else if (modulMotor)
 				{
 					text = "Fahrtbereich 2 mit Modul Motor";
 				}
