@@ -49,8 +49,8 @@ namespace Bueffeln.DbAccess
             // Any score row counts as viewed, whatever its Watched value.
             string query = "SELECT COUNT(*) AS TheorieCount FROM Theorie INNER JOIN TheorieScore ON Theorie.obj_id = TheorieScore.theorie_id WHERE thema_id = ?";
             // Uses the current thema from the thema service, not a parameter.
-            var x = BueffelnHelper.GetService<IThemaAccess>().GetThema();
-            double watchedAmount = DbExecuteScalar<double>(query, x.obj_id);
+            var thema = BueffelnHelper.GetService<IThemaAccess>().GetThema();
+            double watchedAmount = DbExecuteScalar<double>(query, thema.obj_id);
             return watchedAmount;
         }
 
@@ -64,9 +64,9 @@ namespace Bueffeln.DbAccess
 
         public int CalculateScore()
         {
-            var x = BueffelnHelper.GetService<IThemaAccess>().GetThema();
+            var thema = BueffelnHelper.GetService<IThemaAccess>().GetThema();
             double count = GetWatchedAmount();
-            double amount = BueffelnHelper.GetService<ITheorieAccess>().GetAnzahlTheorieItems(x.obj_id);
+            double amount = BueffelnHelper.GetService<ITheorieAccess>().GetAnzahlTheorieItems(thema.obj_id);
             // With no items the score is 0, which also avoids a division by zero.
             if (amount == 0)
             {

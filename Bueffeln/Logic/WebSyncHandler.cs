@@ -102,10 +102,10 @@ namespace Bueffeln.Logic
 
 			if (syncResult.Type == WebServiceSyncResultType.Successful || syncResult.Type == WebServiceSyncResultType.NoNewItems)
 			{
-				WebServiceSyncScoresResult syncGemerkteUserSettings = await SyncUserSettings(themaId);
-				if (syncGemerkteUserSettings.Type != WebServiceSyncResultType.NoNewItems)
+				WebServiceSyncScoresResult syncUserSettingsResult = await SyncUserSettings(themaId);
+				if (syncUserSettingsResult.Type != WebServiceSyncResultType.NoNewItems)
 				{
-					syncResult = syncGemerkteUserSettings;
+					syncResult = syncUserSettingsResult;
 				}
 			}
 

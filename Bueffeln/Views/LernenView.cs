@@ -231,13 +231,13 @@ namespace Bueffeln.Views
 			if (!String.IsNullOrEmpty(BueffelnHelper.GetService<IFrageHandler>().GetFragenLimit()))
 			{
 				var fragencount = BueffelnHelper.GetService<IQueryAccess>().GetAllFragenCount();
-				var stringbuilder = string.Format(BueffelnHelper.GetService<ILanguageHandler>().Translate("LernenView_Hinweistext"), fragencount);
+				var hinweisText = string.Format(BueffelnHelper.GetService<ILanguageHandler>().Translate("LernenView_Hinweistext"), fragencount);
 
 				var tapGestureRecognizer = new TapGestureRecognizer();
 				tapGestureRecognizer.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("HinweisTappedCommand"));
 				var label = new Label
 				{
-					Text = stringbuilder,
+					Text = hinweisText,
 					HorizontalOptions = LayoutOptions.CenterAndExpand,
 					HorizontalTextAlignment = TextAlignment.Center,
 					FontSize = Fonts.SmallFontSize,
