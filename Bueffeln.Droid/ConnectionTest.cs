@@ -16,8 +16,7 @@ namespace Bueffeln.Droid
         public static NetworkInfo GetNetworkInfo(Context context)
         {
             ConnectivityManager cm = (ConnectivityManager)context.GetSystemService(Context.ConnectivityService);
-            NetworkInfo netInfo = cm.ActiveNetworkInfo;
-            return netInfo;
+            return cm.ActiveNetworkInfo;
         }
 
         public bool IsConnected()

@@ -92,9 +92,7 @@ namespace Bueffeln.Controls
 
         private AccountInfo GetAccountInfo()
         {
-            var accountHelper = BueffelnHelper.GetService<IAccountHelper>(true);
-            var accountInfo = accountHelper.GetAccountInfo(false);
-            return accountInfo;
+            return BueffelnHelper.GetService<IAccountHelper>(true).GetAccountInfo(false);
         }
 
         private void CheckIfLinkLabelVisible(AccountInfo accountInfo)

@@ -50,16 +50,14 @@ namespace Bueffeln.DbAccess
             string query = "SELECT COUNT(*) AS TheorieCount FROM Theorie INNER JOIN TheorieScore ON Theorie.obj_id = TheorieScore.theorie_id WHERE thema_id = ?";
             // Uses the current thema from the thema service, not a parameter.
             var thema = BueffelnHelper.GetService<IThemaAccess>().GetThema();
-            double watchedAmount = DbExecuteScalar<double>(query, thema.obj_id);
-            return watchedAmount;
+            return DbExecuteScalar<double>(query, thema.obj_id);
         }
 
         private double GetWatchedAmount(Kapitel kapitel)
         {
             string query = "SELECT COUNT(*) AS TheorieCount FROM Theorie INNER JOIN TheorieScore ON Theorie.obj_id = TheorieScore.theorie_id WHERE TheorieKapitelID = ?";
-            double watchedAmount = DbExecuteScalar<double>(query, kapitel.obj_id);
 
-            return watchedAmount;
+            return DbExecuteScalar<double>(query, kapitel.obj_id);
         }
 
         public int CalculateScore()

@@ -12,8 +12,7 @@ namespace Bueffeln.Logic
         public static AntwortImageSelectionConfig parseAntwortJSON(string json)
         {
             try {
-                AntwortImageSelectionConfig answImSelConfig = JsonConvert.DeserializeObject<AntwortImageSelectionConfig>(json);
-                return answImSelConfig;
+                return JsonConvert.DeserializeObject<AntwortImageSelectionConfig>(json);
             }
             catch (JsonReaderException) {
                 return new AntwortImageSelectionConfig();

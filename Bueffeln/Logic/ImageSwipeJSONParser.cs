@@ -14,8 +14,7 @@ namespace Bueffeln.Logic
             // Reader and serialization errors both fall back to a default config, so callers
             // cannot tell bad input from empty settings.
             try {
-                FrageImageSwipeConfig fraIm = JsonConvert.DeserializeObject<FrageImageSwipeConfig>(json);
-                return fraIm;
+                return JsonConvert.DeserializeObject<FrageImageSwipeConfig>(json);
             }
             catch (JsonReaderException) {
                 return new FrageImageSwipeConfig();
@@ -31,8 +30,7 @@ namespace Bueffeln.Logic
             json = json.Replace("#", "");
 
             try {
-                AntwortImageSwipeConfig answImSwipConfig = JsonConvert.DeserializeObject<AntwortImageSwipeConfig>(json);
-                return answImSwipConfig;
+                return JsonConvert.DeserializeObject<AntwortImageSwipeConfig>(json);
             }
             catch (JsonReaderException) {
                 return new AntwortImageSwipeConfig();

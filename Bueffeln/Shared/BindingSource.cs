@@ -19,8 +19,7 @@ namespace Bueffeln.Shared
         public static Binding CreateBinding(Action<object> action)
         {
             BindingSource bindingSource = new BindingSource(action);
-            Binding binding = new Binding(nameof(BindingSource.Action), source: bindingSource);
-            return binding;
+            return new Binding(nameof(BindingSource.Action), source: bindingSource);
         }
     }
 }

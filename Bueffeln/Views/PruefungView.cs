@@ -36,8 +36,7 @@ namespace Bueffeln.Views
         protected virtual ViewModel.PruefungViewModel GetPruefungViewModel()
         {
 
-            var result = new ViewModel.PruefungViewModel();
-            return result;
+            return new ViewModel.PruefungViewModel();
 
         }
 

@@ -37,8 +37,7 @@ namespace Bueffeln.Extensions.ObdaRex.Logic
             // File names are relative to the UI.Images folder of this assembly; a missing resource
             // gives null.
             string resourceID = "Bueffeln.Extensions.ObdaRex.UI.Images." + fileName;
-            Stream stream = ConfigAssembly.GetManifestResourceStream(resourceID);
-            return stream;
+            return ConfigAssembly.GetManifestResourceStream(resourceID);
         }
 
         public static ImageSource LoadImageSource(string fileName)
