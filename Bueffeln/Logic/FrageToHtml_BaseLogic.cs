@@ -287,7 +287,7 @@ namespace Bueffeln.Logic
             int releventScreenWidthHeight = (int)(Math.Min(DeviceInformationHandler.DeviceInformation.ScreenWidth,
                                               DeviceInformationHandler.DeviceInformation.ScreenHeight) / 2.2);
             //Max 296 (Originalgröße des Bildes)
-            releventScreenWidthHeight = (int)Math.Min(releventScreenWidthHeight, 296);
+            releventScreenWidthHeight = Math.Min(releventScreenWidthHeight, 296);
             //Höhe :Breite Verhältnis von 268/296
             int releventScreenHeight = (int)(releventScreenWidthHeight * 268d / 296d);
 
