@@ -149,7 +149,7 @@ namespace Bueffeln.Tests
                 }
                 Assert.Contains("Es geht los", TestApp.Tree);
                 // The box's text row has the room the box was sized for: its text is not cut.
-                var box = TestApp.Invoke(() => TestApp.Descendants(Bueffeln.Host.Phone.App.MainPage).OfType<Bueffeln.Overlays.MessageBoxOverlay>().Single());
+                var box = TestApp.Find<Bueffeln.Overlays.MessageBoxOverlay>();
                 var textView = TestApp.Invoke(() => TestApp.Descendants(box).OfType<Xamarin.Forms.ScrollView>().Single());
                 Assert.True(textView.Height >= ((Xamarin.Forms.View)textView.Content).Height, textView.Height + " < " + ((Xamarin.Forms.View)textView.Content).Height);
                 Assert.Equal(20.0, BueffelnHelper.GetService<IThemaAccess>().GetThema().BereitsMotiviert);

@@ -4,11 +4,9 @@ using System.Linq;
 using System.Threading;
 using Bueffeln.Controls;
 using Bueffeln.Dtos.Logic;
-using Bueffeln.Host;
 using Bueffeln.Logic;
 using Bueffeln.Platform;
 using SQLite;
-using Xamarin.Forms;
 using Xunit;
 
 namespace Bueffeln.Tests
@@ -51,10 +49,6 @@ namespace Bueffeln.Tests
             TestApp.GoTo(viewKey);
         }
 
-        /// <summary>The shown element of that type that was added last.</summary>
-        static TElement Find<TElement>() where TElement : Element =>
-            TestApp.Invoke(() => TestApp.Descendants(Phone.App.MainPage).OfType<TElement>().LastOrDefault());
-
         /// <summary>The lines of the shown chapter list from the chapter's name up to the next chapter.</summary>
         static string Kapitelzeile(string kapitel, string naechstes)
         {
@@ -72,7 +66,7 @@ namespace Bueffeln.Tests
             TestApp.Tap(name);
             TestApp.WaitFor(() => TestApp.Unlocked(T("ThemaView_KostenlosHerunterladen")), "download button");
             TestApp.Tap(T("ThemaView_KostenlosHerunterladen"));
-            TestApp.WaitFor(() => BueffelnHelper.GetService<IThemaAccess>().IsDbDownloaded(themaId) && Find<BueffelnProgressBar>()?.PercentProgress == 100, "download of " + name);
+            TestApp.WaitFor(() => BueffelnHelper.GetService<IThemaAccess>().IsDbDownloaded(themaId) && TestApp.Find<BueffelnProgressBar>()?.PercentProgress == 100, "download of " + name);
         }
 
         /// <summary>Makes the topic the active one, as choosing it in the app does.</summary>
@@ -125,7 +119,7 @@ namespace Bueffeln.Tests
                 // chapter would fail the consistency check.
                 File.WriteAllText(Path.Combine(FileHandler.AppDataFolder, Pilzkunde + ".txt"), new string('\n', 100000) + "Kapitel|pk-alt|9|QWx0|false|false|0|0|false|false|true|\n");
                 Herunterladen(Pilzkunde, "Pilzkunde");
-                Assert.Equal("Fragenkatalog wird eingespielt", Find<BueffelnProgressBar>().ProgressText);
+                Assert.Equal("Fragenkatalog wird eingespielt", TestApp.Find<BueffelnProgressBar>().ProgressText);
                 Assert.True(await BueffelnHelper.GetService<IKonsistenzCheckHandler>().IsKonsistentAsync(Pilzkunde));
                 Assert.Empty(Directory.GetFiles(FileHandler.AppDataFolder, Pilzkunde + "*"));
                 TestApp.WaitFor(() => TestApp.Unlocked(T("ThemaView_Testen")), "trial button");

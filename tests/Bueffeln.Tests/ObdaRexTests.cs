@@ -74,7 +74,7 @@ namespace Bueffeln.Tests
                 TestApp.GoTo("StartView");
                 Assert.Contains("FlipView", TestApp.Tree);
                 // A short drag that is let go: the pages go back to their places.
-                var flip = TestApp.Invoke(() => TestApp.Descendants(Bueffeln.Host.Phone.App.MainPage).OfType<Bueffeln.Controls.FlipView>().Single());
+                var flip = TestApp.Find<Bueffeln.Controls.FlipView>();
                 var pan = (Xamarin.Forms.IPanGestureController)flip.GestureRecognizers.OfType<Xamarin.Forms.PanGestureRecognizer>().Single();
                 TestApp.Invoke(() => { pan.SendPanStarted(flip, 1); pan.SendPan(flip, -30, 0, 1); pan.SendPanCompleted(flip, 1); });
                 TestApp.WaitFor(() => TestApp.Invoke(() => flip.Views[0].TranslationX) == 0, "first page back in place", 5);

@@ -114,6 +114,10 @@ namespace Bueffeln.Tests
         /// <summary>A button showing the text takes a tap: the app clears a button's lock off the main thread after its text is set.</summary>
         public static bool Unlocked(string text) => Invoke(() => Descendants(Phone.App.MainPage).OfType<RoundedButton>().Any(a => a.Text == text && !a.IsLocked));
 
+        /// <summary>The shown element of that type that was added last.</summary>
+        public static TElement Find<TElement>() where TElement : Element =>
+            Invoke(() => Descendants(Phone.App.MainPage).OfType<TElement>().LastOrDefault());
+
         public static IEnumerable<Element> Descendants(Element element) =>
             new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(Descendants));
 
