@@ -34,8 +34,7 @@ namespace Bueffeln
                 // its own stream over that copy.
                 var memoryStream = new MemoryStream();
                 stream.CopyTo(memoryStream);
-                var bytes = memoryStream.ToArray();
-                return ImageSource.FromStream(() => new MemoryStream(bytes));
+                return memoryStream.ToArray().ToImageSource();
             } 
 
             return null;
