@@ -510,11 +510,15 @@ namespace Bueffeln.Overlays
         /// </summary>
         private void RunNoAction()
         {
-            var noAction = MessageBoxResult_NoAction;
+            RunAfterClearingActions(MessageBoxResult_NoAction);
+        }
+
+        private static void RunAfterClearingActions(Action action)
+        {
             MessageBoxResult_NoAction = null;
             MessageBoxResult_YesAction = null;
             MessageBoxResult_ThirdAction = null;
-            noAction?.Invoke();
+            action?.Invoke();
         }
 
         private void JaButton_Clicked(object sender, EventArgs e)
@@ -535,11 +539,7 @@ namespace Bueffeln.Overlays
         /// </summary>
         private void RunYesAction()
         {
-            var yesAction = MessageBoxResult_YesAction;
-            MessageBoxResult_YesAction = null;
-            MessageBoxResult_NoAction = null;
-            MessageBoxResult_ThirdAction = null;
-            yesAction?.Invoke();
+            RunAfterClearingActions(MessageBoxResult_YesAction);
         }
 
         private void ThirdButton_Clicked(object sender, EventArgs e)
@@ -561,11 +561,7 @@ namespace Bueffeln.Overlays
         /// </summary>
         private void RunThirdAction()
         {
-            var thirdAction = MessageBoxResult_ThirdAction;
-            MessageBoxResult_ThirdAction = null;
-            MessageBoxResult_YesAction = null;
-            MessageBoxResult_NoAction = null;
-            thirdAction?.Invoke();
+            RunAfterClearingActions(MessageBoxResult_ThirdAction);
         }
     }
 }
