@@ -79,10 +79,8 @@ namespace Bueffeln.Logic
         public void Resolve(FrageState frageState, bool writeToScores = true)
         {
             // correct answer could be multiplice seperated with: // -> cut right answer example ich habe // wir haben
-            int seperatorCharPos = frageState.Antworten[0].Antworttext.IndexOf("//");
-
             // if no correct separator found the whole string seems to be correct
-            string[] correctAnswers = seperatorCharPos != -1 ? frageState.Antworten[0].Antworttext.Split(new[] { "//" }, StringSplitOptions.None) : new[] { frageState.Antworten[0].Antworttext };
+            string[] correctAnswers = frageState.Antworten[0].Antworttext.Split(new[] { "//" }, StringSplitOptions.None);
             // The letters are joined in input order; any entry that is not a char makes Cast throw
             // InvalidCastException.
             string userAnswer = new string(frageState.GegebeneAntworten.Cast<char>().ToArray());
