@@ -94,10 +94,11 @@ namespace Bueffeln.Tests
             try
             {
                 TestApp.Back();
-                Assert.Contains(BueffelnHelper.Translate("DoubleTapExitWarning"), TestApp.Tree);
                 Assert.False(left);
                 TestApp.Back();
                 Assert.True(left);
+                // The toast is shown off the main thread and stays for the 2 seconds.
+                TestApp.WaitFor(() => TestApp.Tree.Contains(BueffelnHelper.Translate("DoubleTapExitWarning")), "exit warning toast", 5);
             }
             finally
             {
