@@ -64,8 +64,16 @@ namespace Bueffeln.Tests
                 BueffelnHelper.GetService<IThemaAccess>().DeleteFragenkatalog(themaId, false);
             Open("ThemenAuswahlView");
             TestApp.Tap(name);
-            TestApp.WaitFor(() => TestApp.Unlocked(T("ThemaView_KostenlosHerunterladen")), "download button");
-            TestApp.Tap(T("ThemaView_KostenlosHerunterladen"));
+            // The app's download locks refuse a tap without a word while an earlier download holds
+            // them or within a second of the last request: the user taps again when no progress shows.
+            Func<bool> begonnen = () => BueffelnHelper.GetService<IThemaAccess>().IsDbDownloaded(themaId) || TestApp.Invoke(() => TestApp.Find<BueffelnProgressBar>()?.IsVisible == true);
+            for (int versuch = 0; versuch < 3 && !begonnen(); versuch++)
+            {
+                TestApp.WaitFor(() => TestApp.Unlocked(T("ThemaView_KostenlosHerunterladen")), "download button");
+                TestApp.Tap(T("ThemaView_KostenlosHerunterladen"));
+                for (var end = DateTime.UtcNow.AddSeconds(5); !begonnen() && DateTime.UtcNow < end;)
+                    Thread.Sleep(100);
+            }
             TestApp.WaitFor(() => BueffelnHelper.GetService<IThemaAccess>().IsDbDownloaded(themaId) && TestApp.Find<BueffelnProgressBar>()?.PercentProgress == 100, "download of " + name);
         }
 
