@@ -66,7 +66,7 @@ namespace Bueffeln.Tests
             TestApp.Tap(name);
             // The app's download locks refuse a tap without a word while an earlier download holds
             // them or within a second of the last request: the user taps again when no progress shows.
-            Func<bool> begonnen = () => BueffelnHelper.GetService<IThemaAccess>().IsDbDownloaded(themaId) || TestApp.Invoke(() => TestApp.Find<BueffelnProgressBar>()?.IsVisible == true);
+            Func<bool> begonnen = () => BueffelnHelper.GetService<IThemaAccess>().IsDbDownloaded(themaId) || TestApp.Find<BueffelnProgressBar>()?.IsVisible == true;
             for (int versuch = 0; versuch < 3 && !begonnen(); versuch++)
             {
                 TestApp.WaitFor(() => TestApp.Unlocked(T("ThemaView_KostenlosHerunterladen")), "download button");
