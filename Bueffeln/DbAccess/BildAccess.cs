@@ -39,15 +39,14 @@ namespace Bueffeln.DbAccess
         }
 
         /// <summary>
-        /// The question is resolved before the insert, so it only finds one for an image already
-        /// stored; a new image leaves frage_id null.
+        /// Inserted first so GetFrageId finds the question through the stored row.
         /// </summary>
         public void InsertFromWebService(object obj)
         {
             if (obj is Bild bild)
             {
-                BueffelnHelper.GetService<IFrageAccess>().SetFrageAktualisiertAm(GetFrageId(bild.obj_id));
                 DbInsertOrReplace(bild);
+                BueffelnHelper.GetService<IFrageAccess>().SetFrageAktualisiertAm(GetFrageId(bild.obj_id));
             }
             else
             {

@@ -202,6 +202,11 @@ namespace Bueffeln.Tests
                 using (var db = new SQLiteConnection(BueffelnHelper.GetService<ISQLite>().GetLocation()))
                     return db.ExecuteScalar<string>("SELECT Fragentext FROM Frage WHERE obj_id = 'eh-f2'");
             }
+            int AktualisiertAm(string frageId)
+            {
+                using (var db = new SQLiteConnection(BueffelnHelper.GetService<ISQLite>().GetLocation()))
+                    return db.ExecuteScalar<int>("SELECT FrageAktualisiertAm FROM Frage WHERE obj_id = ?", frageId);
+            }
             var handler = BueffelnHelper.GetService<IFragenkatalogAktualisierenHandler>();
             try
             {
@@ -211,11 +216,14 @@ namespace Bueffeln.Tests
                 Assert.Contains(T("MsgFragenkatalogAktualisieren_KeinUpdate"), TestApp.Tree);
 
                 TestApp.Service.SetRow(ErsteHilfe, string.Format(frage, "Womit beginnt jeder Notruf?"));
+                // A new picture marks its question as updated, as the changed question is.
+                TestApp.Service.SetRow(ErsteHilfe, "Bild|eh-b1|eh-f1||0|image/png|notruf.png|||" + Convert.ToBase64String(new byte[] { 1 }));
                 Open("FragenkatalogAktualisierenView");
                 Assert.Contains("1 " + T("Frage"), TestApp.Tree);
                 TestApp.Tap(T("GuiFragenkatalogAktualisierenHandler"));
                 TestApp.WaitFor(() => TestApp.Tree.Contains(T("MsgFragenkatalogAktualisieren_UpdateErfolgreich")), "update");
                 Assert.Equal("Womit beginnt jeder Notruf?", Fragentext());
+                Assert.Equal(AktualisiertAm("eh-f2"), AktualisiertAm("eh-f1"));
                 Assert.False(await handler.HasUpdateAsync());
 
                 // The check the app runs at its start finds the next change (after the news). The
@@ -245,6 +253,7 @@ namespace Bueffeln.Tests
             finally
             {
                 TestApp.Service.SetRow(ErsteHilfe, string.Format(frage, seedText));
+                TestApp.Service.DeleteRow(ErsteHilfe, "Bild", "eh-b1");
                 Aufraeumen();
             }
         }
