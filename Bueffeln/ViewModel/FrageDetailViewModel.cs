@@ -46,17 +46,17 @@ namespace Bueffeln.ViewModel
 
         private string CheckImageTags(string text, string parentObjId)
         {
-            // The pattern is greedy and matches within a line. With "#a# and #b#" on one line, a
-            // single match from the first to the last '#' is found, and Trim strips only the outer
-            // hashes.
-            var regex = new Regex("#.*#");
+            // Each marker is matched on its own: "#a# and #b#" gives "#a#" and "#b#".
+            var regex = new Regex("#.*?#");
             var matches = regex.Matches(text);
             foreach (Match match in matches)
             {
                 var bildId = match.Value.Trim(new char[] { '#' });
-                // The image is looked up by the answer id and the marker's text. A null result
-                // throws on the next line.
+                // The image is looked up by the answer id and the marker's text; a text without
+                // such an image stays as it is.
                 Bild bild = BueffelnHelper.GetService<IBildAccess>(true).GetBild(parentObjId, bildId);
+                if (bild == null)
+                    continue;
                 var html = "<div style='max-width:400px;margin-left:auto;margin-right:auto;'><img style='max-width:100%;' alt='" + bild.Filename + "' src='data:" + bild.ContentType + ";base64," + Convert.ToBase64String(bild.Daten) + "' /></div>";
                 text = text.Replace(match.Value, html);
             }

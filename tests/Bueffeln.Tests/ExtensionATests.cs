@@ -63,12 +63,29 @@ namespace Bueffeln.Tests
             TestApp.Tap("Ja");
             Assert.Equal(Lernalgorithmus.Schnell, BueffelnHelper.GetDbSettings().Lernalgorithmus);
 
-            // The tiles list the answers without their picture markers; a free tile opens the detail view.
-            TestApp.Tap("Alle Tierspuren ansehen");
-            Assert.Equal("FragenListView", TestApp.ViewKey);
-            Assert.Contains("\"Rotfuchs\"", TestApp.Tree);
-            TestApp.Tap("Rotfuchs");
-            Assert.Contains("FrageDetailView", TestApp.Tree);
+            // The tiles list the answers without their picture markers; a free tile opens the detail
+            // view, with each marker's picture in its place and a marker without one as text.
+            void Antworttext(string text)
+            {
+                using (var db = new SQLite.SQLiteConnection(BueffelnHelper.GetService<ISQLite>().GetLocation()))
+                    db.Execute("UPDATE Antwort SET Antworttext = ? WHERE obj_id = 'F-TIER-1-1'", text);
+            }
+            Antworttext("#Vulpes vulpes# Rotfuchs #Fuchs#");
+            try
+            {
+                TestApp.Tap("Alle Tierspuren ansehen");
+                Assert.Equal("FragenListView", TestApp.ViewKey);
+                Assert.Contains("\"Rotfuchs\"", TestApp.Tree);
+                TestApp.Tap("Rotfuchs");
+                Assert.Contains("FrageDetailView", TestApp.Tree);
+                var detail = TestApp.Invoke(() => Elemente(Phone.App.MainPage).OfType<HybridWebView>().Last().Html);
+                Assert.Contains("alt='Vulpes vulpes'", detail);
+                Assert.Contains("#Fuchs#", detail);
+            }
+            finally
+            {
+                Antworttext("Rotfuchs #Vulpes vulpes#");
+            }
             TestApp.Back();
 
             // A signal tile plays its sound.

@@ -11,9 +11,8 @@ namespace Bueffeln.Extensions.Jagdscheine.UI.ViewModel {
 		public FragenListViewModel() : base() {
 			var thema = BueffelnHelper.GetService<IThemaAccess>().GetThema(false);
 			if (thema.GruppenKz == Constants.TIERSPUREN) {
-				// The match is greedy: it removes everything from the first '#' to the last '#',
-				// including any text between several marker pairs.
-				var regEx = new Regex("#.*#");
+				// Each marker is removed on its own, so text between two markers stays.
+				var regEx = new Regex("#.*?#");
 				foreach(var frage in Model.FragenList) {
 					frage.Text = regEx.Replace(frage.Text, "").Trim();
 				}
