@@ -58,12 +58,11 @@ namespace Bueffeln.Controls
                 FontSize = FixedReferenceValue * PercentageFontSize;
                 return;
             }
-            // Otherwise the size is a share of the parent height, e.g. 0.1 of 300 gives 30; with
-            // zero percentage nothing changes.
-            if (PercentageFontSize > 0 && Parent != null)
+            // Otherwise the size is a share of the parent view's height, e.g. 0.1 of 300 gives 30;
+            // with zero percentage or a parent that is no view nothing changes.
+            if (PercentageFontSize > 0 && Parent is View parent)
             {
-                // Casts Parent to View, so a non-View parent throws here.
-                FontSize = ((View)Parent).Height * PercentageFontSize;
+                FontSize = parent.Height * PercentageFontSize;
             }
         }
     }

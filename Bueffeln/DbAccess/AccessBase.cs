@@ -217,19 +217,22 @@ namespace Bueffeln.DbAccess
         }
 
         /// <summary>
-        /// Unlike the single operations, this takes no DatabaseLock, so calls from other threads
-        /// can run inside the open transaction.
+        /// Like the single operations, the begin takes DatabaseLock; the lock is not held until the
+        /// commit, so calls from other threads can still run inside the open transaction.
         /// </summary>
         protected void DbBeginTransaction()
         {
-            try
+            lock (DatabaseLock)
             {
-                GetDatabase().BeginTransaction();
-            }
-            catch (Exception ex)
-            {
-                HandleException(ex);
-                throw;
+                try
+                {
+                    GetDatabase().BeginTransaction();
+                }
+                catch (Exception ex)
+                {
+                    HandleException(ex);
+                    throw;
+                }
             }
         }
 
