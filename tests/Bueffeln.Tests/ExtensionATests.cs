@@ -1,11 +1,13 @@
 using System.Collections.Generic;
 using System.Linq;
+using Bueffeln.Connectoren;
 using Bueffeln.Controls;
 using Bueffeln.Host;
 using Bueffeln.Platform;
 using Xamarin.Forms;
 using Xunit;
 using Landeshundegesetz = Bueffeln.Extensions.Landeshundegesetz;
+using ZenvaLor = Bueffeln.Extensions.ZenvaLor;
 
 namespace Bueffeln.Tests
 {
@@ -137,6 +139,22 @@ namespace Bueffeln.Tests
 
             TestApp.GoTo("PruefungsModusView");
             Assert.Contains("Prüfungsthemen: Fahrtbereich 1 mit Modul Segeln", TestApp.Tree);
+
+            // The topic page of the other area, opened for it, shows and saves that area's modules.
+            try
+            {
+                CalledFromConnector.SetCalledFrom("ThemaView", CalledFrom.AdminView);
+                ThemaViewConnector.ThemaId = ZenvaLor.Fahrtbereiche.Constants.FB2;
+                TestApp.GoTo("ThemaView");
+                TestApp.Tap("Kapitelauswahl");
+                TestApp.Tap("Modul Segelyacht");
+                TestApp.WaitFor(() => BueffelnHelper.GetService<ISettingsHandler>().GetAppPropertyValue<bool>("ModulSegelnFB2"), "module of the area shown");
+                Assert.Equal(new[] { "Basisfragen", "Modul Segeln" }, BueffelnHelper.GetService<IKapitelAccess>().GetKapitelList().Select(a => a.Bezeichnung));
+            }
+            finally
+            {
+                CalledFromConnector.SetCalledFrom("ThemaView", CalledFrom.Aktuell);
+            }
         }
 
         [Fact]

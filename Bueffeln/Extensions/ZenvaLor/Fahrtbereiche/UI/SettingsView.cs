@@ -22,12 +22,12 @@ namespace Bueffeln.Extensions.ZenvaLor.Fahrtbereiche.UI;
 	}
 
 	/// <summary>
-	/// Static so ThemaView can reuse it; each call builds a fresh view model, which loads the flags
-	/// saved for the active Thema.
+	/// Static so ThemaView can reuse it; each call builds a fresh view model, which loads and saves
+	/// the flags of the given Thema.
 	/// </summary>
 	public static Grid LoadKapitelauswahl(string aktivesThemaId)
 	{
-		SettingsViewModel settingsViewModel = new SettingsViewModel();
+		SettingsViewModel settingsViewModel = new SettingsViewModel(aktivesThemaId);
 		Grid grid = new Grid();
 		// Six rows: 25-unit spacers at top and bottom, checkboxes in rows 2 and 3; ThemaView
 		// places shadows in the first and last row, so keep both spacers.

@@ -5,7 +5,7 @@ using Xamarin.Forms;
 namespace Bueffeln.Extensions.ZenvaLor.Fahrtbereiche.UI;
 
 /// <summary>
-/// Loads and saves the module flags of the active Thema under the keys ModulMotorFB1/ModulSegelnFB1
+/// Loads and saves the module flags of the given Thema under the keys ModulMotorFB1/ModulSegelnFB1
 /// or ModulMotorFB2/ModulSegelnFB2.
 /// </summary>
 public class SettingsViewModel
@@ -18,12 +18,14 @@ public class SettingsViewModel
 
 	public SettingsModelExtension ModelExtension { get; private set; }
 
-	public SettingsViewModel()
+	private readonly string aktivesThemaId;
+
+	public SettingsViewModel(string aktivesThemaId)
 	{
 		InitCommands();
 		ISettingsHandler sh = BueffelnHelper.GetService<ISettingsHandler>();
 		ModelExtension = new SettingsModelExtension();
-		string aktivesThemaId = BueffelnHelper.GetService<ISettingsHandler>().GetSettings().AktivesThemaId;
+		this.aktivesThemaId = aktivesThemaId;
 		// For any other Thema both flags stay false.
 		if (aktivesThemaId == Constants.FB1)
 		{
@@ -68,7 +70,6 @@ public class SettingsViewModel
 			lock (_lock)
 			{
 				ISettingsHandler service = BueffelnHelper.GetService<ISettingsHandler>();
-				string aktivesThemaId = BueffelnHelper.GetService<ISettingsHandler>().GetSettings().AktivesThemaId;
 				if (aktivesThemaId == Constants.FB1)
 				{
 					service.SetAppPropertyValue("ModulMotorFB1", ModelExtension.IsModulMotor);

@@ -8,8 +8,7 @@ public class ThemaView : Bueffeln.Views.ThemaView
 {
 	protected override Grid LoadExtensionExpandContent()
 	{
-		// Keyed on the Thema being viewed, not the active one; the view model inside still loads
-		// the flags of the active Thema.
+		// Keyed on the Thema being viewed, not the active one, and so are the flags shown.
 		string obj_id = base.viewModel.CurrentThema.obj_id;
 		if (obj_id == Constants.FB1 || obj_id == Constants.FB2)
 		{
