@@ -197,16 +197,13 @@ namespace Bueffeln.Tests
         {
             const string frage = "Frage|eh-f2|" + ErsteHilfe + "|eh-k1||2|{0}||||Die fünf W-Fragen.|||true|1|true|false|EH-2|0|1|eh-t1";
             const string seedText = "Was gehört an den Anfang jedes Notrufs?";
-            string Fragentext()
+            TWert Spalte<TWert>(string spalte, string frageId)
             {
                 using (var db = new SQLiteConnection(BueffelnHelper.GetService<ISQLite>().GetLocation()))
-                    return db.ExecuteScalar<string>("SELECT Fragentext FROM Frage WHERE obj_id = 'eh-f2'");
+                    return db.ExecuteScalar<TWert>("SELECT " + spalte + " FROM Frage WHERE obj_id = ?", frageId);
             }
-            int AktualisiertAm(string frageId)
-            {
-                using (var db = new SQLiteConnection(BueffelnHelper.GetService<ISQLite>().GetLocation()))
-                    return db.ExecuteScalar<int>("SELECT FrageAktualisiertAm FROM Frage WHERE obj_id = ?", frageId);
-            }
+            string Fragentext() => Spalte<string>("Fragentext", "eh-f2");
+            int AktualisiertAm(string frageId) => Spalte<int>("FrageAktualisiertAm", frageId);
             var handler = BueffelnHelper.GetService<IFragenkatalogAktualisierenHandler>();
             try
             {
