@@ -18,21 +18,21 @@ public class SettingsViewModel
 
 	public SettingsModelExtension ModelExtension { get; private set; }
 
-	private readonly string aktivesThemaId;
+	private readonly string themaId;
 
-	public SettingsViewModel(string aktivesThemaId)
+	public SettingsViewModel(string themaId)
 	{
 		InitCommands();
 		ISettingsHandler sh = BueffelnHelper.GetService<ISettingsHandler>();
 		ModelExtension = new SettingsModelExtension();
-		this.aktivesThemaId = aktivesThemaId;
+		this.themaId = themaId;
 		// For any other Thema both flags stay false.
-		if (aktivesThemaId == Constants.FB1)
+		if (themaId == Constants.FB1)
 		{
 			ModelExtension.IsModulMotor = sh.GetAppPropertyValue<bool>("ModulMotorFB1");
 			ModelExtension.IsModulSegeln = sh.GetAppPropertyValue<bool>("ModulSegelnFB1");
 		}
-		else if (aktivesThemaId == Constants.FB2)
+		else if (themaId == Constants.FB2)
 		{
 			ModelExtension.IsModulMotor = sh.GetAppPropertyValue<bool>("ModulMotorFB2");
 			ModelExtension.IsModulSegeln = sh.GetAppPropertyValue<bool>("ModulSegelnFB2");
@@ -70,12 +70,12 @@ public class SettingsViewModel
 			lock (_lock)
 			{
 				ISettingsHandler service = BueffelnHelper.GetService<ISettingsHandler>();
-				if (aktivesThemaId == Constants.FB1)
+				if (themaId == Constants.FB1)
 				{
 					service.SetAppPropertyValue("ModulMotorFB1", ModelExtension.IsModulMotor);
 					service.SetAppPropertyValue("ModulSegelnFB1", ModelExtension.IsModulSegeln);
 				}
-				else if (aktivesThemaId == Constants.FB2)
+				else if (themaId == Constants.FB2)
 				{
 					service.SetAppPropertyValue("ModulMotorFB2", ModelExtension.IsModulMotor);
 					service.SetAppPropertyValue("ModulSegelnFB2", ModelExtension.IsModulSegeln);
